@@ -1,0 +1,12 @@
+namespace Courier.Services.Map.Feature
+{
+    /// <summary>
+    /// Marks which end of a combined start and end marker on the map is done.
+    /// </summary>
+    public enum CombinedStartEndType
+    {
+        Default,
+        StartCompleted,
+        EndCompleted
+    }
+}

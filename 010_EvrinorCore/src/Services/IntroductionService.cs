@@ -1,0 +1,9 @@
+namespace Evrinor.Core.Services
+{
+    public class IntroductionService : Interfaces.IEvrinorService
+    {
+	    public IntroductionService()
+	    {
+	    }
+    }
+}

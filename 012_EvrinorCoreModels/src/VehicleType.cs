@@ -1,0 +1,13 @@
+namespace Evrinor.Core.Models
+{
+  /// <summary>
+  /// Later members number on from Unknown as 1, 2 and 3; inserting one shifts them.
+  /// </summary>
+  public enum VehicleType : int
+  {
+    Unknown = 0,
+    Car,
+    Bike,
+    Truck
+  }
+}

@@ -1,0 +1,9 @@
+namespace EvriNor.Mobile.Scan.Models
+{
+    public enum PhysicalTagType
+    {
+        Barcode,
+        Nfc,
+        Ble
+    }
+}

@@ -1,0 +1,7 @@
+namespace EvriNor.Mobile.Scan.Services.Interfaces
+{
+    public interface IDataWedgeProfileService
+    {
+        void CreateProfile();
+    }
+}

@@ -1,0 +1,18 @@
+using MvvmCross;
+using Evrinor.Core.Interfaces;
+using Evrinor.Service.Customerlogic.Cloud;
+
+namespace Evrinor.Service.Customerlogic.Galsabex
+{
+    /// <summary>
+    /// Profile that makes GalsabexCustomerLogic the customer logic for this customer.
+    /// </summary>
+    public sealed class GalsabexProfile : BaseProfile, IEvrinorProfile
+    {
+        public override void RegisterCustomerServiceImplementations()
+        {
+            // Lazy singleton: the logic is built on first resolve and then shared by every caller.
+            Mvx.LazyConstructAndRegisterSingleton<IEvrinorCustomerLogic, GalsabexCustomerLogic>();
+        }
+    }
+}

@@ -1,0 +1,9 @@
+using Newtonsoft.Json;
+
+namespace Evrinor.Service.Refit.RestObjects
+{
+    public class AddedComments
+    {
+        public string Remark { get; set; }
+    }
+}
