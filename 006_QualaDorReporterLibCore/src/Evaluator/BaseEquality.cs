@@ -34,7 +34,7 @@ namespace QualaDor.Reporter.Lib.Core.Evaluator
             // With no question, or a question without a value, the rule fails in every mode.
             if (QuestionToValidateAnswerAgainst == null || QuestionToValidateAnswerAgainst.Value == null)
                 return false;
-            if (EqualityMode == EqualityEnum.EqualityOrNull)
+            if (EqualityMode == EqualityEnum.Equal)
                 return QuestionToValidateAnswerAgainst.Value.Equals(AnswerValueToEvaluate);
             // Smaller holds when the question's value is below the answer, e.g. question 3, answer
             // 5 gives true; only int? gets this numeric check.

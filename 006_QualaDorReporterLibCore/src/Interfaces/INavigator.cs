@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using QualaDor.Reporter.Lib.Core.Domain;
+using QualaDor.Reporter.Lib.Core.Navigation;
 
 namespace QualaDor.Reporter.Lib.Core.Interfaces
 {

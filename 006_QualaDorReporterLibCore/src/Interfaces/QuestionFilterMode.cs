@@ -12,7 +12,8 @@ namespace QualaDor.Reporter.Lib.Core.Interfaces
         None = 0,
         NoHiddenQuestions = 1,
         NoSummaryHiddenQuestions = 2,
-        NoHiddenAndSummaryHiddenQuestions = 4
+        NoHiddenAndSummaryHiddenQuestions = 4,
+        Answered = 8
 
     }
 }
