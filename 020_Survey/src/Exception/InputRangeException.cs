@@ -6,7 +6,9 @@ namespace Survey.Exception
     public enum RangeViolationType
     {
         NotEnough,
-        TooMany
+        TooMany,
+        // The name Courier reads for NotEnough.
+        LowerBoundaryViolation = NotEnough
     }
 
     /// <summary>

@@ -42,7 +42,7 @@ public class StringValidator : IStringValidator
             if (length > max)
             {
                 throw new StringException(
-                    violationType: RangeViolationType.TooMany, 
+                    rangeViolationType: RangeViolationType.TooMany, 
                     boundary: max, 
                     message: $"String length {length} exceeds maximum: {max}"
                 );
@@ -55,7 +55,7 @@ public class StringValidator : IStringValidator
             if (length < min)
             {
                 throw new StringException(
-                    violationType: RangeViolationType.NotEnough, 
+                    rangeViolationType: RangeViolationType.NotEnough, 
                     boundary: min, 
                     message: $"String length {length} less than minimum: {min}"
                 );

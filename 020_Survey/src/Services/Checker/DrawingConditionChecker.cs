@@ -13,7 +13,7 @@ namespace Survey.Services.Checker
             // An unknown operator yields false.
             return condition.DrawingOperator switch
             {
-                DrawingOperator.Empty => answer == null,
+                DrawingOperator.NotPresent => answer == null,
                 DrawingOperator.Present => answer != null,
                 _ => false
             };

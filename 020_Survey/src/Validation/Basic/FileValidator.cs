@@ -53,7 +53,7 @@ public class FileValidator : BaseValidator<File, IReadOnlyCollection<FileResult>
         {
             throw new FileException(
                 inputId: input.Id,
-                excessExtension: excessExtension,
+                extension: excessExtension,
                 message: $"Extension {excessExtension} is not among supported {string.Join(", ", supportedExtensions)}"
             );
         }

@@ -15,7 +15,7 @@ public class NumberValidator : BaseValidator<INumberValidatable, double>
         {
             throw new NumberException(
                 inputId: input.Id,
-                violationType: RangeViolationType.TooMany,
+                rangeViolationType: RangeViolationType.TooMany,
                 boundary: max,
                 message: $"Value {value} exceeds maximum: {max}"
             );
@@ -25,7 +25,7 @@ public class NumberValidator : BaseValidator<INumberValidatable, double>
         {
             throw new NumberException(
                 inputId: input.Id,
-                violationType: RangeViolationType.NotEnough,
+                rangeViolationType: RangeViolationType.NotEnough,
                 boundary: min,
                 message: $"Value {value} is less than minimum: {min}"
             );

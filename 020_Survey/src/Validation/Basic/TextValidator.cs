@@ -41,7 +41,7 @@ public class TextValidator : BaseValidator<Text, string>
         {
             throw new TextException(
                 inputId: input.Id,
-                violationType: exception.RangeViolationType,
+                rangeViolationType: exception.RangeViolationType,
                 boundary: exception.Boundary,
                 message: exception.RangeViolationType == RangeViolationType.TooMany
                     ? $"Text length {value.Length} exceeds maximum: {input.Max}"

@@ -6,6 +6,9 @@ namespace Survey.Models.Basic.Question
     public enum DateTimeInputKind
     {
         Date,
-        DateTime
+        DateTime,
+        // The name the Android view reads for DateTime, whose date and time pickers it shows
+        // with a separator between them.
+        Separator = DateTime
     }
 }

@@ -9,6 +9,11 @@ namespace Survey.Models.Advanced.Question.MultipleBarcode
         Scanned,
         Unscannable,
         Manco,
-        Damaged
+        Damaged,
+        // Other names the apps use: a barcode scanned in the app (Web) or handed back by the
+        // scanning screen (Added) is Scanned, one not found is Manco.
+        Web = Scanned,
+        Added = Scanned,
+        NotFound = Manco
     }
 }
