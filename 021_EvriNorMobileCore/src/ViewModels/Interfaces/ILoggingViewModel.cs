@@ -1,0 +1,9 @@
+using EvriNor.Mobile.Core.Services.Interfaces;
+
+namespace EvriNor.Mobile.Core.ViewModels.Interfaces
+{
+    public interface ILoggingViewModel
+    {
+        ILoggingService LoggingService { get; set; }
+    }
+}
