@@ -50,7 +50,7 @@ namespace QualaDor.Plugins.Satnav.Droid
 		/// </summary>
 		private void NavigateWithGoogle(StringBuilder address, NavigationMode mode)
 		{
-			NavigateWithGoogle(mode == NavigationMode.None
+			NavigateWithGoogle(mode == NavigationMode.ManualSelection
 				? address
 				: address.AppendFormat("&mode={0}", GetGoogleNavigationMode(mode)));
 		}
@@ -80,7 +80,7 @@ namespace QualaDor.Plugins.Satnav.Droid
 		{
 			// Every mode other than Bike, apart from None handled by the caller, maps to car
 			// navigation.
-			return mode == NavigationMode.Bike ? GoogleNavigationBike : GoogleNavigationCar;
+			return mode == NavigationMode.AutomaticallyStartCycling ? GoogleNavigationBike : GoogleNavigationCar;
 		}
 
 		private void StartNavigationIntentForUri(string geoString, string packageName = null)

@@ -175,7 +175,7 @@ namespace Evrinor.Core
             // the next line.
             Mvx.LazyConstructAndRegisterSingleton<IQueueStorage, QueueAkavacheStorage<FinishStopQueueTask, DummyTask>>();
             // Processing starts immediately. This runs on every live registration.
-            Mvx.Resolve<IQueueService>().Start(startProcesingDirectly: true, delayFromQueueStart: 1, longPollingTime: 10);
+            Mvx.Resolve<IQueueService>().Start(true, 1, 10);
 
             // Resolves the profile lazily, on first use of the geocoder, to get the API key.
             Mvx.LazyConstructAndRegisterSingleton<IEvrinorGeocodingService>(() => new GoogleGeocodingService(Mvx.Resolve<IEvrinorProfile>().GeocodingAPIKey));

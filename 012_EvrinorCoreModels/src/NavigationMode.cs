@@ -7,6 +7,7 @@ namespace Evrinor.Core.Models
   {
     ManualSelection = 0,
     AutomaticallyStartDriving = 1,
-    AutomaticallyStartCycling = 2
+    AutomaticallyStartCycling = 2,
+    AutomaticallyStartWalking = 3
   }
 }

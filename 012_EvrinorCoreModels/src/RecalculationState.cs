@@ -7,6 +7,7 @@ namespace Evrinor.Core.Models
     {
         NeedsRecalculation = 0, 
         Started = 1, 
-        Completed = 2
+        Completed = 2,
+        Unknown = 3
     }
 }

@@ -6,6 +6,7 @@ namespace Evrinor.Core.Models
   public enum StartEndLocationType
   {
     StartLocation = 0,
-    EndLocation = 1
+    EndLocation = 1,
+    Manual = 2
   }
 }

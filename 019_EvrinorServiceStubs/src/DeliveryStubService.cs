@@ -172,7 +172,7 @@ namespace Evrinor.Service.Stubs
         {
             // The values are fixed and the timestamp is the time of the call, not the time a route
             // was loaded.
-            return Task.FromResult(new SimpleRoute("Rtd", "1", 0, RecalculationState.Finished, DateTimeOffset.UtcNow));
+            return Task.FromResult(new SimpleRoute("Rtd", "1", 0, RecalculationState.Completed, DateTimeOffset.UtcNow));
         }
 
        /// <summary>
@@ -463,7 +463,8 @@ namespace Evrinor.Service.Stubs
                 new TimeSpan((int)Math.Floor((decimal)new Random().Next(0, 1)), (int)Math.Floor((decimal)new Random().Next(0, 30)), 0),
                 new TimeSpan((int)Math.Floor((decimal)new Random().Next(0, 1)), (int)Math.Floor((decimal)new Random().Next(0, 30)), 0),
                 10,
-                10);
+                10,
+                null);
         }
 
 

@@ -33,19 +33,19 @@ namespace Evrinor.Service.Stubs
 
             // All routes are dated today, so a date filter only matches the value of today at
             // midnight, in Unix milliseconds.
-            var today = (ulong) DateTime.Today.ConvertToUnixTimeInMillisecondsUtc();
+            var today = (ulong) Utils.ConvertToUnixTimeInMillisecondsUtc(DateTime.Today);
             var list = new List<RouteOverview>();
-            list.Add(new RouteOverview("'s Hertogenbosch Noord", "A", today, 134, new TimeSpan(3, 12, 0), 12, 15,12,4, 2, _lastCalculation, RecalculationState.Recalculated, VehicleType.Car, null, 5));
-            list.Add(new RouteOverview("Rondje Utrecht", "B", today, 60, new TimeSpan(0, 19, 0), 3, 15,12, 0,1, _lastCalculation, RecalculationState.Recalculated, VehicleType.Car, null, 16));
-            list.Add(new RouteOverview("Route2", "A", today, 234, new TimeSpan(3, 12, 0), 40, 50, 0, 1,0, _lastCalculation, RecalculationState.Recalculated, VehicleType.Car));
-            list.Add(new RouteOverview("Route2", "B", today, 34, new TimeSpan(0, 12, 0), 10, 50, 12, 5,3, _lastCalculation, RecalculationState.Recalculated, VehicleType.Car));
-            list.Add(new RouteOverview("Route3", "A", today, 234, new TimeSpan(4, 16, 0), 40, 50, 10, 14,0, _lastCalculation, RecalculationState.Recalculated, VehicleType.Car));
-            list.Add(new RouteOverview("Route3", "B", today, 111, new TimeSpan(7, 19, 0), 43, 43, 12, 15, 0, _lastCalculation, RecalculationState.Recalculated, VehicleType.Moped));
-            list.Add(new RouteOverview("Route4", "A", today, 145, new TimeSpan(1, 11, 0), 75, 99, 9, 1, 0, _lastCalculation, RecalculationState.Recalculated, VehicleType.Moped));
-            list.Add(new RouteOverview("Route4", "B", today, 164, new TimeSpan(3, 34, 0), 94, 94, 7, 12, 0, _lastCalculation, RecalculationState.Recalculated, VehicleType.Moped));
-            list.Add(new RouteOverview("Route5", "A", today, 40, new TimeSpan(3, 1, 0), 12, 13,  12, 2, 0, _lastCalculation, RecalculationState.Recalculated, VehicleType.Moped));
-            list.Add(new RouteOverview("Route5", "B", today, 10, new TimeSpan(1, 54, 0), 12, 13,  4, 3, 0, _lastCalculation, RecalculationState.Recalculated, VehicleType.Moped));
-            list.Add(new RouteOverview("Route5", "C", today, 99, new TimeSpan(5, 7, 0), 12, 13, 12, 12, 0, _lastCalculation, RecalculationState.Recalculated, VehicleType.Bike));
+            list.Add(new RouteOverview("'s Hertogenbosch Noord", "A", today, 134, new TimeSpan(3, 12, 0), 12, 15,12,4, 2, _lastCalculation, RecalculationState.Completed, VehicleType.Car, null, 5));
+            list.Add(new RouteOverview("Rondje Utrecht", "B", today, 60, new TimeSpan(0, 19, 0), 3, 15,12, 0,1, _lastCalculation, RecalculationState.Completed, VehicleType.Car, null, 16));
+            list.Add(new RouteOverview("Route2", "A", today, 234, new TimeSpan(3, 12, 0), 40, 50, 0, 1,0, _lastCalculation, RecalculationState.Completed, VehicleType.Car));
+            list.Add(new RouteOverview("Route2", "B", today, 34, new TimeSpan(0, 12, 0), 10, 50, 12, 5,3, _lastCalculation, RecalculationState.Completed, VehicleType.Car));
+            list.Add(new RouteOverview("Route3", "A", today, 234, new TimeSpan(4, 16, 0), 40, 50, 10, 14,0, _lastCalculation, RecalculationState.Completed, VehicleType.Car));
+            list.Add(new RouteOverview("Route3", "B", today, 111, new TimeSpan(7, 19, 0), 43, 43, 12, 15, 0, _lastCalculation, RecalculationState.Completed, VehicleType.Moped));
+            list.Add(new RouteOverview("Route4", "A", today, 145, new TimeSpan(1, 11, 0), 75, 99, 9, 1, 0, _lastCalculation, RecalculationState.Completed, VehicleType.Moped));
+            list.Add(new RouteOverview("Route4", "B", today, 164, new TimeSpan(3, 34, 0), 94, 94, 7, 12, 0, _lastCalculation, RecalculationState.Completed, VehicleType.Moped));
+            list.Add(new RouteOverview("Route5", "A", today, 40, new TimeSpan(3, 1, 0), 12, 13,  12, 2, 0, _lastCalculation, RecalculationState.Completed, VehicleType.Moped));
+            list.Add(new RouteOverview("Route5", "B", today, 10, new TimeSpan(1, 54, 0), 12, 13,  4, 3, 0, _lastCalculation, RecalculationState.Completed, VehicleType.Moped));
+            list.Add(new RouteOverview("Route5", "C", today, 99, new TimeSpan(5, 7, 0), 12, 13, 12, 12, 0, _lastCalculation, RecalculationState.Completed, VehicleType.Bike));
             _availableRoutes = list;
         }
 
@@ -176,7 +176,7 @@ namespace Evrinor.Service.Stubs
                     {
                         _lastCalculation = DateTime.Now;
                         // Sent as UTC, whereas the route list was built with local time.
-                        messenger.Publish(new RecalculateMessage(this, RecalculationState.Recalculated, _lastCalculation.ToUniversalTime()));
+                        messenger.Publish(new RecalculateMessage(this, RecalculationState.Completed, _lastCalculation.ToUniversalTime()));
                     }
 
                     await Task.Delay(300);

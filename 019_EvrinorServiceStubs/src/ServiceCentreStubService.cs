@@ -49,7 +49,7 @@ namespace Evrinor.Service.Stubs
         {
             await Task.Delay(_delay);
             // The chosen centre is not stored; every call returns the same empty state.
-            return new UserState(RouteState.None);
+            return new UserState(RouteState.NoRouteClaimed);
         }
     }
 }

@@ -11,6 +11,11 @@ namespace QualaDor.Reporter.Lib.Core.Linking
     {
         public IQuestion LinkedQuestion { get; set; }
 
+        /// <summary>
+        /// Why the link is taken, in words, e.g. "Aantal geladen is gelijk aan 0".
+        /// </summary>
+        public string LinkedReason { get; set; }
+
         public bool UseLink()
         {
             return ValidateAnswer();

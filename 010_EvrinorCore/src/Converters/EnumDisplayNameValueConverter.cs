@@ -37,7 +37,7 @@ namespace Evrinor.Core.Converters {
             switch (value)
             {
                 case DeliveryType.Delivery: return enumTranslator.GetText(DELIVERY_TYPE_DELIVERY);
-                case DeliveryType.PickUp: return enumTranslator.GetText(DELIVERY_TYPE_PICKUP);
+                case DeliveryType.Pickup: return enumTranslator.GetText(DELIVERY_TYPE_PICKUP);
                 // Unmapped enum values show as empty text.
                 default: return string.Empty;
             }

@@ -6,7 +6,7 @@ using Evrinor.Core.Models;
 namespace Evrinor.Core.Converters
 {
     /// <summary>
-    /// Maps a vehicle type to an icon resource name; any other type, including None, gets the car
+    /// Maps a vehicle type to an icon resource name; any other type, including Unknown, gets the car
     /// icon.
     /// </summary>
     public class VehicleTypeToIconConverter : MvxValueConverter<VehicleType, string>
@@ -18,9 +18,9 @@ namespace Evrinor.Core.Converters
         {
             switch (value)
             {
-                case VehicleType.Bicycle:
+                case VehicleType.Bike:
                     return BikeIcon;
-                case VehicleType.Van:
+                case VehicleType.Truck:
                     return TruckIcon;
                 default:
                     return CarIcon;

@@ -7,13 +7,13 @@ using Evrinor.Core.Models;
 namespace Evrinor.Core.Converters
 {
     /// <summary>
-    /// Hides the vehicle view only for VehicleType.None.
+    /// Hides the vehicle view only for VehicleType.Unknown.
     /// </summary>
     public class VehicleTypeToVisibilityConverter : MvxValueConverter<VehicleType, MvxVisibility>
     {
         protected override MvxVisibility Convert(VehicleType value, Type targetType, object parameter, CultureInfo culture)
         {
-            if (value == VehicleType.None) return MvxVisibility.Collapsed;
+            if (value == VehicleType.Unknown) return MvxVisibility.Collapsed;
             return MvxVisibility.Visible;
         }
     }

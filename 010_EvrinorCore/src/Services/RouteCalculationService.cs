@@ -18,8 +18,8 @@ namespace Evrinor.Core.Services
             {
                 deliveryAddress.ArrivalTimeUtc = CalculateArrivalUtc(currentTimeUtc, deliveryAddress);
                 // Every stop is flagged as under recalculation unless the route is
-                // PartiallyCalculated.
-                deliveryAddress.UnderRecalculation = route.RecalculationState != RecalculationState.PartiallyCalculated;
+                // Completed.
+                deliveryAddress.UnderRecalculation = route.RecalculationState != RecalculationState.Completed;
                 currentTimeUtc = CalculateEndTimeUtc(deliveryAddress);
             }
         }

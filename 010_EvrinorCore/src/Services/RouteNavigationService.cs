@@ -76,7 +76,7 @@ namespace Evrinor.Core.Services
             if (SettingsService.GoogleNavigationByDefault)
             {
                 // Navigating by address always uses driving mode, whatever the vehicle type.
-                NavService.NavigateWithGoogle(readableAddress, NavigationMode.driving);
+                NavService.NavigateWithGoogle(readableAddress, NavigationMode.AutomaticallyStartDriving);
             }
             else
             {
@@ -88,13 +88,13 @@ namespace Evrinor.Core.Services
         {
             switch (vehicleType)
             {
-                case VehicleType.Bicycle:
-                    return NavigationMode.bicycling;
+                case VehicleType.Bike:
+                    return NavigationMode.AutomaticallyStartCycling;
                 case VehicleType.Walker:
-                    return NavigationMode.walking;
+                    return NavigationMode.AutomaticallyStartWalking;
                 // Every vehicle type other than bicycle or walker falls back to driving.
                 default:
-                    return NavigationMode.driving;
+                    return NavigationMode.AutomaticallyStartDriving;
             }
         }
     }

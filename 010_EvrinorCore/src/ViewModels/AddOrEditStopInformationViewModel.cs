@@ -202,7 +202,7 @@ namespace Evrinor.Core.ViewModels
                 // Passes an empty constraint of type Duration.
                 var constraintJson = JsonConvert.SerializeObject(new Constraint(null, null, ConstraintType.Duration), new JsonSerializerSettings() { NullValueHandling = NullValueHandling.Ignore });
                 // StopID is null or empty here in add mode.
-                ShowViewModel<ValidateGeocodingResponsesViewModel, ValidateGeocodingResponsesViewModelInitParams>(new ValidateGeocodingResponsesViewModelInitParams(_arguments.StopID, constraintJson, DeliveryType.Normal, serializedResult, _arguments.StartEndLocationType));
+                ShowViewModel<ValidateGeocodingResponsesViewModel, ValidateGeocodingResponsesViewModelInitParams>(new ValidateGeocodingResponsesViewModelInitParams(_arguments.StopID, constraintJson, DeliveryType.Delivery, serializedResult, _arguments.StartEndLocationType));
             }, CreateErrorConfig("", "", _addOrUpdateFailed, null));
         }
     }

@@ -75,7 +75,7 @@ namespace Evrinor.Core.ViewModels
 
         public void Prepare(StartEndLocationViewModelInitParams initParams)
 		{
-            if(initParams.Type == StartEndLocationType.START_LOCATION){
+            if(initParams.Type == StartEndLocationType.StartLocation){
                 locType = locTypeStartLocation;
             } else {
                 locType = locTypeEndLocation;
@@ -147,7 +147,7 @@ namespace Evrinor.Core.ViewModels
 				var simpleRoute = await DeliveryService.GetCachedSimpleRoute();
 				Route = await DeliveryService.GetRoute(simpleRoute.Name, simpleRoute.Code, simpleRoute.RouteDateCode, ViewModelLifeCycleCanellationTokenSource.Token);
 
-				if (_type == StartEndLocationType.START_LOCATION)
+				if (_type == StartEndLocationType.StartLocation)
 				{
 					// Location follows the type fixed in Prepare, so Prepare must run before
 					// LoadData.
@@ -178,7 +178,7 @@ namespace Evrinor.Core.ViewModels
 		{
 			// Only an end-location trip with stops still left asks for confirmation; otherwise
 			// navigation starts at once.
-			if(StillHasLocations && _type == StartEndLocationType.END_LOCATION)
+			if(StillHasLocations && _type == StartEndLocationType.EndLocation)
 			{
 				// Fire-and-forget dialog: the command completes before the driver answers, and
 				// navigation runs in the callback.

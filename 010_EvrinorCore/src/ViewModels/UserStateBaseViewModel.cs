@@ -37,7 +37,7 @@ namespace Evrinor.Core.ViewModels
 
                 // A user with no route goes straight to the route list; every other state is
                 // treated as having a claimed route in ContinueRoute.
-                if (userState.State == RouteState.WaitingForRoute)
+                if (userState.State == RouteState.NoRouteClaimed)
                 {
                     ShowViewModel<AvailableRoutesViewModel>();
                     return;

@@ -5,6 +5,8 @@ namespace Evrinor.Core.Models.ReporterExtensions {
   public enum BarcodeTypes {
     None,
     All1d,
-    All2d
+    All2d,
+    Code39,
+    Code128
   }
 }

@@ -83,16 +83,16 @@ namespace Evrinor.Service.Customerlogic.Ixtetor
 
             // Outcomes with no link here, such as address not found or temporary stop, lead to no
             // further question.
-            deliveredStatus.AddLink(new List<SingleChoiceOption> { exchange }, EqualityEnum.Contains, cratesDelivered);
+            deliveredStatus.AddLink(new List<SingleChoiceOption> { exchange }, EqualityEnum.Equal, cratesDelivered);
             // Not-home and crates-not-found still ask for crates delivered; the skip rules below
             // then drop the pick-up count for them.
-            deliveredStatus.AddLink(new List<SingleChoiceOption> { notHome }, EqualityEnum.Contains, cratesDelivered);
-            deliveredStatus.AddLink(new List<SingleChoiceOption> { cratesNotFound }, EqualityEnum.Contains, cratesDelivered);
+            deliveredStatus.AddLink(new List<SingleChoiceOption> { notHome }, EqualityEnum.Equal, cratesDelivered);
+            deliveredStatus.AddLink(new List<SingleChoiceOption> { cratesNotFound }, EqualityEnum.Equal, cratesDelivered);
             // Stopped or miscarriage outcomes go straight to the pick-up count without asking for
             // crates delivered.
-            deliveredStatus.AddLink(new List<SingleChoiceOption> { notParticipant }, EqualityEnum.Contains, cratesReceived);
-            deliveredStatus.AddLink(new List<SingleChoiceOption> { failedPregnancy }, EqualityEnum.Contains, cratesReceived);
-            deliveredStatus.AddLink(new List<SingleChoiceOption> { wrongAddressInfo }, EqualityEnum.Contains, cratesDelivered);
+            deliveredStatus.AddLink(new List<SingleChoiceOption> { notParticipant }, EqualityEnum.Equal, cratesReceived);
+            deliveredStatus.AddLink(new List<SingleChoiceOption> { failedPregnancy }, EqualityEnum.Equal, cratesReceived);
+            deliveredStatus.AddLink(new List<SingleChoiceOption> { wrongAddressInfo }, EqualityEnum.Equal, cratesDelivered);
 
             // After the delivered count the flow always goes on to the pick-up count unless a skip
             // rule applies.
@@ -103,7 +103,7 @@ namespace Evrinor.Service.Customerlogic.Ixtetor
             var notHomeSingleSkipping = new MultiAnswerQuestionSkipping<IList<SingleChoiceOption>, SingleChoiceOption>
             {
                 AnswerValueToEvaluate = new List<SingleChoiceOption> { notHome },
-                EqualityMode = EqualityEnum.Contains,
+                EqualityMode = EqualityEnum.Equal,
                 QuestionToValidateAnswerAgainst = deliveredStatus
             };
 
@@ -113,7 +113,7 @@ namespace Evrinor.Service.Customerlogic.Ixtetor
             var cratesNotFoundSingleSkipping = new MultiAnswerQuestionSkipping<IList<SingleChoiceOption>, SingleChoiceOption>
             {
                 AnswerValueToEvaluate = new List<SingleChoiceOption> { cratesNotFound },
-                EqualityMode = EqualityEnum.Contains,
+                EqualityMode = EqualityEnum.Equal,
                 QuestionToValidateAnswerAgainst = deliveredStatus
             };
 

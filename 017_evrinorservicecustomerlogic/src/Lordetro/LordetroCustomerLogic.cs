@@ -227,7 +227,7 @@ namespace Evrinor.Service.Customerlogic.Lordetro
             {
                 QuestionToValidateAnswerAgainst = aantalGeladenQuestion,
                 AnswerValueToEvaluate = amountToRetrieve,
-                EqualityMode = EqualityEnum.LessThan,
+                EqualityMode = EqualityEnum.Smaller,
                 LinkedQuestion = reasonQuestion2,
                 LinkedReason = $"Aantal geladen is anders dan opgegeven: {amountToRetrieve}"
             });
@@ -535,7 +535,7 @@ namespace Evrinor.Service.Customerlogic.Lordetro
             {
                 QuestionToValidateAnswerAgainst = aantalGeladenQuestion,
                 AnswerValueToEvaluate = amountToRetrieve,
-                EqualityMode = EqualityEnum.LessThan,
+                EqualityMode = EqualityEnum.Smaller,
                 LinkedQuestion = reasonQuestion4,
                 LinkedReason = $"Aantal geladen is kleiner dan opgegeven: {amountToRetrieve}"
             });
@@ -672,7 +672,7 @@ namespace Evrinor.Service.Customerlogic.Lordetro
             {
                 QuestionToValidateAnswerAgainst = aantalGeladenQuestion,
                 AnswerValueToEvaluate = amountToRetrieve,
-                EqualityMode = EqualityEnum.LessThan,
+                EqualityMode = EqualityEnum.Smaller,
                 LinkedQuestion = reasonQuestion4,
                 LinkedReason = $"Aantal geladen is anders dan opgegeven: {amountToRetrieve}"
             });
@@ -683,7 +683,7 @@ namespace Evrinor.Service.Customerlogic.Lordetro
             {
                 QuestionToValidateAnswerAgainst = aantalGeladenQuestion,
                 AnswerValueToEvaluate = amountToRetrieve,
-                EqualityMode = EqualityEnum.LessThan,
+                EqualityMode = EqualityEnum.Smaller,
                 LinkedQuestion = reasonQuestion4,
                 LinkedReason = $"Aantal geladen is kleiner dan opgegeven: {amountToRetrieve}"
             });
@@ -768,7 +768,7 @@ namespace Evrinor.Service.Customerlogic.Lordetro
             {
                 QuestionToValidateAnswerAgainst = aantalGeladenQuestion,
                 AnswerValueToEvaluate = amountToRetrieve,
-                EqualityMode = EqualityEnum.LessThan,
+                EqualityMode = EqualityEnum.Smaller,
                 LinkedQuestion = reasonQuestion2,
                 LinkedReason = $"Aantal geladen is anders dan opgegeven: {amountToRetrieve}"
             });
@@ -779,7 +779,7 @@ namespace Evrinor.Service.Customerlogic.Lordetro
             {
                 QuestionToValidateAnswerAgainst = aantalGeladenQuestion,
                 AnswerValueToEvaluate = amountToRetrieve,
-                EqualityMode = EqualityEnum.LessThan,
+                EqualityMode = EqualityEnum.Smaller,
                 LinkedQuestion = reasonQuestion2,
                 LinkedReason = $"Aantal geladen is anders dan opgegeven: {amountToRetrieve}"
             });

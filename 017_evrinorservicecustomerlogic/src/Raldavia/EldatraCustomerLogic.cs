@@ -98,17 +98,17 @@ namespace Evrinor.Service.Customerlogic.Raldavia
             // the Contains check is expected to compare by id, not by reference.
             deliveredStatus.AddLink(
                 new List<SingleChoiceOption> { new SingleChoiceOption { QuestionId = "AfgeleverdOpLocatie", Text = "Afgeleverd op locatie" } },
-                QualaDor.Reporter.Lib.Core.Evaluator.EqualityEnum.Contains,
+                QualaDor.Reporter.Lib.Core.Evaluator.EqualityEnum.Equal,
                 recipientName);
             // Delivery to the neighbours also asks for the recipient name and so leads on to the
             // signature as well.
             deliveredStatus.AddLink(
                 new List<SingleChoiceOption> { new SingleChoiceOption { QuestionId = "AfgeleverdBijBuren", Text = "Afgeleverd bij buren" } },
-                QualaDor.Reporter.Lib.Core.Evaluator.EqualityEnum.Contains,
+                QualaDor.Reporter.Lib.Core.Evaluator.EqualityEnum.Equal,
                 recipientName);
             deliveredStatus.AddLink(
                 new List<SingleChoiceOption> { new SingleChoiceOption { QuestionId = "RetourGenomen", Text = "Retour genomen" } },
-                QualaDor.Reporter.Lib.Core.Evaluator.EqualityEnum.Contains,
+                QualaDor.Reporter.Lib.Core.Evaluator.EqualityEnum.Equal,
                 retourReason);
 
             // The signature follows only the name question, so it is never asked for a return or a

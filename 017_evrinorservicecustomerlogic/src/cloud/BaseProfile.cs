@@ -18,7 +18,7 @@ namespace Evrinor.Service.Customerlogic.Cloud
         /// <inheritdoc/>
         public abstract void RegisterCustomerServiceImplementations();
 
-        public virtual ClaimProfile CalculationProfile { get; } = ClaimProfile.Off;
+        public virtual ClaimProfile CalculationProfile { get; } = ClaimProfile.ClaimOnly;
         public virtual bool DisplayParcelId { get; } = false;
         public virtual bool AllowRandomDeliveries { get; } = false;
         /// <summary>

@@ -257,7 +257,7 @@ namespace Evrinor.Service.Customerlogic.Cloud.CalroTra
             IetsBezorgdQuestion.PossibleOptions.Add(no);
 
             // Choosing "Ja" leads to asking who received the delivery.
-            IetsBezorgdQuestion.AddLink(new List<SingleChoiceOption> { yes }, EqualityMode: EqualityEnum.Equal, nextQuestion: bezorgdname);
+            IetsBezorgdQuestion.AddLink(new List<SingleChoiceOption> { yes }, equalityMode: EqualityEnum.Equal, questionToNavigateTo: bezorgdname);
 
             // The default target is also the name question, so "Nee" leads there too unless the
             // link rules take precedence over the default.

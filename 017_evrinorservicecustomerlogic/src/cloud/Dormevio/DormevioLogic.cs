@@ -78,8 +78,8 @@ namespace Evrinor.Service.Customerlogic.Cloud.Dormevio
 			// Only "Afgeleverd" leads to the name and then the signature question, and only "Bij
 			// de buren" leads to the house number/description question. The other three options
 			// add no follow-up question here.
-			huidigeStopQuestion.AddLink(new List<SingleChoiceOption> { afgeleverd }, EqualityEnum.IsEqualTo, naamQuestion);
-			huidigeStopQuestion.AddLink(new List<SingleChoiceOption> { bijDeBuren }, EqualityEnum.IsEqualTo, huisnummerBeschrijvingQuestion);
+			huidigeStopQuestion.AddLink(new List<SingleChoiceOption> { afgeleverd }, EqualityEnum.Equal, naamQuestion);
+			huidigeStopQuestion.AddLink(new List<SingleChoiceOption> { bijDeBuren }, EqualityEnum.Equal, huisnummerBeschrijvingQuestion);
 
 			// Every question is added to the list, including follow-ups that are reached only
 			// through links.

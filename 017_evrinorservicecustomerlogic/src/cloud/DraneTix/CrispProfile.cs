@@ -11,11 +11,11 @@ namespace Evrinor.Service.Customerlogic.Cloud.DraneTix
     {
         public override void RegisterCustomerServiceImplementations()
         {
-            // A factory is used because the constructor needs isCrisp, which a plain type
+            // A factory is used because the constructor needs the crisp flag, which a plain type
             // registration cannot pass.
             Mvx.LazyConstructAndRegisterSingleton<IEvrinorCustomerLogic>(() =>
             {
-                return new DraneTixLogic(isCrisp: true);
+                return new DraneTixLogic(crisp: true);
             });
         }
     }

@@ -142,7 +142,7 @@ namespace Evrinor.Service.Customerlogic.Cloud.NorriFen
         private static void Link(MultipleChoiceQuestion baseQuestion, SingleChoiceOption option, IQuestion followingQuestion)
         {
             // The link fires when the selected option equals this single option.
-            baseQuestion.AddLink(new System.Collections.Generic.List<SingleChoiceOption>() { option }, EqualityEnum.Equals, followingQuestion);
+            baseQuestion.AddLink(new System.Collections.Generic.List<SingleChoiceOption>() { option }, EqualityEnum.Equal, followingQuestion);
         }
     }
 }

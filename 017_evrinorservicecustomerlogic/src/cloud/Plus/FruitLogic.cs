@@ -101,8 +101,8 @@ namespace Evrinor.Service.Customerlogic.Cloud.Plus
 
             // Only the two delivered outcomes lead to the next-week question; choosing not
             // delivered has no link, so the survey ends there.
-            deliverOptionsQuestion.AddLink(new List<SingleChoiceOption>{ afgeleverd }, EqualityEnum.EQUALS, nextWeekQuestion);
-            deliverOptionsQuestion.AddLink(new List<SingleChoiceOption> { afgeleverdZonderGeld }, EqualityEnum.EQUALS, nextWeekQuestion);
+            deliverOptionsQuestion.AddLink(new List<SingleChoiceOption>{ afgeleverd }, EqualityEnum.Equal, nextWeekQuestion);
+            deliverOptionsQuestion.AddLink(new List<SingleChoiceOption> { afgeleverdZonderGeld }, EqualityEnum.Equal, nextWeekQuestion);
 
             survey.Questions.Add(deliverOptionsQuestion);
             survey.Questions.Add(nextWeekQuestion);

@@ -77,7 +77,7 @@ namespace Evrinor.Service.Customerlogic.Cloud.Quatadex
             surveyQuestion.AddLink(new List<SingleChoiceOption>
             {
                 canNotTakeOption
-            }, EqualityEnum.IsEqualTo, stringQuestion);
+            }, EqualityEnum.Equal, stringQuestion);
             // Both questions go into the list, but the flow starts at the choice question.
             surveyResult.Questions.Add(surveyQuestion);
             surveyResult.Questions.Add(stringQuestion);

@@ -71,9 +71,9 @@ namespace Evrinor.Service.Customerlogic.Cloud.ValreNo
                 DefaultNextQuestion = signaturePadQuestion2 };
             
             // Delivered, pickup and exchange share one path: recipient name, then signature.
-            firstQuestion.AddLink(new System.Collections.Generic.List<SingleChoiceOption>() { option1, option35, option36 }, QualaDor.Reporter.Lib.Core.Evaluator.EqualityEnum.Equals, recepientNameQuestion);
+            firstQuestion.AddLink(new System.Collections.Generic.List<SingleChoiceOption>() { option1, option35, option36 }, QualaDor.Reporter.Lib.Core.Evaluator.EqualityEnum.Equal, recepientNameQuestion);
             // Neighbours branch: name, signature, then house number.
-            firstQuestion.AddLink(new System.Collections.Generic.List<SingleChoiceOption>() { option38 }, QualaDor.Reporter.Lib.Core.Evaluator.EqualityEnum.Equals, recepientNameQuestion2);
+            firstQuestion.AddLink(new System.Collections.Generic.List<SingleChoiceOption>() { option38 }, QualaDor.Reporter.Lib.Core.Evaluator.EqualityEnum.Equal, recepientNameQuestion2);
             
             // All six linked questions are listed; anything reachable but left out here would be
             // missing from the questionary.

@@ -76,10 +76,10 @@ namespace Evrinor.Service.Customerlogic.Cloud.WelvaLor
 
             // The links route by the chosen option. Without them, no follow-up question would be
             // reachable from the first question.
-            multipleQuestion.AddLink(new List<SingleChoiceOption>() { afgeleverd }, EqualityEnum.Equals, aantalKrattenRetour);
+            multipleQuestion.AddLink(new List<SingleChoiceOption>() { afgeleverd }, EqualityEnum.Equal, aantalKrattenRetour);
             // The return reason has no DefaultNextQuestion, so the return branch ends after this
             // answer.
-            multipleQuestion.AddLink(new List<SingleChoiceOption>() { retourGenomen }, EqualityEnum.Equals, retourRedenQuestion);
+            multipleQuestion.AddLink(new List<SingleChoiceOption>() { retourGenomen }, EqualityEnum.Equal, retourRedenQuestion);
             aantalKrattenRetour.DefaultNextQuestion = naamOntvangerQuestion;
             naamOntvangerQuestion.DefaultNextQuestion = signaturePadQuestion;
 

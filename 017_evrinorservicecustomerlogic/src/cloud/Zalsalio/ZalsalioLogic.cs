@@ -58,7 +58,7 @@ namespace Evrinor.Service.Customerlogic.Cloud.Zalsalio
             };
             // Links the count question to the "No" option by equality, so it follows only when
             // fewer crates were taken back than delivered.
-            surveyQuestion.AddLink(noOption, QualaDor.Reporter.Lib.Core.Evaluator.EqualityEnum.IsEqualTo, stringQuestion);
+            surveyQuestion.AddLink(noOption, QualaDor.Reporter.Lib.Core.Evaluator.EqualityEnum.Equal, stringQuestion);
             surveyResult.Questions.Add(surveyQuestion);
             surveyResult.Questions.Add(stringQuestion);
             surveyResult.FirstQuestion = surveyQuestion;

@@ -161,12 +161,12 @@ namespace Evrinor.Service.Customerlogic.Cloud.ZaltaTo
               QuestionId = "reden_anders"
           };
 
-          noDelivery.AddLink(new List<SingleChoiceOption> {deniedReason}, EqualityEnum.EQUALS, deniedReasonQuestion);
-          noDelivery.AddLink(new List<SingleChoiceOption> {othersReason}, EqualityEnum.EQUALS, othersReasonQuestion);
+          noDelivery.AddLink(new List<SingleChoiceOption> {deniedReason}, EqualityEnum.Equal, deniedReasonQuestion);
+          noDelivery.AddLink(new List<SingleChoiceOption> {othersReason}, EqualityEnum.Equal, othersReasonQuestion);
 
           // Links are added only after all target questions exist.
-          howDidStopGoQuestion.AddLink(new List<SingleChoiceOption> { noId }, EqualityEnum.EQUALS, newAppointmentMadeQuestion);
-          howDidStopGoQuestion.AddLink(new List<SingleChoiceOption> { returned }, EqualityEnum.EQUALS, noDelivery);
+          howDidStopGoQuestion.AddLink(new List<SingleChoiceOption> { noId }, EqualityEnum.Equal, newAppointmentMadeQuestion);
+          howDidStopGoQuestion.AddLink(new List<SingleChoiceOption> { returned }, EqualityEnum.Equal, noDelivery);
 
           // Every reachable question must be in this list as well as linked; the order here does
           // not decide the flow.

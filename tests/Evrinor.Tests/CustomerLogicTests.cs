@@ -1,0 +1,53 @@
+using System.Collections.Generic;
+using System.Linq;
+using Evrinor.Core.Interfaces;
+using Evrinor.Core.Models;
+using Evrinor.Service.Customerlogic.Cloud;
+using Evrinor.Service.Customerlogic.Ixtetor;
+using MvvmCross;
+using QualaDor.Reporter.Lib.Core.Domain;
+using QualaDor.Reporter.Lib.Core.Navigation;
+using Xunit;
+
+namespace Evrinor.Tests
+{
+    public class CustomerLogicTests
+    {
+        [Fact]
+        public void IxtetorSurveyFollowsTheChosenOutcomeAndSkipsThePickUpCountWhenNotHome()
+        {
+            IEvrinorCustomerLogic logic = new IxtetorCustomerLogic();
+            var survey = logic.UpdateParcel(new Parcel(), null, null).Survey;
+            var status = (MultipleChoiceQuestion)survey.FirstQuestion;
+            var delivered = survey.Questions.Single(q => q.QuestionId == "Afgeleverd");
+            var received = survey.Questions.Single(q => q.QuestionId == "Opgehaald");
+            var navigator = new Navigator(survey);
+
+            Choose(status, "Kratten gewisseld");
+            Assert.Same(delivered, navigator.GetNextQuestion(status));
+            Assert.Same(received, navigator.GetNextQuestion(delivered));
+
+            Choose(status, "Deelneemster gestopt");
+            Assert.Same(received, navigator.GetNextQuestion(status));
+
+            Choose(status, "Deelneemster niet thuis");
+            Assert.Same(delivered, navigator.GetNextQuestion(status));
+            Assert.Null(navigator.GetNextQuestion(delivered));
+        }
+
+        [Fact]
+        public void TheDomainPicksTheProfileThatRegistersItsCustomerLogic()
+        {
+            ProfileFactory.Create("IXTETOR").RegisterCustomerServiceImplementations();
+            Assert.IsType<IxtetorCustomerLogic>(Mvx.Resolve<IEvrinorCustomerLogic>());
+
+            ProfileFactory.Create("unknown-domain").RegisterCustomerServiceImplementations();
+            Assert.IsType<CloudCustomerLogic>(Mvx.Resolve<IEvrinorCustomerLogic>());
+        }
+
+        private static void Choose(MultipleChoiceQuestion question, string optionId)
+        {
+            question.Value = new List<SingleChoiceOption> { question.PossibleOptions.Single(o => o.QuestionId == optionId) };
+        }
+    }
+}
