@@ -175,7 +175,10 @@ namespace Evrinor.Service.Refit
 
          return RestService.For<IRestService>(client, new RefitSettings
          {
-            JsonSerializerSettings = new JsonSerializerSettings
+            // A transport failure (no connection, TimeoutHandler's TimeoutException) is thrown as it
+            // is, not wrapped by Refit, so the retry policy and the catches below can classify it.
+            TransportExceptionFactory = (request, exception, cancellationToken) => exception,
+            ContentSerializer = new NewtonsoftJsonContentSerializer(new JsonSerializerSettings
             {
                NullValueHandling = NullValueHandling.Ignore,
                Error = (sender, e) =>
@@ -185,7 +188,7 @@ namespace Evrinor.Service.Refit
                   Mvx.Resolve<ILogService>()
                      .Error("Error during serialization");
                }
-            },
+            }),
          });
       }
 

@@ -19,6 +19,8 @@ using System.Collections;
 using Evrinor.Core.Models.Interface;
 using Evrinor.Core.Models.Navigation;
 using Evrinor.Core.Models.Geocode;
+using UserProfile = Evrinor.Core.Models.UserProfile;
+using CourierLocation = Evrinor.Service.Refit.RestObjects.CourierLocation;
 
 
 namespace Evrinor.Service.Refit
@@ -194,9 +196,8 @@ namespace Evrinor.Service.Refit
 
 			// Stops are ordered before relative times are computed, because the relative times
 			// depend on the stop order.
-			var deliveryAddresses = ParcelsDTO.ToDeliveryAddress(routeContentResponse)
-				.OrderAddresses()
-				.UpdateParcelWithRelativeTimes();
+			var deliveryAddresses = GroupedParcelDTO.UpdateParcelWithRelativeTimes(
+				Route.OrderAddresses(ParcelsDTO.ToDeliveryAddress(routeContentResponse)));
 						
 
 			var route = new Route(
@@ -395,7 +396,7 @@ namespace Evrinor.Service.Refit
             // The epoch value is only used by the undated call, which takes the delivery time as a
             // millisecond string in the path. The dated call carries the time only inside
             // DeliveredState.
-            var deliveredDateTimeUnixEpoch = deliveredDateTime.ConvertToUnixTimeInMillisecondsUtc();
+            var deliveredDateTimeUnixEpoch = Utils.ConvertToUnixTimeInMillisecondsUtc(deliveredDateTime);
 
             var routeDateCodeContainsValue = routeDateCode != 0;
 
@@ -499,7 +500,7 @@ namespace Evrinor.Service.Refit
 		    var googleResponse = GeocodingResponseDTO.ToGoogleResponse(geocodingResult, "OK", true);
 
             var manualRoutDetails = new ManualRouteDetails(googleResponse, deliveryBeforeUtc, deliveryAfterUtc,
-                                                          actionType == DeliveryType.Drop);
+                                                          actionType == DeliveryType.Pickup);
 
             await ExecuteRestCall(() => service.AddAddressToJourney(cachedSvc.Country, cachedSvc.Code, name, code, 
                                                                     cachedUser.Username, manualRoutDetails),
@@ -522,13 +523,13 @@ namespace Evrinor.Service.Refit
         {
             var formattedAddress = GeocodingResponseDTO.ToString(geocodingResult);
             // Only Start and End are handled. Any other location type sends nothing.
-            if (startEndLocationType == StartEndLocationType.Start)
+            if (startEndLocationType == StartEndLocationType.StartLocation)
             {
                 await RelocateJourney(name, code, routeDateCode, formattedAddress,
                      geocodingResult.Geometry.Location.Latitude, geocodingResult.Geometry.Location.Longitude);
             }
             
-            else if (startEndLocationType == StartEndLocationType.End)
+            else if (startEndLocationType == StartEndLocationType.EndLocation)
             {
                 await RelocateEndPointJourney(name, code, routeDateCode, formattedAddress,
                     geocodingResult.Geometry.Location.Latitude, geocodingResult.Geometry.Location.Longitude);
@@ -557,7 +558,7 @@ namespace Evrinor.Service.Refit
 
             // The route date arrives as UTC milliseconds since the Unix epoch and is sent as a
             // local time.
-            var routeDateDateTime = routeDate.UnixTimeInMilisecondsToDateTimeUtc().ToLocalTime();
+            var routeDateDateTime = Utils.UnixTimeInMilisecondsToDateTimeUtc(routeDate).ToLocalTime();
 
             await ExecuteRestCall(
                 () => service.SendCourierLocations(
@@ -731,7 +732,7 @@ namespace Evrinor.Service.Refit
                                     serviceCentre.Code,
                                     courier.Username,
                 "EvrinorRestService.GetWorkingState",
-                                    (ulong)DateTime.Now.ConvertToUnixTimeInMillisecondsUtc()), GetJourneysErrorHandeling, 
+                                    (ulong)Utils.ConvertToUnixTimeInMillisecondsUtc(DateTime.Now)), GetJourneysErrorHandeling, 
                                     "GetWorkingState");
             // No response means the courier has nothing in progress and no routes to choose from,
             // so the result is an empty overview list.

@@ -48,7 +48,7 @@ namespace Evrinor.Service.Refit
         {
             // Several of these jobs may run together and a failed one is retried. The retry is
             // decided only by the result Start returns, so the first call must be safe to repeat.
-            this.Behavior = TaskBehavior.MANY_AT_ONCE | TaskBehavior.RETRY;
+            this.Behavior = TaskBehavior.RetryIfFailed;
         }
 
         public FinishStopQueueTask(string name, string code, ulong routeDateCode, string parcelId, bool delivered, Courier user, ServiceCentre svc, IList<LegExtension> extensions, GeoLocation deliveryLocation)
@@ -97,14 +97,14 @@ namespace Evrinor.Service.Refit
             try
             {
                 // Any exception here, including refused access or a lost connection, leads to
-                // WILL_RETRY. The refresh below is skipped until the report succeeds.
+                // a failed run, retried at the back of the queue. The refresh below is skipped until the report succeeds.
                 await Mvx.Resolve<IEvrinorRestService>()
                     .ExecuteSetDeliveredState(this.Name, this.Code, this.RouteDateCode, this.ParcelId, this.Delivered, this.User, this.Svc, this.Extensions, this.DeliveredDateTime, this.DeliveryLocation);
             }
             catch (Exception ex)
             {
                 Mvx.Resolve<ILogService>().Error("Error in start task. Cannot execute set delivered state", ex);
-                return TaskResult.WILL_RETRY;
+                return TaskResult.Failed;
             }
 
             try
@@ -132,7 +132,7 @@ namespace Evrinor.Service.Refit
 
             // The job reaches this point only after the delivery report succeeded, whatever
             // happened with the refresh.
-            return TaskResult.SUCCESS;
+            return TaskResult.Successful;
         }
     }
 }

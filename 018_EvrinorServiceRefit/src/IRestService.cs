@@ -4,6 +4,7 @@ using Refit;
 using Evrinor.Core.Models;
 using Evrinor.Service.Refit.RestObjects;
 using GoogleGeocodeResponse = Evrinor.Service.Refit.RestObjects.GoogleGeocodeResponse;
+using UserProfile = Evrinor.Service.Refit.RestObjects.UserProfile;
 
 namespace Evrinor.Service.Refit
 {

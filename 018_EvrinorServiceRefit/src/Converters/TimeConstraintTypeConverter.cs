@@ -8,18 +8,18 @@ namespace Evrinor.Service.Refit.Converters
     {
         public ConstraintType Convert(TimeConstraintType type)
         {
-            // Any server value not listed, including ones added later, maps to Unknown rather than
+            // Any server value not listed, including ones added later, maps to UNDEFINED rather than
             // throwing.
             switch (type)
             {
                 case TimeConstraintType.PROPOSED:
-                    return ConstraintType.Proposed;
+                    return ConstraintType.PROPOSED;
                 case TimeConstraintType.CONTRACT:
-                    return ConstraintType.Contract;
+                    return ConstraintType.CONTRACT;
                 case TimeConstraintType.COMMUNICATED:
-                    return ConstraintType.Communicated;
+                    return ConstraintType.COMMUNICATED;
                 default:
-                    return ConstraintType.Unknown;
+                    return ConstraintType.UNDEFINED;
             }
         }
     }

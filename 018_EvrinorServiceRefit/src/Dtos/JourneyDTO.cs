@@ -18,7 +18,7 @@ namespace Evrinor.Service.Refit.Dtos
             return ConvertJourneyToRoute(journeyToConvert);
         }
 
-        public static RouteOverview ConvertJourneyToRoute(Journey journeyToConvert)
+        public static RouteOverview ConvertJourneyToRoute(this Journey journeyToConvert)
         {
             // Without a last calculation the value is DateTime.MinValue; otherwise it is converted
             // to device local time.
@@ -61,17 +61,17 @@ namespace Evrinor.Service.Refit.Dtos
 
         private static RecalculationState ConvertStatus(RecalculationStatus recalculationStatus)
         {
-            // Required takes precedence. If recalculation is not needed, has started or has not
-            // completed, the state is InProgress.
+            // NeedsRecalculation takes precedence. If recalculation is not needed, has started or has not
+            // completed, the state is Started.
             if (recalculationStatus.NeedsRecalculation && recalculationStatus.Started == false)
             {
-                return RecalculationState.Required;
+                return RecalculationState.NeedsRecalculation;
             }
             if (recalculationStatus.Completed)
             {
                 return RecalculationState.Completed;
             }
-            return RecalculationState.InProgress;
+            return RecalculationState.Started;
         }
     }
 }

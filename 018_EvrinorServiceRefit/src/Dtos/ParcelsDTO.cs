@@ -33,7 +33,7 @@ namespace Evrinor.Service.Refit.Dtos
         /// <returns>StartLocation object</returns>
         public static StartEndLocation ConvertParcelsToStartLocation(this Parcels parcelsToConvert)
         {
-            return ConvertLocationToAddress(parcelsToConvert.StartLocation, StartEndLocationType.Start);
+            return ConvertLocationToAddress(parcelsToConvert.StartLocation, StartEndLocationType.StartLocation);
         }
 
         /// <summary>
@@ -43,7 +43,7 @@ namespace Evrinor.Service.Refit.Dtos
         /// <returns>EndLocation object</returns>
         public static StartEndLocation ConvertParcelsToEndLocation(this Parcels parcelsToConvert)
         {
-            return ConvertLocationToAddress(parcelsToConvert.EndpointLocation, StartEndLocationType.End);
+            return ConvertLocationToAddress(parcelsToConvert.EndpointLocation, StartEndLocationType.EndLocation);
         }
 
         private static StartEndLocation ConvertLocationToAddress(RestObjects.Location location, StartEndLocationType type)

@@ -43,7 +43,7 @@ namespace Evrinor.Service.Refit.ExtensionRenderer
             var extension = new Navigator(questionary).GetQuestions(QualaDor.Reporter.Lib.Core.Interfaces.QuestionFilterMode.Answered)
                 .Where(x => x.IsFilledIn)
                 .Where(x => questionIDs == null || questionIDs.Contains(x.QuestionId))
-                .Select(y =>Convert(y))
+                .Select(y => (KeyValuePair<string, object>)Convert((dynamic)y))
                 .ToDictionary(x => x.Key, x => x.Value);
 
             if (extension == null || !extension.Any())

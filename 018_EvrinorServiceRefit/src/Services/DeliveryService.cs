@@ -5,7 +5,7 @@ using System.Linq;
 using System.Reactive.Linq;
 using System.Threading;
 using System.Threading.Tasks;
-using QualaDor.Plugins.Logger.Core;
+using QualaDor.Plugins.Logger;
 using QualaDor.Plugins.Queue;
 using QualaDor.Reporter.Lib.Core;
 using MvvmCross;
@@ -21,6 +21,7 @@ using Evrinor.Core.Models.Navigation;
 using Evrinor.Service.Refit.ExtensionRenderer;
 using Evrinor.Service.Refit.RestObjects;
 using System.Reactive.Threading.Tasks;
+using Parcel = Evrinor.Core.Models.Parcel;
 
 namespace Evrinor.Service.Refit.Services
 {
@@ -458,7 +459,7 @@ namespace Evrinor.Service.Refit.Services
                 // No location or surveys are sent here, and a failure returns false instead of
                 // throwing.
                 await RestService.SetDeliveredState(cachedSimpleRoute.Name, cachedSimpleRoute.Code, cachedSimpleRoute.RouteDateCode,
-                    deliveryAddress.Parcels.First().ParcelId, false);
+                    deliveryAddress.Parcels.First().ParcelId, false, null, null);
 
                 return true;
             }

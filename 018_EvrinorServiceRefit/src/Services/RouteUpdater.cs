@@ -124,13 +124,13 @@ namespace Evrinor.Service.Refit.Services
         {
             switch (recalculateMessage.State)
             {
-                case RecalculationState.Queued:
-                case RecalculationState.Busy:
-                    // Queued and Busy both switch to the faster recalculation interval; states not
+                case RecalculationState.NeedsRecalculation:
+                case RecalculationState.Started:
+                    // NeedsRecalculation and Started both switch to the faster recalculation interval; states not
                     // listed leave the interval as it is.
                     SetPollRouteUpdatesSleepTime(_profileService.RoutePollingWhenRecalculationIsActive);
                     break;
-                case RecalculationState.NotNecessary:
+                case RecalculationState.Completed:
                     SetPollRouteUpdatesSleepTime(_profileService.RoutePollingInterval);
                     break;
                 default:

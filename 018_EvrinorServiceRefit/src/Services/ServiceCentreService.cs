@@ -92,8 +92,8 @@ namespace Evrinor.Service.Refit.Services
                     // A working state listing available routes means no route is claimed;
                     // otherwise the cached route counts as claimed.
                     return workingState.RoutesAvailable != null
-                        ? new UserState(RouteState.Unclaimed)
-                        : new UserState(RouteState.Claimed, workingState.RouteInProgress);
+                        ? new UserState(RouteState.NoRouteClaimed)
+                        : new UserState(RouteState.RouteClaimed, workingState.RouteInProgress);
                 }
                 catch (Exception ex)
                 {
@@ -117,7 +117,7 @@ namespace Evrinor.Service.Refit.Services
                 {
                     await LocalLiveCache.InsertObject(AvailableRoutesKey, workingState.RoutesAvailable,
                         AvailableRoutesExperation).FirstAsync();
-                    return new UserState(RouteState.Unclaimed);
+                    return new UserState(RouteState.NoRouteClaimed);
                 }
 
                 await LocalLiveCache.InsertObject(ContinueRouteKey, workingState.RouteInProgress,
@@ -125,7 +125,7 @@ namespace Evrinor.Service.Refit.Services
                 // Read back from the cache after inserting, so the returned route comes from the
                 // same stored copy the offline fallback reads.
                 var inProgress = await LocalLiveCache.GetObject<RouteOverview>(ContinueRouteKey).FirstAsync();
-                return new UserState(RouteState.Claimed, inProgress);
+                return new UserState(RouteState.RouteClaimed, inProgress);
             }
             catch (Exception e)
             {
