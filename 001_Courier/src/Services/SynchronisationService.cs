@@ -89,7 +89,7 @@ namespace Courier.Services {
                         (_, __) => Unit.Default))
                     .ObserveOn(RxApp.MainThreadScheduler)
                     .Do(_ => State = SynchronisationState.SyncSucceeded)
-                    .Catch((Exception e) => {
+                    .Catch((System.Exception e) => {
                         State = SynchronisationState.SyncFailed;
                         return Observable.Throw<Unit>(e);
                     })

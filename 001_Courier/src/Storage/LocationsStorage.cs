@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.Linq;
 using System.Reactive;
 using System.Reactive.Linq;
 using Akavache;
@@ -27,6 +28,9 @@ namespace Courier.Storage
 
         public IObservable<Unit> DeleteAll() =>
             _blobCache.InvalidateAllObjects<UploadableLocation>();
+
+        public IObservable<Unit> Delete(IEnumerable<UploadableLocation> values) =>
+            _blobCache.InvalidateObjects<UploadableLocation>(values.Select(CreateInvariantCultureKey).ToList());
         
         /// <summary>
         /// Invariant culture keeps the decimal separator and date format fixed, so the same

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reactive;
 using Akavache;
 using Courier.Storage.Interfaces;
@@ -30,5 +31,8 @@ namespace Courier.Storage
 
         public IObservable<Unit> DeleteAll() =>
             _blobCache.InvalidateAllObjects<T>();
+
+        public IObservable<Unit> Delete(IEnumerable<T> values) =>
+            _blobCache.InvalidateObjects<T>(values.Select(_createKey).ToList());
     }
 }

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using Courier.Models;
+using Courier.Models.Location;
 
 namespace Courier.Comparer.Equality
 {

@@ -36,12 +36,12 @@ namespace Courier.Converters.Dto
         public IReadOnlyCollection<CompletedAssignmentDto> FromUploadableStop(UploadableStop completedStop) =>
             completedStop.CompletedStop.AssignmentIds
                 .Select(assignmentId => new CompletedAssignmentDto(
-                    assignmentId: assignmentId,
-                    completionTimeUtc: completedStop.CompletedStop.CompletionTimeUtc,
-                    deviceLocation: completedStop.CompletedStop.DeviceLocation != null
+                    id: assignmentId,
+                    doneTime: completedStop.CompletedStop.CompletionTimeUtc,
+                    capturedGeolocation: completedStop.CompletedStop.DeviceLocation != null
                         ? _capturedGeolocationDtoConverter.FromDeviceLocation(completedStop.CompletedStop.DeviceLocation)
                         : null,
-                    assignmentAnswers: completedStop.StopAnswers != null
+                    surveyAnswers: completedStop.StopAnswers != null
                         ? ToAssignmentAnswersDto(completedStop.StopAnswers)
                         : null))
                 .ToList();
@@ -52,12 +52,12 @@ namespace Courier.Converters.Dto
         /// </summary>
         public CompletedAssignmentDto FromStopAnswers(StopAnswers stopAnswers) =>
             new CompletedAssignmentDto(
-                assignmentId: stopAnswers.AssignmentId,
-                completionTimeUtc: stopAnswers.CompletionTimeUtc,
-                deviceLocation: stopAnswers.DeviceLocation != null
+                id: stopAnswers.AssignmentId,
+                doneTime: stopAnswers.CompletionTimeUtc,
+                capturedGeolocation: stopAnswers.DeviceLocation != null
                     ? _capturedGeolocationDtoConverter.FromDeviceLocation(stopAnswers.DeviceLocation)
                     : null,
-                assignmentAnswers: ToAssignmentAnswersDto(stopAnswers));
+                surveyAnswers: ToAssignmentAnswersDto(stopAnswers));
 
         /// <summary>
         /// Answers are converted in their given order, one DTO per answer; an answer type the

@@ -119,7 +119,7 @@ namespace Courier.Services.Auth
                     uploadManager?.Deactivate();
                 })
                 .Select(_ => Unit.Default)
-                .Catch<Unit, Exception>(_ => Observable.Return(Unit.Default))
+                .Catch<Unit, System.Exception>(_ => Observable.Return(Unit.Default))
                 .SelectMany(_ => Akavache.BlobCache.LocalMachine.InvalidateAll());
     }
 }

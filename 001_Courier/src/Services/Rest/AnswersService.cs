@@ -58,7 +58,7 @@ namespace Courier.Services.Rest
                 _evrinorApi
                     .ChangeAnswers(routeId, companyId, groupedAnswers.Select(answers => _completedStopDtoConverter.FromStopAnswers(answers)).ToList(), cancellationToken)
                     .Select(_ => groupedAnswers.ToList())
-                    .Catch<List<StopAnswers>, Exception>(e =>
+                    .Catch<List<StopAnswers>, System.Exception>(e =>
                     {
                         _exceptionService.Handle(e);
                         return Observable.Return(new List<StopAnswers>());

@@ -60,7 +60,7 @@ namespace Courier.Services.Rest
                 _evrinorApi
                     .Arrive(routeId, companyId, groupedArrivals.Select(arrival => _arrivalDtoConverter.FromArrival(arrival)).ToList(), cancellationToken)
                     .Select(_ => groupedArrivals.ToList())
-                    .Catch<List<Arrival>, Exception>(e =>
+                    .Catch<List<Arrival>, System.Exception>(e =>
                     {
                         _exceptionService.Handle(e);
                         return Observable.Return(new List<Arrival>());

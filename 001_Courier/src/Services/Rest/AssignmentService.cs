@@ -68,7 +68,7 @@ namespace Courier.Services.Rest
                     completedStopDtos,
                     cancellationToken)
                 .Select(_ => groupedStops.ToList())
-                .Catch<List<UploadableStop>, Exception>(
+                .Catch<List<UploadableStop>, System.Exception>(
                     e =>
                     {
                         _exceptionService.Handle(e);

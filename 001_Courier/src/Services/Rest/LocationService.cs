@@ -66,7 +66,7 @@ namespace Courier.Services.Rest
                     locationDtos,
                     cancellationToken)
                 .Select(_ => groupedLocations.ToList())
-                .Catch<List<UploadableLocation>, Exception>(
+                .Catch<List<UploadableLocation>, System.Exception>(
                     e =>
                     {
                         _exceptionService.Handle(e);

@@ -58,7 +58,7 @@ namespace Courier.Services.RouteServices
                         .SelectMany(_ => NavigateSynchronisation(routeId, companyId))
                         .Do(_ => _navigate.OnNext(new SynchronisationArgs(new RouteFinishSyncParams(routeId, companyId))));
                 })
-                .Catch<Unit, Exception>(e =>
+                .Catch<Unit, System.Exception>(e =>
                 {
                     exceptionService.Handle(e);
                     return Observable.Return(Unit.Default);

@@ -43,7 +43,7 @@ namespace Courier.Services.RouteServices
                     Observable.Using(() => serverSentEventsServiceFactory.Create(),
                         serverSentEventsService => 
                             serverSentEventsService.GetRouteDetailsStream(routeId, companyId)
-                            .Catch<TourWorkloadDto, Exception>(e =>
+                            .Catch<TourWorkloadDto, System.Exception>(e =>
                             {
                                 // Every failure is reported before the rethrow, so each retry
                                 // attempt is reported once.

@@ -85,7 +85,7 @@ namespace Courier.ViewModels.RouteItemDetails
         public RouteItemDetailsViewModel(
             string routeId,
             string companyId,
-            string stopId,
+            string stopId = null,
             IMainServiceLocator mainServiceLocator = null,
             ILogoutPageViewModelInitializer pageViewModelInitializer = null,
             IMapNavigationServiceIdStorage mapNavigationServiceIdStorage = null,

@@ -38,15 +38,15 @@ namespace Courier.Converters.Dto.Surveys
                     values: multipleChoice.Values.ToList()),
                 FileAnswer fileAnswer => new Courier.Dto.Survey.Basic.Answer.SingleFileAnswer(
                     id: fileAnswer.Id,
-                    answer: ToFileAnswerDto(fileAnswer)),
+                    fileAnswer: ToFileAnswerDto(fileAnswer)),
                 MultipleFileAnswer multipleFileAnswers => new Courier.Dto.Survey.Basic.Answer.FileAnswers(
                     id: multipleFileAnswers.Id,
-                    answers: multipleFileAnswers.FileAnswers
+                    fileAnswers: multipleFileAnswers.FileAnswers
                         .Select(ToFileAnswerDto)
                         .ToList()),
                 MultipleBarcodeAnswer multipleBarcodeAnswer => new MultipleBarcodesAnswer(
                     id: multipleBarcodeAnswer.Id,
-                    barcodes: multipleBarcodeAnswer.Values
+                    values: multipleBarcodeAnswer.Values
                         .Select(ToMultipleBarcodeOptionDto)
                         .ToList()),
                 _ => throw new ArgumentOutOfRangeException(nameof(answer))
@@ -60,8 +60,8 @@ namespace Courier.Converters.Dto.Surveys
         private static FileAnswerDto ToFileAnswerDto(FileAnswer fileAnswer)
         {
             return new FileAnswerDto(
-                id: fileAnswer.UploadId,
-                name: fileAnswer.Filename);
+                uploadId: fileAnswer.UploadId,
+                filename: fileAnswer.Filename);
         }
 
         /// <summary>

@@ -17,7 +17,7 @@ namespace Courier.Services.Map.Feature
         /// </summary>
         public IStyle Style { get; } = Helper.CreatePointStyle(StopLocationIconPath);
 
-        public StopFeature(Mapsui.Geometries.Point point) : base(point)
+        public StopFeature(Point point) : base(point)
         {
         }
     }

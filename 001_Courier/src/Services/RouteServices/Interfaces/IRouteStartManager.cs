@@ -10,6 +10,6 @@ namespace Courier.Services.RouteServices.Interfaces
         /// <summary>
         /// Starts driving the current route with the start survey answers.
         /// </summary>
-        IObservable<Unit> StartDriving(string surveyId, IReadOnlyCollection<Answer> answers);
+        IObservable<Unit> StartDriving(string surveyId = null, IReadOnlyCollection<Answer> answers = null);
     }
 }

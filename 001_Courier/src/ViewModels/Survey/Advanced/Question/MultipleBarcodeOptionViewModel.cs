@@ -4,7 +4,7 @@ using System.Reactive.Linq;
 using Courier.Resources;
 using ReactiveUI;
 using ReactiveUI.Fody.Helpers;
-using Survey.Models.Advanced.Question;
+using MultipleBarcode = Survey.Models.Advanced.Question.MultipleBarcode;
 
 namespace Courier.ViewModels.Survey.Advanced.Question
 {

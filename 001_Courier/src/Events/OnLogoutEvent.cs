@@ -1,0 +1,9 @@
+namespace Courier.Events
+{
+    /// <summary>
+    /// Sent on the message bus when the user chose to log out.
+    /// </summary>
+    public class OnLogoutEvent
+    {
+    }
+}

@@ -1,0 +1,13 @@
+using System;
+using Courier.Services.StopCompletion.Interfaces;
+
+namespace Courier.Factory.Service.Interfaces
+{
+    public interface ICompletedStopsCachingServiceFactory
+    {
+        /// <summary>
+        /// Emits once the cache is loaded from storage.
+        /// </summary>
+        IObservable<ICompletedStopsCachingService> Create();
+    }
+}

@@ -1,0 +1,12 @@
+namespace Courier.Models
+{
+    public enum AssignmentType
+    {
+        Pickup,
+        Delivery,
+        Pause,
+        Recharge,
+        Scan,
+        Service
+    }
+}

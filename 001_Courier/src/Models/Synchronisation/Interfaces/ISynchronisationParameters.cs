@@ -1,0 +1,9 @@
+namespace Courier.Models.Synchronisation.Interfaces
+{
+    /// <summary>
+    /// Says which screen follows the synchronisation.
+    /// </summary>
+    public interface ISynchronisationParameters
+    {
+    }
+}

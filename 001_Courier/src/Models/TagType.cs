@@ -1,0 +1,9 @@
+namespace Courier.Models
+{
+    public enum TagType
+    {
+        Barcode,
+        Nfc,
+        Ble
+    }
+}

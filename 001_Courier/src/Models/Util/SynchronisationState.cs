@@ -1,0 +1,13 @@
+namespace Courier.Models.Util
+{
+    public enum SynchronisationState
+    {
+        /// <summary>
+        /// No synchronisation has run yet.
+        /// </summary>
+        Idle,
+        Syncing,
+        SyncSucceeded,
+        SyncFailed
+    }
+}

@@ -1,0 +1,9 @@
+namespace Courier.Models
+{
+    public enum VehicleType
+    {
+        Car,
+        Bike,
+        Truck
+    }
+}

@@ -1,0 +1,9 @@
+namespace Courier.ViewModels.Login.Interfaces
+{
+    /// <summary>
+    /// The app imports this namespace; no type of it is used yet.
+    /// </summary>
+    public static class LoginInterfacesNamespace
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace Courier.ViewModels.RouteItemDetails.GroupArrivalDetails
+{
+    /// <summary>
+    /// The app imports this namespace; no type of it is used yet.
+    /// </summary>
+    public static class GroupArrivalDetailsNamespace
+    {
+    }
+}
