@@ -18,6 +18,12 @@ namespace Evrinor.Core
         public MvxViewModelRequest ViewModelRequest { get; protected set; }
 
         /// <summary>
+        /// Back to the parent screen, whichever it is; carries no bundle and no request.
+        /// </summary>
+        public MvxGoBackPresentationHint() : base((MvxBundle)null)
+        { }
+
+        /// <summary>
         /// Carries no bundle. The request is the default one for the target type.
         /// </summary>
         public MvxGoBackPresentationHint(Type mvxViewModel) : base((MvxBundle)null)

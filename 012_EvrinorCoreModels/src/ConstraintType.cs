@@ -8,6 +8,7 @@ namespace Evrinor.Core.Models
         UNDEFINED = 0,
         PROPOSED = 1,
         CONTRACT = 2,
-        COMMUNICATED = 3
+        COMMUNICATED = 3,
+        Duration = 4
     }
 }

@@ -34,7 +34,7 @@ namespace Evrinor.Core.Models
         public string ParcelId { get; set; }
 
         [DataMember(Name = "Constraints")]
-        public List<Constraint> Constraints { get; set; }
+        public List<Constraint> Constraints { get; set; } = new List<Constraint>();
 
         [DataMember(Name = "Remark")]
         public string Remark { get; set; }

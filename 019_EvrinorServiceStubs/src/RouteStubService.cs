@@ -66,9 +66,9 @@ namespace Evrinor.Service.Stubs
             if (date != null)
             {
                 LogService.InfoFormat("Retreiving available routes for {0}", date);
-                // Returns a filtered copy, but without a date the caller gets the internal list
-                // itself.
-                return _availableRoutes.Where(x => x.RouteDateCode == date).ToList();
+                // Returns a filtered copy of the routes of that day, but without a date the caller
+                // gets the internal list itself.
+                return _availableRoutes.Where(x => Utils.UnixTimeInMilisecondsToDateTimeUtc(x.RouteDateCode).ToLocalTime().Date == Utils.UnixTimeInMilisecondsToDateTimeUtc(date.Value).ToLocalTime().Date).ToList();
             }
 
             LogService.Info("Retreiving available routes");

@@ -22,8 +22,16 @@ namespace QualaDor.Reporter.Lib.Core.Navigation
 
         public Questionary CurrentQuestionary { get; }
 
+        /// <summary>
+        /// The questions of the questionary that the filter keeps; the answered ones are those on
+        /// the route taken, as a question can count as filled in before it is reached.
+        /// </summary>
         public IList<IQuestion> GetQuestions(QuestionFilterMode filterMode)
         {
+            if (filterMode == QuestionFilterMode.Answered)
+            {
+                return GetQuestions(null, filterMode);
+            }
             return CurrentQuestionary.Questions.Where(x => x.IsKeptBy(filterMode)).ToList();
         }
 

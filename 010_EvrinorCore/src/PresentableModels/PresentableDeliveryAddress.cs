@@ -85,11 +85,11 @@ namespace Evrinor.Core.PresentableModels
                 }
 
                 // The deliver-before check runs first, so an arrival outside both bounds gets only
-                // LateOrEarly.
+                // WontMakeIt.
                 if (CombinedConstraint.DeliverBeforeUtc.HasValue
                     && ArrivalTimeUtc > CombinedConstraint.DeliverBeforeUtc.Value)
                 {
-                    return _addressStatus |= DeliveryAddressStatus.LateOrEarly;
+                    return _addressStatus |= DeliveryAddressStatus.WontMakeIt;
                 }
 
                 if (CombinedConstraint.DeliverAfterUtc.HasValue

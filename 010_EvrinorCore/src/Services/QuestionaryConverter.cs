@@ -15,7 +15,7 @@ namespace Evrinor.Core.Services
     {
         public string ToQueryParameters(Questionary questionary)
         {
-            var surveyAnswers = questionary.RenderSurveyAnswers(null);
+            var surveyAnswers = ReporterExtensionRenderer.RenderSurveyAnswers(questionary, null);
             return ToQueryParameters(surveyAnswers);
         }
 

@@ -5,6 +5,7 @@ using QualaDor.Reporter.Lib.Core.Navigation;
 using QualaDor.Reporter.Plugins.MultiMedia.Domain.Questions;
 using MvvmCross;
 using MvvmCross.Navigation;
+using Evrinor.Core.Interfaces;
 using Evrinor.Core.Models.ReporterExtensions;
 using Evrinor.Core.ViewModels;
 using evrinor.core.ViewModels.ReporterViewModels;

@@ -12,7 +12,7 @@ using Evrinor.Core.Models.Utils;
 using Evrinor.Core.PresentableModels;
 using Evrinor.Core.Models;
 using System.Reactive.Linq;
-using Evrinor.Core.ViewModels.Models;
+using Evrinor.Core.Models;
 using Evrinor.Core.Interfaces.SelfRegistration;
 using Evrinor.Core.ViewModels.SelfRegistration.Models;
 using QualaDor.Reporter.Lib.Core.Domain;
@@ -192,7 +192,7 @@ namespace Evrinor.Core.ViewModels
     private async Task<ObservableCollection<PresentableRouteOverview>> GetAvailableRoutes(bool forceRefresh = false)
     {
             // The same timestamp is passed to whichever service call runs.
-            var now = (ulong)DateTime.Now.ConvertToUnixTimeInMillisecondsUtc();
+            var now = (ulong)Utils.ConvertToUnixTimeInMillisecondsUtc(DateTime.Now);
             var routeFinderResults = forceRefresh ? await Service.GetLatestAvailableRoutes(now) : await Service.GetAvailableRoutes(now);
             var availableRoutes = new ObservableCollection<PresentableRouteOverview>(
                 routeFinderResults.Where(x => string.IsNullOrWhiteSpace(SearchQuery) || x.RouteDescription.Trim().ToLower().Contains(SearchQuery.Trim().ToLower()))

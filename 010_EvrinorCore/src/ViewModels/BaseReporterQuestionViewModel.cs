@@ -70,7 +70,7 @@ namespace Evrinor.Core.ViewModels
                     if (ReporterNavigator.CurrentQuestion == null && _currentReporterQuestion != null)
                     {
                         LogService.Debug("CurrentQuestion in the reporter navigator is null.");
-                        var fallbackQuestion = ReporterNavigator.GetQuestions(QuestionFilterMode.All).FirstOrDefault(x => x.QuestionId == _currentReporterQuestion.QuestionId);
+                        var fallbackQuestion = ReporterNavigator.GetQuestions(QuestionFilterMode.None).FirstOrDefault(x => x.QuestionId == _currentReporterQuestion.QuestionId);
                         if (fallbackQuestion == null)
                         {
                             LogService.Error("Could not find question in fallback mode");

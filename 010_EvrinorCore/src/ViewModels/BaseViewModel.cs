@@ -15,7 +15,7 @@ using Acr.UserDialogs;
 using QualaDor.Plugins.Logger;
 using System.Diagnostics;
 using System.Reactive.Linq;
-using QualaDor.Plugins.SatNav;
+using QualaDor.Plugins.Satnav;
 using MvvmCross.Plugin.JsonLocalization;
 using MvvmCross;
 using MvvmCross.IoC;
@@ -711,11 +711,13 @@ namespace Evrinor.Core.ViewModels
         /// <param name="unauthorizedMessage">alert message, when the user is not authorized</param>
         /// <param name="genericMessage">alert message, when any other error occurs</param>
         /// <param name="unauthorizedErrorMethod">action to fired, when user is unauthorized</param>
+        /// <param name="invalidOperationErrorMethod">action to fired, when the user is forbidden to perform the action</param>
         protected ErrorConfig CreateErrorConfig(
             string connectionMessage = "",
             string unauthorizedMessage = "",
             string genericMessage = "",
-            Expression<Func<Task>> unauthorizedErrorMethod = null)
+            Expression<Func<Task>> unauthorizedErrorMethod = null,
+            Func<Task> invalidOperationErrorMethod = null)
         {
             // Empty or null arguments fall back to the default localized messages, so callers can
             // override just one message.
@@ -723,7 +725,7 @@ namespace Evrinor.Core.ViewModels
                 string.IsNullOrEmpty(connectionMessage) ? ConnectionExceptionMessage : connectionMessage,
                 string.IsNullOrEmpty(unauthorizedMessage) ? UnauthorizedExceptionMessage : unauthorizedMessage,
                 string.IsNullOrEmpty(genericMessage) ? ApplicationExceptionMessage : genericMessage,
-                unauthorizedErrorMethod);
+                unauthorizedErrorMethod) { InvalidOperationErrorMethod = invalidOperationErrorMethod };
         }
 
         /// <summary>

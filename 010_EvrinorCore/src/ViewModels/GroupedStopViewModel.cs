@@ -195,11 +195,11 @@ namespace Evrinor.Core.ViewModels
 
             try
             {
-                DeliveryAddress retrievedItem = await Service.GetDeliveryDetails(_stopId);
+                DeliveryAddress retrievedItem = await Service.GetDeliveryDetails(_stopId, ViewModelLifeCycleCanellationTokenSource.Token);
 
-                // An hour-constrained parcel gets a contract marker; the pre-marker is chosen when
-                // the contract check reports a pre-nine or pre-twelve contract.
-                var parcelWithConstraint = retrievedItem.Parcels.Any(parcel => parcel.Constraints.Any(constraint => constraint.ConstraintType == ConstraintType.HourConstrained));
+                // A parcel with a contract constraint gets a contract marker; the pre-marker is chosen
+                // when the contract check reports a pre-nine or pre-twelve contract.
+                var parcelWithConstraint = retrievedItem.Parcels.Any(parcel => parcel.Constraints.Any(constraint => constraint.ConstraintType == ConstraintType.CONTRACT));
                 byte[] chosenIcon;
                 if (parcelWithConstraint)
                 {

@@ -282,7 +282,7 @@ namespace Evrinor.Core.ViewModels
                     // The domain is stored only after a successful login.
                     SettingsService.Domain = domain;
 
-                    var sc = await MvvmCross.Mvx.Resolve<IServiceCentreService>().GetServiceCentres();
+                    var sc = await MvvmCross.Mvx.Resolve<IServiceCentreService>().GetServiceCentres(ViewModelLifeCycleCanellationTokenSource.Token);
                     // Several centres need a choice by the user; exactly one is selected
                     // automatically; none leaves the user logged out of the flow.
                     if (sc.Count > 1)

@@ -8,5 +8,6 @@ namespace Evrinor.Core.ViewModels
         Expanded = 0,
         Collapsed = 1,
         Idle = 2,
+        Scrolling = 3,
     }
 }

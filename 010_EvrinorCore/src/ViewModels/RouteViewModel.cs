@@ -471,7 +471,7 @@ namespace Evrinor.Core.ViewModels
         /// <summary>
         /// Picks a marker icon for each stop in priority order: current stop, then delivered, then
         /// pre-nine/pre-twelve contract, then open. The contract variant is used when any parcel
-        /// carries the TwentyFourBoxTak constraint.
+        /// carries a CONTRACT constraint.
         /// </summary>
         private ObservableCollection<PresentableDeliveryAddress> ConvertLocations(IEnumerable<DeliveryAddress> addresses)
         {
@@ -481,7 +481,7 @@ namespace Evrinor.Core.ViewModels
 
             foreach (var location in locations)
             {
-                bool hasContractMarker = location.Parcels.Any(parcel => parcel.Constraints.Any(constraint => constraint.ConstraintType == ConstraintType.TwentyFourBoxTak));
+                bool hasContractMarker = location.Parcels.Any(parcel => parcel.Constraints.Any(constraint => constraint.ConstraintType == ConstraintType.CONTRACT));
 
                 // Stops are matched to the claimed address by GroupIdentifier, so every stop in
                 // the claimed group is marked current.
@@ -609,7 +609,7 @@ namespace Evrinor.Core.ViewModels
                 // sequence number, or when it is already delivered.
                 this.ShowViewModel<GroupedStopViewModel, GroupedStopViewModelInitParams>(
                 new GroupedStopViewModelInitParams(address.GroupIdentifier,
-                this._currentAddress == null || address.SequenceNumber == this._currentAddress.SequenceNumber || address.Delivered, stopdelivered: address.Delivered, vehicleType: this.Route.VehicleType));
+                this._currentAddress == null || address.SequenceNumber == this._currentAddress.SequenceNumber || address.Delivered, delivered: address.Delivered, vehicleType: this.Route.VehicleType));
             }
             else
             {
@@ -825,7 +825,7 @@ namespace Evrinor.Core.ViewModels
         {
             // The invalid-operation handler is passed in and then set again on the config, so
             // logout runs in both places.
-            var config = this.CreateErrorConfig(invalidOperationErrorMessage: this.BaseTextSource.GetText(locCompleteReleaseRouteFailed), invalidOperationErrorMethod: () => LogOutUnauthorizedUserWithMessage());
+            var config = this.CreateErrorConfig(genericMessage: this.BaseTextSource.GetText(locCompleteReleaseRouteFailed), invalidOperationErrorMethod: () => LogOutUnauthorizedUserWithMessage());
             config.InvalidOperationErrorMethod = () => LogOutUnauthorizedUserWithMessage();
 
             await this.RunWithGenericErrorHandeling(async () =>

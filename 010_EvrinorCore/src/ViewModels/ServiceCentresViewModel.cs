@@ -7,7 +7,7 @@ using System.Threading.Tasks;
 using MvvmCross.Commands;
 using MvvmCross.Plugin.Messenger;
 
-using qualador.Plugin.logger;
+using QualaDor.Plugins.Logger;
 
 using Evrinor.Core.Models;
 using System.Collections.ObjectModel;
@@ -123,7 +123,7 @@ namespace Evrinor.Core.ViewModels
 		/// </summary>
 		async Task<ObservableCollection<ServiceCentre>> GetAvailableServiceCenters(bool forceRefresh = false)
 		{
-		    var list = forceRefresh ? await Service.GetLatestGetServiceCentres() : await Service.GetServiceCentres();
+		    var list = forceRefresh ? await Service.GetLatestGetServiceCentres(ViewModelLifeCycleCanellationTokenSource.Token) : await Service.GetServiceCentres(ViewModelLifeCycleCanellationTokenSource.Token);
 
 			// Assumes the service returns a list; a null list would throw here and be handled by
 			// the caller's error wrapper.

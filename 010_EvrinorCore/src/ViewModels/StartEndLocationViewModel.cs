@@ -6,7 +6,7 @@ using System.Threading.Tasks;
 
 using MvvmCross.Commands;
 
-using qualador.Plugin.logger;
+using QualaDor.Plugins.Logger;
 
 using MvvmCross.IoC;
 using Evrinor.Core.Interfaces;

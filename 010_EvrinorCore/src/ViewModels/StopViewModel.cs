@@ -227,10 +227,10 @@ namespace Evrinor.Core.ViewModels
                 var deliveryDetails = await Service
                     .GetDeliveryDetails(_stopId, ViewModelLifeCycleCanellationTokenSource.Token);
 
-                // A stop that has any parcel with a survey constraint gets a contract marker, and
+                // A stop that has any parcel with a contract constraint gets a contract marker, and
                 // the pre-contract variant is used when the contract service reports a pre-nine or
-                // pre-twelve contract. Stops without survey parcels always get the plain marker.
-                var markerIconToSet = deliveryDetails.Parcels.Any(parcel => parcel.Constraints.Any(constraint => constraint.ConstraintType == ConstraintType.Survey)) ?
+                // pre-twelve contract. Stops without contract parcels always get the plain marker.
+                var markerIconToSet = deliveryDetails.Parcels.Any(parcel => parcel.Constraints.Any(constraint => constraint.ConstraintType == ConstraintType.CONTRACT)) ?
                      (ContractService.HasPreNineOrPreTwelveContract(SettingsService.Domain, deliveryDetails) ? _preMarkerIconContract : _markerIconContract) :
                      _markerIcon;
 
@@ -262,7 +262,7 @@ namespace Evrinor.Core.ViewModels
             await RunWithGenericErrorHandeling(async () => await DeliveryService.UpdateRoute(
                 ViewModelLifeCycleCanellationTokenSource.Token,
                 nameof(StopViewModel) + "." + nameof(ReloadData)),
-                CreateErrorConfig(errorBaseMethod: () => LogOutUnauthorizedUserWithMessage()));
+                CreateErrorConfig(unauthorizedErrorMethod: () => LogOutUnauthorizedUserWithMessage()));
 
             await LoadData();
         }
@@ -488,7 +488,7 @@ namespace Evrinor.Core.ViewModels
         {
             if (ProfileService.ShowCalculator)
             {
-                ShowViewModel<Returns.ReturnEntryViewModel>((object) null);
+                ShowViewModel<Returns.ReturnEntryViewModel>();
                 return;
             }
 

@@ -49,7 +49,7 @@ namespace Evrinor.Service.Customerlogic.DravarioExpress
         public override bool UseConfigurationService => false;
 
         /// <inheritdoc/>
-        public override string RenderBaseUrl(string domain) =>
-            domain.ToLowerInvariant().Contains("accept") ? "https://preprod.delivery.example" : "https://live.delivery.example";
+        public override string RenderBaseUrl(string domain) => ConfiguredApiUrl ??
+            (domain.ToLowerInvariant().Contains("accept") ? "https://preprod.delivery.example" : "https://live.delivery.example");
     }
 }

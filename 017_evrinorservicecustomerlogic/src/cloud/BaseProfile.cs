@@ -52,8 +52,17 @@ namespace Evrinor.Service.Customerlogic.Cloud
         /// <inheritdoc/>
         public virtual bool ChangeEndLocation => false;
 
+        /// <summary>
+        /// The EVRINOR_API_URL environment variable, when set, replaces the domain's address (e.g. to
+        /// use a test server).
+        /// </summary>
+        public const string ApiUrlSetting = "EVRINOR_API_URL";
+
         /// <inheritdoc/>
-        public virtual string RenderBaseUrl(string domain) => $"https://{domain}.evrinor.example";
+        public virtual string RenderBaseUrl(string domain) => ConfiguredApiUrl ?? $"https://{domain}.evrinor.example";
+
+        protected static string ConfiguredApiUrl =>
+            Environment.GetEnvironmentVariable(ApiUrlSetting) is { Length: > 0 } url ? url : null;
 
         /// <inheritdoc/>
         public virtual bool AllowShowingOfMap => true;

@@ -69,9 +69,14 @@ namespace Courier.Services.Rest
       _httpClient.Dispose();
     }
 
+    /// <summary>
+    /// The COURIER_UPDATES_URL environment variable, when set, replaces the stream server's
+    /// address (e.g. to use a test server).
+    /// </summary>
     private static string CreateRouteDetailsStreamUri(string routeId)
     {
-      return $"https://api.tourplanner.example/api/v1/tour/workload/updates/{routeId}";
+      var baseUrl = Environment.GetEnvironmentVariable("COURIER_UPDATES_URL");
+      return $"{(string.IsNullOrWhiteSpace(baseUrl) ? "https://api.tourplanner.example/api" : baseUrl.TrimEnd('/'))}/v1/tour/workload/updates/{routeId}";
     }
   }
 }

@@ -1,0 +1,11 @@
+namespace Evrinor.Core.Factories
+{
+    /// <summary>
+    /// The namespace that FinishViewModel imports. It holds nothing that it uses, so this class only
+    /// declares it.
+    /// </summary>
+    [System.Runtime.CompilerServices.CompilerGenerated]
+    internal static class NamespaceDoc
+    {
+    }
+}
