@@ -203,11 +203,11 @@ namespace Evrinor.Ui.Droid.Cloud.Fragments
             var q = this.ViewModel.CurrentQuestion as EnhancedStringQuestion;
             if (q == null) return formats;
             // Any other type value gives an empty list, so every format is allowed.
-            if (q.EnabledBarcodeTypes == BarcodeTypes.Unidimensional)
+            if (q.EnabledBarcodeTypes == BarcodeTypes.All1d)
             {  
                 formats.Add(BarcodeFormat.All_1D);
             }
-            else if (q.EnabledBarcodeTypes == BarcodeTypes.Twodimensional)
+            else if (q.EnabledBarcodeTypes == BarcodeTypes.All2d)
             {
                 formats.Add(BarcodeFormat.QR_CODE);
                 formats.Add(BarcodeFormat.DATA_MATRIX);

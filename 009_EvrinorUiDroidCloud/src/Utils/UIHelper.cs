@@ -7,7 +7,7 @@ using Evrinor.Ui.Droid.Cloud.Controls;
 
 namespace Evrinor.Ui.Droid.Cloud.Utils
 {
-    public static class UIHelper
+    public static partial class UIHelper
     {
         /// <summary>
         /// fontFamily is an asset path. It returns the applied typeface, or null when an argument

@@ -571,7 +571,13 @@ namespace AndroidX.Fragment.App
                 return container;
             }
 
-            var type = FindFragmentType(className) ?? throw new InflateException("Binary XML file: Error inflating class fragment " + className);
+            var type = FindFragmentType(className);
+            if (type == null)
+            {
+                // Not an AndroidX fragment: a platform one, which the activity holds itself.
+                return null;
+            }
+
             var fragment = (Fragment) Activator.CreateInstance(type)!;
             fragment.Tag = attrs.GetAttributeValue("http://schemas.android.com/apk/res/android", "tag");
             fragment.OnInflate(context, attrs, null);

@@ -164,6 +164,7 @@ namespace Android.App
                     {
                         Context.InputMethodService => new Android.Views.InputMethods.InputMethodManager(),
                         Context.NotificationService => new NotificationManager(),
+                        Context.LocationService => new Android.Locations.LocationManager(),
                         _ => null
                     };
                 }
@@ -539,7 +540,7 @@ namespace Android.App
             new Handler(Looper.MainLooper).Post(() => OnRequestPermissionsResult(requestCode, permissions, results));
         }
 
-        public virtual View OnCreateView(View parent, string name, Context context, Android.Util.IAttributeSet attrs) => null;
+        public virtual View OnCreateView(View parent, string name, Context context, Android.Util.IAttributeSet attrs) => FragmentManager.CreateFragmentView(name, context, attrs);
 
         protected virtual void OnCreate(Bundle savedInstanceState) => Application?.Dispatch(c => c.OnActivityCreated(this, savedInstanceState));
 
@@ -624,11 +625,12 @@ namespace Android.App
     }
 
     /// <summary>
-    /// The platform fragment manager. The apps' fragments are AndroidX ones, so it holds none.
+    /// The platform fragment manager: it holds the platform fragments of the activity's layouts
+    /// (a map fragment); the apps' other fragments are AndroidX ones.
     /// </summary>
-    public class FragmentManager : Java.Lang.Object
+    public partial class FragmentManager : Java.Lang.Object
     {
-        public Fragment FindFragmentById(int id) => null;
+        public Fragment FindFragmentById(int id) => _layoutFragments.TryGetValue(id, out var fragment) ? fragment : null;
 
         public FragmentTransaction BeginTransaction() => new FragmentTransaction();
     }
@@ -754,10 +756,13 @@ namespace Android.App
             Window.DecorView.DispatchDetachedFromWindow();
         }
 
+        public event EventHandler CancelEvent;
+
         public virtual void OnBackPressed()
         {
             if (Cancelable)
             {
+                CancelEvent?.Invoke(this, EventArgs.Empty);
                 Dismiss();
             }
         }

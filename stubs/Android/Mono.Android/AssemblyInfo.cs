@@ -6,3 +6,4 @@ using System.Runtime.CompilerServices;
 [assembly: InternalsVisibleTo("ReactiveUI.AndroidX")]
 [assembly: InternalsVisibleTo("Android.Plugins")]
 [assembly: InternalsVisibleTo("AndroidHost")]
+[assembly: InternalsVisibleTo("MvvmCross.Android")]

@@ -17,6 +17,7 @@ namespace Android.Content
     {
         public const string InputMethodService = "input_method";
         public const string NotificationService = "notification";
+        public const string LocationService = "location";
 
         private Resources.Theme _theme;
 

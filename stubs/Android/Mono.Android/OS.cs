@@ -184,6 +184,7 @@ namespace Android.OS
             var looper = _current ?? throw new Java.Lang.RuntimeException("No Looper; Looper.Prepare() wasn't called on this thread.");
             while (looper.Next() is { } action)
             {
+                looper._running = true;
                 try
                 {
                     action();
@@ -191,6 +192,7 @@ namespace Android.OS
                 finally
                 {
                     looper.LastActivity = Environment.TickCount64;
+                    looper._running = false;
                 }
             }
         }
@@ -204,8 +206,10 @@ namespace Android.OS
             }
         }
 
+        private volatile bool _running;
+
         /// <summary>
-        /// True when nothing is due now.
+        /// True when nothing runs and nothing is due now.
         /// </summary>
         public bool IsIdle
         {
@@ -213,7 +217,7 @@ namespace Android.OS
             {
                 lock (_lock)
                 {
-                    return _queue.Count == 0 || _queue[0].Due > Environment.TickCount64;
+                    return !_running && (_queue.Count == 0 || _queue[0].Due > Environment.TickCount64);
                 }
             }
         }

@@ -400,6 +400,11 @@ namespace Android
     /// </summary>
     public static class Resource
     {
+        public static class Attribute
+        {
+            public const int Src = 0x01010119;
+        }
+
         public static class Id
         {
             public const int Content = 0x01020002;

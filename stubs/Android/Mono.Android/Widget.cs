@@ -20,6 +20,8 @@ namespace Android.Widget
     {
         private string _text = string.Empty;
 
+        public Android.Content.Res.ColorStateList CompoundDrawableTintList { get; set; }
+
         protected TextView(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer)
         {
         }

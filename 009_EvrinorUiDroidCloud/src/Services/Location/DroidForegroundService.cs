@@ -18,7 +18,7 @@ using Evrinor.Ui.Droid.Cloud.Views;
 namespace Evrinor.Ui.Droid.Cloud.Services.Location
 {
     [Service(Name = "com.qualador.droid.evrinor.DroidForegroundService", ForegroundServiceType = Android.Content.PM.ForegroundService.TypeLocation | Android.Content.PM.ForegroundService.TypeDataSync)]
-    public class DroidForegroundService : Service
+    public class DroidForegroundService : Android.App.Service
     {
         public const string StartRouteUpdateAction = "com.qualador.droid.evrinor.DroidForegroundService.StartRouteUpdate";
         public const string StartLocationUploadAction = "com.qualador.droid.evrinor.DroidForegroundService.StartLocationUpload";

@@ -1,0 +1,22 @@
+using Android.OS;
+using Android.Views;
+using Evrinor.Core.ViewModels;
+using MvvmCross.Platforms.Android.Binding.BindingContext;
+using MvvmCross.Platforms.Android.Views.Fragments;
+
+namespace Evrinor.Ui.Droid.Cloud.Fragments
+{
+    /// <summary>
+    /// A reporter screen: its view is the layout FragmentId, bound to the fragment's view model.
+    /// </summary>
+    public abstract class BaseFragment<TViewModel> : MvxFragment<TViewModel> where TViewModel : BaseViewModel
+    {
+        protected abstract int FragmentId { get; }
+
+        public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
+        {
+            base.OnCreateView(inflater, container, savedInstanceState);
+            return this.BindingInflate(FragmentId, container, false);
+        }
+    }
+}
