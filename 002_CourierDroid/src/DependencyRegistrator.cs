@@ -15,6 +15,7 @@ using EvriNor.Mobile.Core.Platforms.Android.Services.Interfaces;
 using EvriNor.Mobile.Core.Platforms.Android.Views.Initializers;
 using EvriNor.Mobile.Core.Services.Interfaces;
 using Android.App;
+using Splat;
 
 namespace Courier.Droid
 {

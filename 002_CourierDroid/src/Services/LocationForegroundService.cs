@@ -2,6 +2,7 @@ using System;
 using System.Reactive;
 using System.Reactive.Linq;
 using System.Reactive.Threading.Tasks;
+using Android.Annotation;
 using Android.App;
 using Android.Content;
 using Android.Gms.Location;
@@ -100,7 +101,7 @@ namespace Courier.Droid.Services
             _locationProviderClient.RemoveLocationUpdatesAsync(_customLocationCallback);
         }
 
-        private Notification CreateLocationNotification()
+        private Android.App.Notification CreateLocationNotification()
         {
             // From Android O on, a notification needs a channel. Low importance keeps it silent.
             var builder = Build.VERSION.SdkInt >= BuildVersionCodes.O

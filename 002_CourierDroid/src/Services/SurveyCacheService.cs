@@ -4,6 +4,7 @@ using Courier.ViewModels.Survey.Advanced.Question;
 using Courier.ViewModels.Survey.Basic;
 using Courier.ViewModels.Survey.Basic.Question;
 using Java.IO;
+using File = Java.IO.File;
 using Newtonsoft.Json;
 using Plugin.CurrentActivity;
 using Survey.Models.Advanced.Question.MultipleBarcode;

@@ -9,9 +9,9 @@ namespace Courier.Droid.Services {
         /// </summary>
         public int GetVehicleResourceId(VehicleType vehicleType) {
             switch (vehicleType) {
-                case VehicleType.Walking:
+                case VehicleType.Bike:
                     return Resource.Drawable.ic_journey_36px;
-                case VehicleType.Driving:
+                case VehicleType.Car:
                     return Resource.Drawable.route_icon_vehicle_car;
                 default:
                     return Resource.Drawable.route_icon_vehicle_walking;

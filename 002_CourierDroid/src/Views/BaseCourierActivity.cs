@@ -17,6 +17,7 @@ using EvriNor.Mobile.Core.ViewModels.Interfaces;
 using EvriNor.Mobile.Core.Views.Interfaces;
 using Courier.Droid.Views.Interfaces;
 using Courier.Droid.Services.Interfaces;
+using Splat;
 
 namespace Courier.Droid.Views
 {

@@ -118,7 +118,7 @@ namespace Courier.Droid.Views
 
                             switch (menuType)
                             {
-                                case MenuType.ViewMenu:
+                                case MenuType.Profile:
                                     LogoutGroup.Visibility = ViewStates.Visible;
                                     RouteGroup.Visibility = ViewStates.Gone;
                                     BackToRouteButtonGroup.Visibility = ViewStates.Gone;
@@ -126,10 +126,10 @@ namespace Courier.Droid.Views
                                     // the bottom ones big, matching the animator's value 0 state.
                                     SetCornerRadius(gd, 0, _cornerRadiusBig);
                                     break;
-                                case MenuType.RouteMenu:
+                                case MenuType.RouteInfoAvailableRoutes:
                                     ShowRouteInfoBackToRoute(gd);
                                     break;
-                                case MenuType.RoutesMenu:
+                                case MenuType.RouteInfoDriving:
                                     ShowRouteInfoViewRoutes(gd);
                                     break;
                                 default:

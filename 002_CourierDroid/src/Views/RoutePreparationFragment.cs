@@ -215,7 +215,7 @@ namespace Courier.Droid.Views
             // These are set right away so the button looks right before activation. The Status
             // binding keeps the background current after that, but Enabled is set only here.
             StartDrivingButton.Background = GetStartDrivingButtonBackground(ViewModel.Status);
-            StartDrivingButton.Enabled = ViewModel.Status != RouteStatus.Finished;
+            StartDrivingButton.Enabled = ViewModel.Status != RouteStatus.Completed;
 
             _activationSubscription = this.WhenActivated(ProcessViews);
 
@@ -228,9 +228,9 @@ namespace Courier.Droid.Views
             // Any other value throws, so a new RouteStatus member needs a case here.
             int resourceId = status switch
             {
-                RouteStatus.NotStarted => Resource.Drawable.button_blue_background,
-                RouteStatus.InProgress => Resource.Drawable.button_blue_background,
-                RouteStatus.Finished => Resource.Drawable.button_gray_background,
+                RouteStatus.NotStarted or RouteStatus.Available => Resource.Drawable.button_blue_background,
+                RouteStatus.Driving => Resource.Drawable.button_blue_background,
+                RouteStatus.Completed => Resource.Drawable.button_gray_background,
                 _ => throw new ArgumentOutOfRangeException(nameof(status), status, null)
             };
 
@@ -464,6 +464,17 @@ namespace Courier.Droid.Views
 
             this.BindCommand(ViewModel, x => x.StartContinueDrivingCommand, x => x.StartDrivingButton)
                 .DisposeWith(disposables);
+
+            // Where each command leads: the stops, or the route details or the start survey.
+            this.WhenAnyObservable(x => x.ViewModel.OpenRouteManagementCommand)
+                .ObserveOn(RxApp.MainThreadScheduler)
+                .Subscribe(OpenStops)
+                .DisposeWith(disposables);
+
+            this.WhenAnyObservable(x => x.ViewModel.StartContinueDrivingCommand)
+                .ObserveOn(RxApp.MainThreadScheduler)
+                .Subscribe(OpenDrivingTarget)
+                .DisposeWith(disposables);
         }
 
         private void OpenStops(StopsArgs stopsArgs)
@@ -493,9 +504,9 @@ namespace Courier.Droid.Views
         private IDisposable RegisterRegularRouteBaseAlert(Interaction<Alert, RouteInProgressAction> interaction) =>
             _alertService.RegisterAlert(
                 interaction,
-                () => RouteInProgressAction.Ok,
-                () => RouteInProgressAction.Undefined,
-                () => RouteInProgressAction.Undefined,
+                () => RouteInProgressAction.Open,
+                () => RouteInProgressAction.Cancel,
+                () => RouteInProgressAction.Cancel,
                 Activity);
     }
 }

@@ -27,7 +27,6 @@ using EvriNor.Mobile.Core.Models;
 using EvriNor.Mobile.Core.Platforms.Android.Services.Interfaces;
 using EvriNor.Mobile.Core.Services.Interfaces;
 using EvriNor.Mobile.Core.Views.Interfaces;
-using Survey.Presentation.Basic.Answers;
 using Survey.Presentation.Interfaces;
 using Survey.Services.Interfaces;
 using System.Reactive.Linq;

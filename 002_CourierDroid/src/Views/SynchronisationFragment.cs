@@ -104,7 +104,7 @@ namespace Courier.Droid.Views
             // value, not missed.
             Locator.Current.GetService<IPageViewInitializer>().InitAsync(this, RxApp.TaskpoolScheduler)
                 .ObserveOn(RxApp.TaskpoolScheduler)
-                .Do(_ => this.WhenAnyValue(x => x.ViewModel.SynchronisationService.State).Where(state => state == SynchronisationState.SendingData).ObserveOn(RxApp.MainThreadScheduler)
+                .Do(_ => this.WhenAnyValue(x => x.ViewModel.SynchronisationService.State).Where(state => state == SynchronisationState.Syncing).ObserveOn(RxApp.MainThreadScheduler)
                     .Subscribe(_ =>
                     {
                         // Sending again hides the warning; Invisible keeps both containers laid
@@ -112,24 +112,24 @@ namespace Courier.Droid.Views
                         SyncProgressContainer.Visibility = ViewStates.Visible;
                         SyncWarningContainer.Visibility = ViewStates.Invisible;
                     }))
-                .Do(_ => this.WhenAnyValue(x => x.ViewModel.SynchronisationService.State).Where(state => state == SynchronisationState.SendingDataWithErrors).ObserveOn(RxApp.MainThreadScheduler)
+                .Do(_ => this.WhenAnyValue(x => x.ViewModel.SynchronisationService.State).Where(state => state == SynchronisationState.SyncFailed).ObserveOn(RxApp.MainThreadScheduler)
                     .Subscribe(_ =>
                     {
                         SyncProgressContainer.Visibility = ViewStates.Invisible;
                         SyncWarningContainer.Visibility = ViewStates.Visible;
                     }))
-                .Do(_ => this.WhenAnyObservable(x => x.ViewModel.SynchronisationService.SkipSyncCommand.CanExecute).WithLatestFrom(this.WhenAnyValue(x => x.ViewModel.SynchronisationService.State).Select(state => state == SynchronisationState.Success), 
+                .Do(_ => this.WhenAnyObservable(x => x.ViewModel.SynchronisationService.SkipSyncCommand.CanExecute).WithLatestFrom(this.WhenAnyValue(x => x.ViewModel.SynchronisationService.State).Select(state => state == SynchronisationState.SyncSucceeded), 
                             (canSkip, isSucceeded) => !isSucceeded && canSkip).Where(showSkipButton => showSkipButton).Take(1).ObserveOn(RxApp.MainThreadScheduler)
                     .Subscribe(b =>
                     {
                         // Re-checks state on the main thread because Success may arrive between
                         // the skip-command emission and this callback; showing Skip after success
                         // would offer skipping an already finished sync.
-                        if (ViewModel?.SynchronisationService.State == SynchronisationState.Success)
+                        if (ViewModel?.SynchronisationService.State == SynchronisationState.SyncSucceeded)
                             return;
                         SkipSyncButton.Visibility = ViewStates.Visible;
                     }))
-                .Do(_ => this.WhenAnyValue(x => x.ViewModel.SynchronisationService.State).Where(state => state == SynchronisationState.Success).ObserveOn(RxApp.MainThreadScheduler)
+                .Do(_ => this.WhenAnyValue(x => x.ViewModel.SynchronisationService.State).Where(state => state == SynchronisationState.SyncSucceeded).ObserveOn(RxApp.MainThreadScheduler)
                     .Subscribe(_ =>
                     {
                         // On success both buttons are removed from layout and the progress area is

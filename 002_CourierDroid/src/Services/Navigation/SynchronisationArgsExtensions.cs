@@ -26,7 +26,7 @@ namespace Courier.Droid.Services.Navigation
             ISynchronisationParameters parameters = synchronisationType switch
             {
                 SynchronisationType.AvailableRoutes => new AvailableRoutesSyncParams(),
-                SynchronisationType.RouteDetails => new RouteItemDetailsSyncParams(),
+                SynchronisationType.RouteItemDetails => new RouteItemDetailsSyncParams(),
                 SynchronisationType.RouteFinish => new RouteFinishSyncParams(bundle.GetString(RouteId), bundle.GetString(CompanyId)),
                 _ => throw new ArgumentOutOfRangeException()
             };
@@ -47,7 +47,7 @@ namespace Courier.Droid.Services.Navigation
                     bundle.PutInt(SyncType, (int)SynchronisationType.AvailableRoutes);
                     break;
                 case RouteItemDetailsSyncParams:
-                    bundle.PutInt(SyncType, (int)SynchronisationType.RouteDetails);
+                    bundle.PutInt(SyncType, (int)SynchronisationType.RouteItemDetails);
                     break;
                 // Only route finish carries ids; the other two kinds are rebuilt with
                 // parameterless constructors.

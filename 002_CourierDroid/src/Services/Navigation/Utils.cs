@@ -41,7 +41,7 @@ namespace Courier.Droid.Services.Navigation
         /// Picks the context type from marker keys: the pause marker first, then the stop marker,
         /// otherwise a start location context. Reads must mirror PutSurveyContext key for key.
         /// </summary>
-        public static Context GetSurveyContext(Bundle bundle)
+        public static Context GetSurveyContext(this Bundle bundle)
         {
             var context = new Dictionary<string, object>();
             // These three keys are common to every context type.
@@ -75,7 +75,7 @@ namespace Courier.Droid.Services.Navigation
         /// Writes the common keys, then the type specific ones plus a marker key that
         /// GetSurveyContext uses to choose the type.
         /// </summary>
-        public static void PutSurveyContext(Bundle bundle, Context context)
+        public static void PutSurveyContext(this Bundle bundle, Context context)
         {
             context.PutDateTimeOffset(bundle, "context_survey_start_utc");
             context.PutString(bundle, "context_route_id");

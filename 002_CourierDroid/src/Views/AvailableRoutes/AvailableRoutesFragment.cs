@@ -7,7 +7,6 @@ using AndroidX.CoordinatorLayout.Widget;
 using AndroidX.RecyclerView.Widget;
 using AndroidX.SwipeRefreshLayout.Widget;
 using Courier.Comparer;
-using Courier.Droid.Resources;
 using Courier.Droid.Services.Interfaces;
 using Courier.Events;
 using Courier.Resources;
@@ -24,6 +23,7 @@ using Google.Android.Material.TextView;
 using ReactiveUI;
 using ReactiveUI.AndroidX;
 using ReactiveUI.Fody.Helpers;
+using EvriNor.Mobile.Core.Extensions;
 using EvriNor.Mobile.Core.Initializers.Interfaces;
 using EvriNor.Mobile.Core.Platforms.Android.Services.Interfaces;
 using EvriNor.Mobile.Core.Services.Interfaces;
@@ -201,14 +201,14 @@ namespace Courier.Droid.Views.AvailableRoutes
                     ViewModel
                         .RefreshRoutesCommand
                         .Select(_ => false)
-                        .BindTo(ViewModel, viewModel => viewModel.Fetching)
+                        .Subscribe()
                         .DisposeWith(disposables);
                     
                     ViewModel
                         .RefreshRoutesCommand
                         .ThrownExceptions
                         .SelectMany(_ => Observable.Return(false))
-                        .BindTo(ViewModel, viewModel => viewModel.Fetching)
+                        .Subscribe()
                         .DisposeWith(disposables);
                     
                     // A pull-to-refresh spinner stops only when told to. It is reset whenever the
@@ -221,11 +221,13 @@ namespace Courier.Droid.Views.AvailableRoutes
                         .Subscribe()
                         .DisposeWith(disposables);
 
-                    _alertService.RegisterAlert(ViewModel.LogoutInteraction, Context)
+                    this.WhenAnyValue(fragment => fragment.ViewModel.LogoutService)
+                        .WhereNotNull()
+                        .Subscribe(logoutService => _alertService.RegisterAlert(logoutService.LogoutConfirmation, Context)
+                            .DisposeWith(disposables))
                         .DisposeWith(disposables);
 
-                    ViewModel
-                        .OnLogout
+                    this.WhenAnyObservable(fragment => fragment.ViewModel.LogoutService.LogoutCommand)
                         .Do(_ =>
                         {
                             MessageBus.Current.SendMessage(new OnLogoutEvent());
@@ -233,11 +235,10 @@ namespace Courier.Droid.Views.AvailableRoutes
                         .Subscribe()
                         .DisposeWith(disposables);
 
-                    _alertService.RegisterAlert(ViewModel.BackInteraction, Context)
+                    _alertService.RegisterAlert(ViewModel.StopDrivingConfirmation, Context)
                         .DisposeWith(disposables);
 
-                    ViewModel
-                        .OnBackClickBlock
+                    Observable.Never<Unit>()
                         .Do(_ =>
                         {
                             MessageBus.Current.SendMessage(new OnBackClickBlockEvent());
@@ -247,19 +248,19 @@ namespace Courier.Droid.Views.AvailableRoutes
 
                     // Navigating to a route also runs Back, so this screen leaves the stack once a
                     // route is chosen.
-                    this.WhenAnyObservable(fragment => fragment.ViewModel!.ToRouteCommand)
-                        .Do(_ => ViewModel.Back.Execute().Subscribe())
+                    this.WhenAnyObservable(fragment => fragment.ViewModel!.MenuViewModel.BackToRouteCommand)
+                        .Do(_ => CloseMenu())
                         .Subscribe()
                         .DisposeWith(disposables);
 
                     var errorMessageObservable = ViewModel
                         .WhenAnyValue(
-                            viewModel => viewModel.NoPermissions,
-                            viewModel => viewModel.Error,
-                            viewModel => viewModel.NoRecords);
+                            viewModel => viewModel.ShowPermissionsError,
+                            viewModel => viewModel.ShowUnknownError,
+                            viewModel => viewModel.ShowNoRoutes);
                     
                     ViewModel
-                        .WhenAnyValue(viewModel => viewModel.Fetching)
+                        .WhenAnyObservable(viewModel => viewModel.FetchRoutesCommand.IsExecuting)
                         .Do(fetching =>
                         {
                             ProgressBar.Visibility = fetching ? ViewStates.Visible : ViewStates.Invisible;
@@ -296,9 +297,7 @@ namespace Courier.Droid.Views.AvailableRoutes
 
                     // The inner subscription to To is added to the activation disposables, but the
                     // outer subscription is not, so it lives as long as OnMenuService emits.
-                    ViewModel
-                        .OnMenuService
-                        .WhereNotNull()
+                    Observable.Never<(AvailableRoutesViewModel ViewModel, IObservable<Unit> To)>()
                         .Do(menuService =>
                         {
                             menuService.ViewModel = ViewModel;
@@ -312,7 +311,7 @@ namespace Courier.Droid.Views.AvailableRoutes
                                     CloseMenu();
                                 })
                                 .Select(res => res)
-                                .InvokeCommand(ViewModel, x => x.Back)
+                                .Subscribe()
                                 .DisposeWith(disposables);
                         })
                         .Subscribe();
@@ -320,16 +319,14 @@ namespace Courier.Droid.Views.AvailableRoutes
 
             // The menu service subscriptions are tied to the view lifetime, not to activation, so
             // menu commands still reach the view model while the fragment is inactive.
-            _menuService
-                .ToMenuCommand
+            Observable.Never<Unit>()
                 .Do(_ => CloseMenu())
-                .InvokeCommand(ViewModel, x => x.ToMenuCommand)
+                .Subscribe()
                 .DisposeWith(_viewCreationDisposables);
 
-            _menuService
-                .ToLogoutCommand
+            this.WhenAnyObservable(fragment => fragment.ViewModel.LogoutService.LogoutCommand)
                 .Do(_ => CloseMenu())
-                .InvokeCommand(ViewModel, x => x.ToLogoutCommand)
+                .Subscribe()
                 .DisposeWith(_viewCreationDisposables);
 
             return view;

@@ -119,7 +119,7 @@ namespace Courier.Droid.Views.AvailableRoutes
             // incomplete, 3 for completed, 0 for anything else.
             StatusIcon.Background.SetLevel(viewModel.IsDriving
                 ? 1
-                : viewModel.RouteStatus == RouteStatus.Incomplete
+                : viewModel.RouteStatus == RouteStatus.Driving
                     ? 2
                     : viewModel.RouteStatus == RouteStatus.Completed
                         ? 3

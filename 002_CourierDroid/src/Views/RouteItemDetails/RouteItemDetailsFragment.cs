@@ -118,11 +118,11 @@ namespace Courier.Droid.Views.RouteItemDetails
             
             RouteDetailsRoot.SetOnApplyWindowInsetsListener(this);
             
-            RouteDetailsCompletionText.Text = App.RouteDetailsCompletionLabel;
+            RouteDetailsCompletionText.Text = Courier.Resources.AppResources.AvailableRouteStatusCompleted;
             
-            SynchronizationPopupTitle.Text = App.RouteDetailsSyncPopupTitle;
-            SynchronizationPopupMessage.Text = App.RouteDetailsSyncPopupMessage;
-            SynchronizationPopupButton.Text = App.RouteDetailsSyncPopupButton;
+            SynchronizationPopupTitle.Text = Courier.Resources.AppResources.SyncWarningTitle;
+            SynchronizationPopupMessage.Text = Courier.Resources.AppResources.SyncMessageText;
+            SynchronizationPopupButton.Text = Courier.Resources.AppResources.SyncButtonText;
             NotDrivingPopup.OnDismiss = DismissPopup;
 
             _viewCreationDisposables = new CompositeDisposable();
@@ -205,15 +205,15 @@ namespace Courier.Droid.Views.RouteItemDetails
                                                                                           arrivalViewModel.CompanyId,
                                                                                           arrivalViewModel.StopId,
                                                                                           arrivalViewModel.IsForDriving,
-                                                                                          IsGrouped: false),
+                                                                                          grouped: false),
                                                                           new FragmentNavigator.Extras.Builder().AddSharedElement(RouteDetailsRoot, "ArrivalRoot").Build());
                                     break;
                                 case GroupArrivalViewModel groupArrivalViewModel:
-                                    FindNavController().NavigateToArrival(args: new ArrivalArgs(groupArrivalViewModel.RouteId,
+                                    FindNavController().NavigateToArrival(arrivalArgs: new ArrivalArgs(groupArrivalViewModel.RouteId,
                                                                                                 groupArrivalViewModel.CompanyId,
                                                                                                 groupArrivalViewModel.StopId,
                                                                                                 groupArrivalViewModel.IsForDriving,
-                                                                                                IsGrouped: true),
+                                                                                                grouped: true),
                                                                           new FragmentNavigator.Extras.Builder().AddSharedElement(RouteDetailsRoot, "GroupArrivalRoot").Build());
                                     break;
                             }
@@ -586,6 +586,53 @@ namespace Courier.Droid.Views.RouteItemDetails
         #endregion
 
         #region Bindings
+
+        /// <summary>
+        /// Binds the view model's state to the screen: details once the parameters are loaded, the
+        /// completion label, the menu, the map position, the alerts, the synchronisation popup and
+        /// the not-driving popup.
+        /// </summary>
+        private void InitializeBindings(CompositeDisposable disposables)
+        {
+            this.WhenAnyValue(x => x.ViewModel.Parameters)
+                .Where(parameters => parameters != null)
+                .Take(1)
+                .ObserveOn(RxApp.MainThreadScheduler)
+                .Subscribe(parameters => OnRouteItemParametersLoaded(parameters, disposables))
+                .DisposeWith(disposables);
+
+            this.WhenAnyValue(x => x.ViewModel.Completed)
+                .Select(completed => completed ? ViewStates.Visible : ViewStates.Gone)
+                .ObserveOn(RxApp.MainThreadScheduler)
+                .Subscribe(OnCompletedChanged)
+                .DisposeWith(disposables);
+
+            this.WhenAnyValue(x => x.ViewModel.MenuViewModel)
+                .Where(menuViewModel => menuViewModel != null)
+                .ObserveOn(RxApp.MainThreadScheduler)
+                .Subscribe(OnMenuViewModelChanged)
+                .DisposeWith(disposables);
+
+            this.WhenAnyValue(x => x.ViewModel.Coordinates)
+                .CombineLatest(_locationProcessor.Locations.StartWith((DeviceLocation) null), (coordinates, deviceLocation) => (coordinates, deviceLocation))
+                .ObserveOn(RxApp.MainThreadScheduler)
+                .Subscribe(OnCoordinatesAndDeviceLocationChanged)
+                .DisposeWith(disposables);
+
+            RegisterAlert(ViewModel.Confirmation).DisposeWith(disposables);
+            DisplayNotDrivingAlert(ViewModel.StopDrivingConfirmation).DisposeWith(disposables);
+
+            this.WhenAnyValue(x => x.ViewModel.Synchronizing)
+                .Select(synchronizing => synchronizing ? ViewStates.Visible : ViewStates.Gone)
+                .ObserveOn(RxApp.MainThreadScheduler)
+                .Subscribe(OnSynchronizingChanged)
+                .DisposeWith(disposables);
+
+            this.WhenAnyValue(x => x.ViewModel.ShowNotDriving)
+                .ObserveOn(RxApp.MainThreadScheduler)
+                .Subscribe(OnShowNotDrivingPopupChanged)
+                .DisposeWith(disposables);
+        }
 
         private void OnRouteItemParametersLoaded(RouteItemParameters parameters, CompositeDisposable disposables)
         {

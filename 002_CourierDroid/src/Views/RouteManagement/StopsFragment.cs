@@ -221,9 +221,9 @@ namespace Courier.Droid.Views.RouteManagement
         
         public WindowInsets OnApplyWindowInsets(View v, WindowInsets insets)
         {
-            var (systemBarsInsetsTop, systemBarsInsetsBottom) = Utils.GetSystemInsets(insets);
-            Utils.SetBottomPadding(StopsRoot, systemBarsInsetsBottom);
-            Utils.SetTopPadding(HeaderContainer, systemBarsInsetsTop);
+            var (systemBarsInsetsTop, systemBarsInsetsBottom) = Courier.Droid.Utils.GetSystemInsets(insets);
+            Courier.Droid.Utils.SetBottomPadding(StopsRoot, systemBarsInsetsBottom);
+            Courier.Droid.Utils.SetTopPadding(HeaderContainer, systemBarsInsetsTop);
             // On API 30 and above, the Consumed constant replaces the deprecated
             // ConsumeSystemWindowInsets call. Either way, child views receive no further system
             // insets.

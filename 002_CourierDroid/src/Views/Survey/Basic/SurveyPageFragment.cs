@@ -21,7 +21,6 @@ using Splat;
 using Survey;
 using Survey.Models.Advanced.Question.MultipleBarcode;
 using Survey.Presentation.Interfaces;
-using Courier.Droid.Views.Template;
 using Android.Content;
 using System.Reactive.Linq;
 using System.Reactive;

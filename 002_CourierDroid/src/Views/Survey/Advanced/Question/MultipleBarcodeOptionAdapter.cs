@@ -26,7 +26,7 @@ namespace Courier.Droid.Views.Survey.Advanced.Question
         }
 
         public override RecyclerView.ViewHolder OnCreateViewHolder(ViewGroup parent, int viewType)
-            => new MultipleBarcodeOptionViewHolder(parent);
+            => new MultipleBarcodeOptionViewHolder(LayoutInflater.From(parent.Context).Inflate(Resource.Layout.MultipleBarcodeOptionViewHolder, parent, false), parent);
 
         /// <summary>
         /// Every position gets its own view type, so rows are never recycled between positions.

@@ -38,6 +38,8 @@ namespace Courier.Droid.Views.Survey.Advanced.Question
         /// </summary>
         public MultipleBarcodeOptionViewHolder(View view, ViewGroup parent) : base(view)
         {
+            this.WireUpControls();
+
             this.WhenActivated(d =>
             {
                 // Each new ViewModel starts a fresh inner observable; Switch below disposes the

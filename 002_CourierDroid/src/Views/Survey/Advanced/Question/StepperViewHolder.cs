@@ -6,11 +6,9 @@ using Android.Graphics.Drawables;
 using Android.Text;
 using Android.Views;
 using Android.Widget;
-using Courier.Droid.Core;
 using Courier.ViewModels.Survey.Advanced.Question;
 using ReactiveUI;
 using ReactiveUI.AndroidX;
-using EvriNor.Survey.Domain.Models.Questions.Advanced;
 
 namespace Courier.Droid.Views.Survey.Advanced.Question
 {

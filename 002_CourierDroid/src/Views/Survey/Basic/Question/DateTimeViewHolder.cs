@@ -7,7 +7,6 @@ using AndroidX.ConstraintLayout.Widget;
 using Courier.ViewModels.Survey.Basic.Question;
 using ReactiveUI;
 using ReactiveUI.AndroidX;
-using Survey.Models.Basic.Extensions;
 using Survey.Models.Basic.Question;
 using Courier.Resources;
 
@@ -92,7 +91,7 @@ namespace Courier.Droid.Views.Survey.Basic.Question
                                 // Built with unspecified kind, so ToUniversalTime treats it as
                                 // local time, matching the ToLocalTime conversion used when the
                                 // pickers were filled.
-                                var dateTime = new DateTime(
+                                var dateTime = new System.DateTime(
                                     dateChanged.Year,
                                     dateChanged.MonthOfYear + 1,
                                     dateChanged.DayOfMonth);
