@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using QualaDor.Reporter.Lib.Core.Domain;
 
 namespace QualaDor.Reporter.Lib.Core.Evaluator
@@ -28,6 +29,18 @@ namespace QualaDor.Reporter.Lib.Core.Evaluator
         public IQuestion<T> QuestionAnswerValueToEvaluate { get; set; }
 
         public EqualityEnum EqualityMode { get; set; }
+
+        /// <summary>
+        /// For list answers: they match when any of the options to evaluate is among the selected
+        /// options, compared by the options themselves and not by the list references.
+        /// </summary>
+        protected bool ValidateSelectedOptions<V>(IList<V> selected, IList<V> optionsToEvaluate)
+        {
+            if (selected == null || optionsToEvaluate == null)
+                return false;
+            var matches = optionsToEvaluate.Any(selected.Contains);
+            return EqualityMode == EqualityEnum.Equal ? matches : !matches;
+        }
 
         protected virtual bool ValidateAnswer()
         {

@@ -1,7 +1,4 @@
 using System.Collections.Generic;
-using System.Linq;
-
-using QualaDor.Reporter.Lib.Core.Evaluator;
 
 namespace QualaDor.Reporter.Lib.Core.Linking
 {
@@ -11,13 +8,7 @@ namespace QualaDor.Reporter.Lib.Core.Linking
     /// </summary>
     public class MultiAnswerQuestionLinking<T, V> : QuestionLinking<T> where T : IList<V>
     {
-        protected override bool ValidateAnswer()
-        {
-            if (QuestionToValidateAnswerAgainst == null || QuestionToValidateAnswerAgainst.Value == null || AnswerValueToEvaluate == null)
-                return false;
-            var selected = QuestionToValidateAnswerAgainst.Value;
-            var matches = AnswerValueToEvaluate.Any(selected.Contains);
-            return EqualityMode == EqualityEnum.Equal ? matches : !matches;
-        }
+        protected override bool ValidateAnswer() =>
+            QuestionToValidateAnswerAgainst != null && ValidateSelectedOptions<V>(QuestionToValidateAnswerAgainst.Value, AnswerValueToEvaluate);
     }
 }

@@ -1,6 +1,4 @@
 using System.Collections.Generic;
-using System.Linq;
-using QualaDor.Reporter.Lib.Core.Evaluator;
 
 namespace QualaDor.Reporter.Lib.Core.Skipping
 {
@@ -10,12 +8,7 @@ namespace QualaDor.Reporter.Lib.Core.Skipping
     /// </summary>
     public class MultiAnswerQuestionSkipping<T,V> : QuestionSkipping<T> where T : IList<V>
     {
-        protected override bool ValidateAnswer()
-        {
-            if (QuestionToValidateAnswerAgainst == null || QuestionToValidateAnswerAgainst.Value == null || AnswerValueToEvaluate == null)
-                return false;
-            var matches = AnswerValueToEvaluate.Any(QuestionToValidateAnswerAgainst.Value.Contains);
-            return EqualityMode == EqualityEnum.Equal ? matches : !matches;
-        }
+        protected override bool ValidateAnswer() =>
+            QuestionToValidateAnswerAgainst != null && ValidateSelectedOptions<V>(QuestionToValidateAnswerAgainst.Value, AnswerValueToEvaluate);
     }
 }
