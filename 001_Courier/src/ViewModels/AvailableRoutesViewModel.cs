@@ -77,6 +77,14 @@ namespace Courier.ViewModels
             // initialisation finishes.
             StopDrivingConfirmation = new Interaction<Alert, bool>(RxApp.MainThreadScheduler);
 
+            // The view answers the logout confirmation here from its first activation on. The
+            // page's logout service, set once initialisation finishes, asks through it.
+            LogoutInteraction = new Interaction<Alert, bool>(RxApp.MainThreadScheduler);
+            OnLogout = this.WhenAnyObservable(viewModel => viewModel.LogoutService.LogoutCommand);
+
+            this.WhenAnyObservable(viewModel => viewModel.FetchRoutesCommand.IsExecuting)
+                .BindTo(this, viewModel => viewModel.Fetching);
+
             _availableRoutesService = availableRoutesService ??
                                       Splat.Locator.Current.GetService<IAvailableRoutesService>();
 
@@ -85,6 +93,11 @@ namespace Courier.ViewModels
 
             logoutPageViewModelInitializer ??= Splat.Locator.Current.GetService<ILogoutPageViewModelInitializer>();
             navigationService ??= Locator.Current.GetService<INavigationService>();
+
+            // A back navigation that does not happen blocks the back press that asked for it.
+            Back = ReactiveCommand.CreateFromObservable(navigationService.NavigateBack);
+            OnBackClickBlock = Back.Where(navigated => !navigated).Select(_ => Unit.Default);
+            OnMenuService = this.WhenAnyValue(viewModel => viewModel.MenuViewModel);
 
             mainServiceLocator ??= Splat.Locator.Current.GetService<IMainServiceLocator>();
 
@@ -119,6 +132,9 @@ namespace Courier.ViewModels
                 .Do(_ =>
                 {
                     var logoutCommand = LogoutService.LogoutCommand;
+
+                    LogoutService.LogoutConfirmation.RegisterHandler(context =>
+                        LogoutInteraction.Handle(context.Input).Do(context.SetOutput));
 
                     MenuViewModel = new MenuViewModel(MenuType.Profile, logoutCommand);
 
@@ -352,6 +368,17 @@ namespace Courier.ViewModels
         [Reactive]
         public MenuViewModel MenuViewModel { get; private set; }
 
+        /// <summary>
+        /// The menu once the page has built it.
+        /// </summary>
+        public IObservable<MenuViewModel> OnMenuService { get; }
+
+        /// <summary>
+        /// True while the routes are fetched; the view clears it when a refresh ends.
+        /// </summary>
+        [Reactive]
+        public bool Fetching { get; set; }
+
         #endregion
 
         #region Commands
@@ -362,10 +389,30 @@ namespace Courier.ViewModels
         [Reactive]
         public ReactiveCommand<Unit, List<RouteDescription>> RefreshRoutesCommand { get; private set; }
 
+        /// <summary>
+        /// Leaves this page; emits whether the navigation happened.
+        /// </summary>
+        public ReactiveCommand<Unit, bool> Back { get; }
+
         #endregion
 
         [Reactive]
         public Interaction<Alert, bool> StopDrivingConfirmation { get; private set; }
+
+        /// <summary>
+        /// Asks the user to confirm a logout from this page.
+        /// </summary>
+        public Interaction<Alert, bool> LogoutInteraction { get; }
+
+        /// <summary>
+        /// Emits once the user has logged out from this page.
+        /// </summary>
+        public IObservable<Unit> OnLogout { get; }
+
+        /// <summary>
+        /// Emits when a back navigation did not happen, so the back press is ignored.
+        /// </summary>
+        public IObservable<Unit> OnBackClickBlock { get; }
 
         #region Actions
 

@@ -1,3 +1,4 @@
+using System;
 using System.Reactive;
 using System.Reactive.Linq;
 using Courier.Models;
@@ -7,6 +8,7 @@ using Courier.Storage.Interfaces;
 using ReactiveUI;
 using ReactiveUI.Fody.Helpers;
 using EvriNor.Mobile.Core.Services.Interfaces;
+using EvriNor.Mobile.Core.ViewModels.Interfaces;
 using Splat;
 
 namespace Courier.ViewModels
@@ -76,5 +78,16 @@ namespace Courier.ViewModels
         
         [Reactive]
         public ReactiveCommand<Unit, RouteItemDetailsArgs> BackToRouteCommand { get; set; }
+
+        /// <summary>
+        /// The page that shows the menu; its view sets it.
+        /// </summary>
+        public IPageViewModel ViewModel { get; set; }
+
+        /// <summary>
+        /// Emits when the menu leads away from its page: to the stops list or back to the route.
+        /// </summary>
+        public IObservable<Unit> To => this.WhenAnyObservable(x => x.ShowStopsListCommand).Select(_ => Unit.Default)
+            .Merge(this.WhenAnyObservable(x => x.BackToRouteCommand).Select(_ => Unit.Default));
     }
 }

@@ -201,14 +201,14 @@ namespace Courier.Droid.Views.AvailableRoutes
                     ViewModel
                         .RefreshRoutesCommand
                         .Select(_ => false)
-                        .Subscribe()
+                        .BindTo(ViewModel, viewModel => viewModel.Fetching)
                         .DisposeWith(disposables);
                     
                     ViewModel
                         .RefreshRoutesCommand
                         .ThrownExceptions
                         .SelectMany(_ => Observable.Return(false))
-                        .Subscribe()
+                        .BindTo(ViewModel, viewModel => viewModel.Fetching)
                         .DisposeWith(disposables);
                     
                     // A pull-to-refresh spinner stops only when told to. It is reset whenever the
@@ -221,13 +221,11 @@ namespace Courier.Droid.Views.AvailableRoutes
                         .Subscribe()
                         .DisposeWith(disposables);
 
-                    this.WhenAnyValue(fragment => fragment.ViewModel.LogoutService)
-                        .WhereNotNull()
-                        .Subscribe(logoutService => _alertService.RegisterAlert(logoutService.LogoutConfirmation, Context)
-                            .DisposeWith(disposables))
+                    _alertService.RegisterAlert(ViewModel.LogoutInteraction, Context)
                         .DisposeWith(disposables);
 
-                    this.WhenAnyObservable(fragment => fragment.ViewModel.LogoutService.LogoutCommand)
+                    ViewModel
+                        .OnLogout
                         .Do(_ =>
                         {
                             MessageBus.Current.SendMessage(new OnLogoutEvent());
@@ -238,7 +236,8 @@ namespace Courier.Droid.Views.AvailableRoutes
                     _alertService.RegisterAlert(ViewModel.StopDrivingConfirmation, Context)
                         .DisposeWith(disposables);
 
-                    Observable.Never<Unit>()
+                    ViewModel
+                        .OnBackClickBlock
                         .Do(_ =>
                         {
                             MessageBus.Current.SendMessage(new OnBackClickBlockEvent());
@@ -249,7 +248,7 @@ namespace Courier.Droid.Views.AvailableRoutes
                     // Navigating to a route also runs Back, so this screen leaves the stack once a
                     // route is chosen.
                     this.WhenAnyObservable(fragment => fragment.ViewModel!.MenuViewModel.BackToRouteCommand)
-                        .Do(_ => CloseMenu())
+                        .Do(_ => ViewModel.Back.Execute().Subscribe())
                         .Subscribe()
                         .DisposeWith(disposables);
 
@@ -260,7 +259,7 @@ namespace Courier.Droid.Views.AvailableRoutes
                             viewModel => viewModel.ShowNoRoutes);
                     
                     ViewModel
-                        .WhenAnyObservable(viewModel => viewModel.FetchRoutesCommand.IsExecuting)
+                        .WhenAnyValue(viewModel => viewModel.Fetching)
                         .Do(fetching =>
                         {
                             ProgressBar.Visibility = fetching ? ViewStates.Visible : ViewStates.Invisible;
@@ -297,7 +296,9 @@ namespace Courier.Droid.Views.AvailableRoutes
 
                     // The inner subscription to To is added to the activation disposables, but the
                     // outer subscription is not, so it lives as long as OnMenuService emits.
-                    Observable.Never<(AvailableRoutesViewModel ViewModel, IObservable<Unit> To)>()
+                    ViewModel
+                        .OnMenuService
+                        .WhereNotNull()
                         .Do(menuService =>
                         {
                             menuService.ViewModel = ViewModel;
@@ -311,7 +312,7 @@ namespace Courier.Droid.Views.AvailableRoutes
                                     CloseMenu();
                                 })
                                 .Select(res => res)
-                                .Subscribe()
+                                .InvokeCommand(ViewModel, x => x.Back)
                                 .DisposeWith(disposables);
                         })
                         .Subscribe();
@@ -319,14 +320,15 @@ namespace Courier.Droid.Views.AvailableRoutes
 
             // The menu service subscriptions are tied to the view lifetime, not to activation, so
             // menu commands still reach the view model while the fragment is inactive.
-            Observable.Never<Unit>()
+            this.WhenAnyObservable(fragment => fragment.ViewModel!.MenuViewModel.ShowAvailableRoutesCommand)
                 .Do(_ => CloseMenu())
-                .Subscribe()
+                .InvokeCommand(ViewModel, x => x.FetchRoutesCommand)
                 .DisposeWith(_viewCreationDisposables);
 
-            this.WhenAnyObservable(fragment => fragment.ViewModel.LogoutService.LogoutCommand)
+            ViewModel
+                .OnLogout
                 .Do(_ => CloseMenu())
-                .Subscribe()
+                .InvokeCommand(ViewModel, x => x.Back)
                 .DisposeWith(_viewCreationDisposables);
 
             return view;
