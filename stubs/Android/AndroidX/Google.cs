@@ -1,7 +1,7 @@
 // Stand-in for Google Material (AppBarLayout, CollapsingToolbarLayout), Google Play Services (maps and
 // fused location) and Play Core (app update): the layouts are plain view groups; a map keeps its
 // markers and camera and draws nothing; the location provider has no fix and reports no updates; the
-// app update manager never offers an update.
+// app update manager answers with an update info that never offers an update.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -399,6 +399,22 @@ namespace Xamarin.Google.Android.Play.Core.Tasks
     {
         void OnSuccess(Java.Lang.Object result);
     }
+
+    /// <summary>
+    /// A task that has already succeeded: each success listener gets the result on the main thread.
+    /// </summary>
+    public class Task : Java.Lang.Object
+    {
+        private readonly Java.Lang.Object _result;
+
+        public Task(Java.Lang.Object result) => _result = result;
+
+        public Task AddOnSuccessListener(IOnSuccessListener listener)
+        {
+            new Handler(Looper.MainLooper).Post(() => listener.OnSuccess(_result));
+            return this;
+        }
+    }
 }
 
 namespace Xamarin.Google.Android.Play.Core.AppUpdate
@@ -422,6 +438,8 @@ namespace Xamarin.Google.Android.Play.Core.AppUpdate
 
     public interface IAppUpdateManager : IJavaObject
     {
+        Xamarin.Google.Android.Play.Core.Tasks.Task AppUpdateInfo { get; }
+
         bool StartUpdateFlowForResult(AppUpdateInfo appUpdateInfo, int appUpdateType, global::Android.App.Activity activity, int requestCode);
     }
 
@@ -434,6 +452,9 @@ namespace Xamarin.Google.Android.Play.Core.AppUpdate
 
         private sealed class AppUpdateManager : Java.Lang.Object, IAppUpdateManager
         {
+            public Xamarin.Google.Android.Play.Core.Tasks.Task AppUpdateInfo =>
+                new Xamarin.Google.Android.Play.Core.Tasks.Task(new AppUpdateInfo());
+
             public bool StartUpdateFlowForResult(AppUpdateInfo appUpdateInfo, int appUpdateType, global::Android.App.Activity activity, int requestCode) => false;
         }
     }

@@ -334,6 +334,12 @@ namespace Courier.Droid.Views.AvailableRoutes
             return view;
         }
 
+        public override void OnResume()
+        {
+            base.OnResume();
+            _appUpdateManager.AppUpdateInfo.AddOnSuccessListener(this);
+        }
+
         public override void OnDestroyView()
         {
             // The activation subscription is disposed before the view bindings, so no
