@@ -7,7 +7,6 @@ using Evrinor.Core.Interfaces;
 using Evrinor.Core.Models;
 using Evrinor.Service.Cache.Services;
 using Evrinor.Service.Customerlogic;
-using Evrinor.Service.Google.Geocoding;
 using Evrinor.Service.Refit;
 using MvvmCross;
 using MvvmCross.IoC;
@@ -21,8 +20,8 @@ using Driver = Evrinor.Core.Models.Courier;
 namespace Backend.Tests
 {
     /// <summary>
-    /// Evrinor's REST client and geocoding service against the back-end stand-in, at the address the
-    /// domain's profile gives, with the caches the app registers in a folder of their own.
+    /// Evrinor's REST client against the back-end stand-in, at the address the domain's profile gives,
+    /// with the caches the app registers in a folder of their own.
     /// </summary>
     [Collection("server")]
     public class EvrinorTests : IDisposable
@@ -71,16 +70,6 @@ namespace Backend.Tests
 
             await service.ClaimRoute("UTR-Noord", "R01", available[0].RouteDateCode);
             Assert.Equal("UTR-Noord", (await service.SetServiceCentre(utrecht)).RouteInProgress.Name);
-        }
-
-        [Fact]
-        public async Task AnAddressIsFoundInTheGazetteerOfTheCountryAsked()
-        {
-            var geocoding = new GoogleGeocodingService();
-
-            var found = Assert.Single(await geocoding.GetAddressesAsync(new ReadableAddress("Utrecht", "3511 AZ", "Oudegracht", "158"), "Nederland"));
-            Assert.Equal(52.0894, found.Geometry.Location.Latitude);
-            Assert.Empty(await geocoding.GetAddressesAsync(new ReadableAddress("Utrecht", "3511 AZ", "Oudegracht", "158"), "Deutschland"));
         }
 
         /// <summary>

@@ -9,6 +9,8 @@ using QualaDor.Reporter.Lib.Core.Domain;
 using QualaDor.Reporter.Lib.Core.Navigation;
 using Xunit;
 
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace Evrinor.Tests
 {
     public class CustomerLogicTests

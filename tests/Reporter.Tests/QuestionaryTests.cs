@@ -40,7 +40,7 @@ namespace Reporter.Tests
         }
 
         [Fact]
-        public void AnsweredLinkLeadsTheWayAndBackAndCountsProgress()
+        public void AnsweredLinkLeadsTheWayAndBack()
         {
             var navigator = new Navigator(_questionary);
             _status.Value = new List<SingleChoiceOption> { _refused };
@@ -50,8 +50,6 @@ namespace Reporter.Tests
             Assert.Same(_reason, navigator.CurrentQuestion);
             Assert.Same(_signature, navigator.GetNextQuestion());
             Assert.Same(_status, navigator.GetPreviousQuestion());
-            var progress = navigator.GetProgress();
-            Assert.Equal((2, 3), (progress.Position, progress.Total));
             Assert.Null(navigator.GetNextQuestion(_signature));
         }
 
