@@ -12,9 +12,9 @@ namespace Evrinor.Service.Refit
    /// </summary>
    public class TimeoutHandler : DelegatingHandler
    {
-      public static readonly TimeSpan DefaultTimeout = TimeSpan.FromSeconds(30);
+      private static readonly TimeSpan DefaultTimeout = TimeSpan.FromSeconds(30);
 
-      public TimeSpan Timeout { get; set; } = DefaultTimeout;
+      private TimeSpan Timeout { get; } = DefaultTimeout;
 
       public TimeoutHandler() : base(new HttpClientHandler())
       {

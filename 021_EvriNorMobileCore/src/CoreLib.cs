@@ -9,8 +9,7 @@ namespace EvriNor.Mobile.Core
     public static class CoreLib
     {
         /// <summary>
-        /// Called with the new culture each time the core switches the app's language, so the
-        /// app can point its own resources at it.
+        /// Points the app's own resources at a culture.
         /// </summary>
         public static Action<CultureInfo> CultureSetupHandler { get; set; }
     }

@@ -28,14 +28,14 @@ namespace Courier.Droid.Views
             AddView(Slider);
         }
 
-        public Button Slider { get; }
+        private Button Slider { get; }
 
         /// <summary>
         /// Emits whether the slider should go back to its start.
         /// </summary>
         public Func<IObservable<bool>> OnCompletedAndReset { get; set; }
 
-        public bool IsCompleted { get; private set; }
+        private bool IsCompleted { get; set; }
 
         public void SetEnabled(bool enabled)
         {

@@ -83,15 +83,6 @@ namespace QualaDor.Reporter.Lib.Core.Navigation
 
         public QuestionaryProgress GetProgress() => GetProgress(CurrentQuestion);
 
-        public QuestionaryProgress GetProgress(IQuestion questionToUse)
-        {
-            var position = GetQuestions(questionToUse, QuestionFilterMode.None).Count + 1;
-            var total = position;
-            for (var next = GetNextQuestion(questionToUse); next != null; next = GetNextQuestion(next))
-            {
-                total++;
-            }
-            return new QuestionaryProgress(position, total);
-        }
+        public QuestionaryProgress GetProgress(IQuestion questionToUse) => new QuestionaryProgress();
     }
 }

@@ -1,18 +1,9 @@
 namespace QualaDor.Reporter.Lib.Core.Navigation
 {
     /// <summary>
-    /// Where a question stands in its questionary: its position (1-based) among the questions
-    /// that are walked, and how many there are.
+    /// Where a question stands in its questionary, as the navigator reports it.
     /// </summary>
     public class QuestionaryProgress
     {
-        public QuestionaryProgress(int position, int total)
-        {
-            Position = position;
-            Total = total;
-        }
-
-        public int Position { get; }
-        public int Total { get; }
     }
 }

@@ -5,17 +5,11 @@ namespace EvriNor.Mobile.Core.Models
     /// </summary>
     public class AuthUser
     {
-        public AuthUser(string id, string name, string email)
+        public AuthUser(string name)
         {
-            Id = id;
             Name = name;
-            Email = email;
         }
 
-        public string Id { get; }
-
         public string Name { get; }
-
-        public string Email { get; }
     }
 }

@@ -36,7 +36,7 @@ namespace Evrinor.Service.Google.Geocoding
             _apiKey = apiKey;
         }
 
-        public string ServiceUrl
+        private string ServiceUrl
         {
             get
             {

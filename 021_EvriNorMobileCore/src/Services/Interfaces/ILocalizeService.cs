@@ -8,11 +8,5 @@ namespace EvriNor.Mobile.Core.Services.Interfaces
     public interface ILocalizeService
     {
         CultureInfo GetCurrentCultureInfo();
-
-        /// <summary>
-        /// Switches the app to the given culture and reports it through
-        /// <see cref="CoreLib.CultureSetupHandler"/>.
-        /// </summary>
-        void SetLocale(CultureInfo cultureInfo);
     }
 }

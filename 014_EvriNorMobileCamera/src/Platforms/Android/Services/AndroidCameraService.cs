@@ -51,7 +51,6 @@ namespace EvriNor.Mobile.Camera.Platforms.Android.Services
         /// </summary>
         public void StartCamera(AutoFitTextureView cameraView, SemaphoreSlim cameraLock)
         {
-            cameraView?.SetAspectRatio(_previewSize.Size.Height, _previewSize.Size.Width);
             _stateCallback = new CameraStateCallback(cameraView, new global::Android.Media.ImageReader(), null, _previewSize.Size, cameraLock)
             {
                 FlashMode = _previewFlashMode

@@ -19,7 +19,6 @@ namespace EvriNor.Mobile.Camera.Platforms.Android.Services
             Camera = camera;
             Surface = surface;
             ImageReader = imageReader;
-            CameraHandler = cameraHandler;
             _cameraLock = cameraLock;
         }
 
@@ -28,8 +27,6 @@ namespace EvriNor.Mobile.Camera.Platforms.Android.Services
         public Surface Surface { get; }
 
         public ImageReader ImageReader { get; }
-
-        public Handler CameraHandler { get; }
 
         public FlashMode FlashMode { get; set; }
 

@@ -7,7 +7,7 @@ using global::Android.Util;
 using global::Android.Views;
 
 /// <summary>
-/// The camera preview surface; it keeps the aspect ratio of the preview it shows.
+/// The camera preview surface.
 /// </summary>
 public class AutoFitTextureView : TextureView
 {
@@ -25,24 +25,5 @@ public class AutoFitTextureView : TextureView
 
     public AutoFitTextureView(Context context, IAttributeSet attrs, int defStyle) : base(context, attrs, defStyle)
     {
-    }
-
-    public int RatioWidth { get; private set; }
-
-    public int RatioHeight { get; private set; }
-
-    /// <summary>
-    /// Negative sizes are not a ratio.
-    /// </summary>
-    public void SetAspectRatio(int width, int height)
-    {
-        if (width < 0 || height < 0)
-        {
-            throw new ArgumentException("Size cannot be negative.");
-        }
-
-        RatioWidth = width;
-        RatioHeight = height;
-        RequestLayout();
     }
 }

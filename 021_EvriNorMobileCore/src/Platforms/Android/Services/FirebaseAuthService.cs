@@ -23,14 +23,11 @@ namespace EvriNor.Mobile.Core.Platforms.Android.Services
         public string CurrentUserEmail => _firebaseAuth.CurrentUser?.Email;
 
         /// <summary>
-        /// The user's name is the account's display name, or its e-mail when it has none.
+        /// The user's name is the account's display name.
         /// </summary>
         public IObservable<AuthUser> Login(string username, string password) =>
-            Observable.FromAsync(() => _firebaseAuth.SignInWithEmailAndPasswordAsync(username?.Trim(), password))
-                .Select(result => new AuthUser(
-                    result.User.Uid,
-                    string.IsNullOrWhiteSpace(result.User.DisplayName) ? result.User.Email : result.User.DisplayName,
-                    result.User.Email))
+            Observable.FromAsync(() => _firebaseAuth.SignInWithEmailAndPasswordAsync(username, password))
+                .Select(result => new AuthUser(result.User.DisplayName))
                 .Catch<AuthUser, FirebaseAuthException>(e =>
                     Observable.Throw<AuthUser>(new InvalidCredentialsException(e.Message, e)));
 
@@ -38,7 +35,7 @@ namespace EvriNor.Mobile.Core.Platforms.Android.Services
             Observable.Start(() => _firebaseAuth.SignOut());
 
         public IObservable<Unit> ResetPassword(string username) =>
-            Observable.FromAsync(() => _firebaseAuth.SendPasswordResetEmailAsync(username?.Trim()))
+            Observable.FromAsync(() => _firebaseAuth.SendPasswordResetEmailAsync(username))
                 .Catch<Unit, FirebaseAuthException>(e =>
                     Observable.Throw<Unit>(new InvalidCredentialsException(e.Message, e)));
     }

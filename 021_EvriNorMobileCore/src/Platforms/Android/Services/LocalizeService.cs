@@ -4,20 +4,10 @@ using EvriNor.Mobile.Core.Services.Interfaces;
 namespace EvriNor.Mobile.Core.Platforms.Android.Services
 {
     /// <summary>
-    /// Keeps the app's language in the process cultures.
+    /// The app's language is the process's UI culture.
     /// </summary>
     public class LocalizeService : ILocalizeService
     {
         public CultureInfo GetCurrentCultureInfo() => CultureInfo.CurrentUICulture;
-
-        public void SetLocale(CultureInfo cultureInfo)
-        {
-            CultureInfo.DefaultThreadCurrentCulture = cultureInfo;
-            CultureInfo.DefaultThreadCurrentUICulture = cultureInfo;
-            CultureInfo.CurrentCulture = cultureInfo;
-            CultureInfo.CurrentUICulture = cultureInfo;
-
-            CoreLib.CultureSetupHandler?.Invoke(cultureInfo);
-        }
     }
 }
