@@ -1,6 +1,6 @@
 // Stand-in for Acr.UserDialogs' UserDialogs entry point. No dialog is drawn: what would be shown
-// goes to Log, and confirms and prompts are answered by ConfirmAnswer and PromptAnswer, which a
-// test or the host runner may replace.
+// goes to Log; a confirm is answered yes and a prompt OK with its preset text, by ConfirmAnswer and
+// PromptAnswer (no test or host command replaces them).
 using System;
 
 namespace Acr.UserDialogs

@@ -18,14 +18,10 @@ namespace Firebase.Auth
 
         private static readonly Lazy<FirebaseAuth> LazyInstance = new Lazy<FirebaseAuth>(() => new FirebaseAuth());
 
-        private readonly string _usersFile;
-
         private volatile FirebaseUser _currentUser;
 
-        /// <param name="usersFile">The users file; null for the default one.</param>
-        public FirebaseAuth(string usersFile = null)
+        private FirebaseAuth()
         {
-            _usersFile = usersFile;
         }
 
         public static FirebaseAuth Instance => LazyInstance.Value;
@@ -67,8 +63,7 @@ namespace Firebase.Auth
 
         private IReadOnlyList<Account> ReadAccounts()
         {
-            var path = _usersFile
-                ?? Environment.GetEnvironmentVariable(UsersFileVariable)
+            var path = Environment.GetEnvironmentVariable(UsersFileVariable)
                 ?? Path.Combine(AppContext.BaseDirectory, "users.json");
 
             return JsonSerializer.Deserialize<List<Account>>(File.ReadAllText(path)) ?? new List<Account>();

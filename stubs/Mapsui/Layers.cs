@@ -37,8 +37,6 @@ namespace Mapsui.Layers
         /// Tells the layer the view changed, so it can get the data for it.
         /// </summary>
         void RefreshData(BoundingBox extent, double resolution, ChangeType changeType);
-
-        event EventHandler<DataChangedEventArgs> DataChanged;
     }
 
     public abstract class BaseLayer : ILayer
@@ -55,11 +53,11 @@ namespace Mapsui.Layers
 
         public abstract void RefreshData(BoundingBox extent, double resolution, ChangeType changeType);
 
-        public event EventHandler<DataChangedEventArgs> DataChanged;
-
+        /// <summary>
+        /// Tells that the layer's data changed; nothing is drawn here, so nothing is redrawn.
+        /// </summary>
         protected virtual void OnDataChanged(DataChangedEventArgs args)
         {
-            DataChanged?.Invoke(this, args);
         }
     }
 
@@ -147,10 +145,7 @@ namespace Mapsui.Layers
 
         public AnimatedFeatures(int updateInterval)
         {
-            UpdateInterval = updateInterval;
         }
-
-        public int UpdateInterval { get; }
 
         /// <summary>
         /// The field that tells which earlier feature a new one moves on from.

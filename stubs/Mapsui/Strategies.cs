@@ -1,5 +1,5 @@
 // Stand-in for Mapsui.Fetcher and Mapsui.Rendering: which tiles a view needs, which cached tiles
-// draw it, and the data-changed notification layers raise.
+// draw it, and the arguments of the data-changed notification layers give.
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,5 +1,6 @@
 // Stand-in for Mapsui.Styles: the symbol style of point markers, the bitmap registry their images
-// are kept in, and a theme that picks a style per feature.
+// are kept in, and a theme that would pick a style per feature (nothing draws here, so it picks
+// none).
 using System;
 using System.Collections.Generic;
 using Mapsui.Providers;
@@ -57,16 +58,8 @@ namespace Mapsui.Styles.Thematics
 {
     public class CustomTheme : IStyle
     {
-        private readonly Func<IFeature, IStyle> _method;
-
         public CustomTheme(Func<IFeature, IStyle> method)
         {
-            _method = method;
-        }
-
-        public IStyle GetStyle(IFeature feature)
-        {
-            return _method(feature);
         }
     }
 }

@@ -1,12 +1,11 @@
 // Stand-in for the MvvmCross Messenger plug-in: a hub that delivers each published message to the
-// subscribers of its type, on the publishing thread, the main thread (through the registered
-// IMvxMainThreadDispatcher, else the publishing thread) or a thread-pool thread. Delivery stops
-// once the subscription's token is disposed or unsubscribed.
+// subscribers of its type, on the publishing thread or the main thread (through the registered
+// IMvxMainThreadDispatcher, else the publishing thread). Delivery stops once the subscription's
+// token is disposed or unsubscribed.
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
-using System.Threading.Tasks;
 using MvvmCross.Base;
 using MvvmCross.Plugin;
 
@@ -41,7 +40,6 @@ namespace MvvmCross.Plugin.Messenger
     {
         MvxSubscriptionToken Subscribe<TMessage>(Action<TMessage> deliveryAction) where TMessage : MvxMessage;
         MvxSubscriptionToken SubscribeOnMainThread<TMessage>(Action<TMessage> deliveryAction) where TMessage : MvxMessage;
-        MvxSubscriptionToken SubscribeOnThreadPoolThread<TMessage>(Action<TMessage> deliveryAction) where TMessage : MvxMessage;
         void Unsubscribe<TMessage>(MvxSubscriptionToken subscriptionId) where TMessage : MvxMessage;
         void Publish<TMessage>(TMessage message) where TMessage : MvxMessage;
     }
@@ -51,8 +49,7 @@ namespace MvvmCross.Plugin.Messenger
         private enum Delivery
         {
             PublishingThread,
-            MainThread,
-            ThreadPool
+            MainThread
         }
 
         private sealed class Subscription
@@ -70,9 +67,6 @@ namespace MvvmCross.Plugin.Messenger
 
         public MvxSubscriptionToken SubscribeOnMainThread<TMessage>(Action<TMessage> deliveryAction) where TMessage : MvxMessage
             => Add(deliveryAction, Delivery.MainThread);
-
-        public MvxSubscriptionToken SubscribeOnThreadPoolThread<TMessage>(Action<TMessage> deliveryAction) where TMessage : MvxMessage
-            => Add(deliveryAction, Delivery.ThreadPool);
 
         public void Unsubscribe<TMessage>(MvxSubscriptionToken subscriptionId) where TMessage : MvxMessage
             => Remove(typeof(TMessage), subscriptionId.Id);
@@ -100,9 +94,6 @@ namespace MvvmCross.Plugin.Messenger
                 {
                     case Delivery.MainThread when Mvx.TryResolve(out IMvxMainThreadDispatcher dispatcher):
                         dispatcher.RequestMainThreadAction(Deliver);
-                        break;
-                    case Delivery.ThreadPool:
-                        Task.Run(Deliver);
                         break;
                     default:
                         Deliver();

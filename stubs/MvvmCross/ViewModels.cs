@@ -57,7 +57,6 @@ namespace MvvmCross.ViewModels
     {
         void Init(IMvxBundle parameters);
         void ReloadState(IMvxBundle state);
-        void SaveState(IMvxBundle state);
         void Prepare();
         Task Initialize();
         void Start();
@@ -78,8 +77,6 @@ namespace MvvmCross.ViewModels
         public void Init(IMvxBundle parameters) => InitFromBundle(parameters);
 
         public void ReloadState(IMvxBundle state) => ReloadFromBundle(state);
-
-        public void SaveState(IMvxBundle state) => SaveStateToBundle(state);
 
         protected virtual void InitFromBundle(IMvxBundle parameters)
         {

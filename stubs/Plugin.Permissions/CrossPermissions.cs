@@ -1,6 +1,6 @@
 // Stand-in for Plugin.Permissions: a desktop process has no runtime permissions to ask for, so
-// every permission reads as granted unless a test or the host runner sets another status with
-// SetStatus. Requests, rationale checks and opening the settings are written to the console log.
+// every permission reads as granted (SetStatus would set another status; no test or host command
+// calls it). Requests, rationale checks and opening the settings are written to the console log.
 // The name PermissionsImplementation, whose OnRequestPermissionsResult takes Android types, is left
 // to the Android stand-in.
 using System;

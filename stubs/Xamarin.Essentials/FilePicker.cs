@@ -37,8 +37,6 @@ namespace Xamarin.Essentials
 
     public class PickOptions
     {
-        public string PickerTitle { get; set; }
-
         public FilePickerFileType FileTypes { get; set; }
     }
 
