@@ -8,6 +8,7 @@ using Courier.Models;
 using Courier.Models.Navigation;
 using Courier.Models.Synchronisation;
 using Courier.Models.Util;
+using Courier.Resources;
 using Courier.Services.RouteServices.Interfaces;
 using Courier.Storage.Interfaces;
 using Courier.ViewModels;
@@ -62,6 +63,28 @@ namespace Courier.Tests
         }
 
         private static IViewModelsFactory Factory => Locator.Current.GetService<IViewModelsFactory>();
+
+        [Fact]
+        public void ResetAForgottenPassword()
+        {
+            First();
+            var (login, placeholder) = OnMain(() =>
+            {
+                var page = Factory.CreateLoginViewModel();
+                return (page, page.ForgotPasswordCommand);
+            });
+            login.Username = "driver@example.com";
+            Await(Await(login.WhenAnyValue(x => x.ForgotPasswordCommand), command => command != placeholder).Execute());
+            var reset = Assert.IsType<PasswordResetViewModel>(LastShown());
+            Assert.Equal("driver@example.com", reset.Username);
+
+            // The view binds the page's command, which is in place once the page is set up.
+            Assert.True(Await(reset.WhenAnyValue(x => x.ResetPasswordCommand).SelectMany(command => command.Execute()), sent => sent));
+            reset.Username = "nobody@example.com";
+            var error = Next(reset.ExceptionService.ErrorMessages);
+            Assert.False(Await(reset.ResetPasswordCommand.Execute()));
+            Assert.Equal(AppResources.InvalidUsernameErrorMessage, Await(error));
+        }
 
         [Fact]
         public void SignIn()
@@ -187,7 +210,7 @@ namespace Courier.Tests
             var scanner = new Scanner();
             Locator.CurrentMutable.RegisterConstant<IScanService>(scanner);
             Show(scanning);
-            // The survey's barcode question takes codes of 1 to 5 characters (Data/courier.json).
+            // The survey's barcode question takes codes of 1 to 20 characters (Data/courier.json).
             scanner.Tags.OnNext(new PhysicalTag("NF901", PhysicalTagType.Barcode));
             Await(barcode.WhenAnyValue(x => x.Input), input => input == "NF901");
             Assert.Equal(new[] { "NF901" }, scanning.Scanned);
@@ -270,6 +293,23 @@ namespace Courier.Tests
             var feedback = _app.Posted(posted => posted["feedback"] != null)["feedback"].AsArray().Single()["body"];
             Assert.Equal((5, "Smooth"), ((int)feedback["rating"], (string)feedback["text"]));
             Assert.Equal(typeof(MainViewModel), _app.Navigation.Last.Page);
+        }
+
+        [Fact]
+        public void LogOut()
+        {
+            First(SignIn);
+            var routes = Show(new MainViewModel().CreateAvailableRoutesViewModel());
+            // The routes screen answers the logout confirmation, here with yes.
+            routes.LogoutInteraction.RegisterHandler(confirmation => confirmation.SetOutput(true));
+            var menu = Await(routes.WhenAnyValue(x => x.MenuViewModel), page => page != null);
+            var loggedOut = Next(routes.OnLogout);
+
+            Await(menu.LogoutCommand.Execute());
+            Await(loggedOut);
+            Await(_app.Navigation.Pages, page => page == typeof(LoginViewModel));
+            Assert.Throws<KeyNotFoundException>(() => Await(Locator.Current.GetService<IUserStorage>().Get()));
+            Assert.Null(Locator.Current.GetService<EvriNor.Mobile.Core.Services.Interfaces.IFirebaseAuthService>().CurrentUserEmail);
         }
 
         /// <summary>
