@@ -23,6 +23,7 @@ namespace Courier.Droid.Views
         {
             Button = new Button(context, attrs) { Id = -1 };
             AddView(Button);
+            Click += (sender, args) => Button.PerformClick();
         }
 
         public Button Button { get; }

@@ -28,6 +28,7 @@ namespace Courier.Droid.Views
             AddView(ImageView);
             AddView(TextView);
             AddView(Button);
+            Click += (sender, args) => Button.PerformClick();
         }
 
         public ImageView ImageView { get; }

@@ -26,6 +26,7 @@ namespace Courier.Droid.Views
             Button.Click += (sender, args) => Clicked?.Invoke(this, EventArgs.Empty);
             AddView(Text);
             AddView(Button);
+            Click += (sender, args) => Button.PerformClick();
         }
 
         public Button Button { get; }

@@ -26,6 +26,7 @@ namespace Courier.Droid.Views
             Slider = new Button(context, attrs) { Id = -1 };
             Slider.Click += (sender, args) => Complete();
             AddView(Slider);
+            Click += (sender, args) => Slider.PerformClick();
         }
 
         public Button Slider { get; }
