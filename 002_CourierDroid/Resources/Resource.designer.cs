@@ -83,14 +83,18 @@ namespace Courier.Droid
             public const int scanpopup_green_button_text_color = 2130903065;
             // aapt resource value: 0x7f03001a
             public const int secondary = 2130903066;
-            // aapt resource value: 0x7f03001b
-            public const int stopDetailsActionButtonTextColor = 2130903067;
-            // aapt resource value: 0x7f03001c
-            public const int stopDetailsActionButtonTextColorDisabled = 2130903068;
+            // aapt resource value: 0x7f050172
+            public const int stopDetailsActionButtonTextColor = 2131034482;
+            // aapt resource value: 0x7f050173
+            public const int stopDetailsActionButtonTextColorDisabled = 2131034483;
             // aapt resource value: 0x7f03001d
             public const int stops_address_color = 2130903069;
             // aapt resource value: 0x7f03001e
             public const int stops_address_color_completed = 2130903070;
+            // aapt resource value: 0x7f05017f
+            public const int stops_receiver_name_color = 2131034495;
+            // aapt resource value: 0x7f050180
+            public const int stops_receiver_name_color_completed = 2131034496;
             // aapt resource value: 0x7f03001f
             public const int text_accent = 2130903071;
             // aapt resource value: 0x7f030020
