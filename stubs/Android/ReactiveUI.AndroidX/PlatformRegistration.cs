@@ -1,4 +1,4 @@
-// Stand-in for ReactiveUI's Android platform registrations: RxApp.MainThreadScheduler runs work on the
+// Stand-in for ReactiveUI's Android platform registrations: RxApp.MainThreadScheduler posts work to the
 // main looper; TextView.Text notifies bindings when it changes; BindCommand on a view runs the command on Click and keeps the view enabled only while the
 // command can execute. Registered when this assembly is loaded.
 using System;
@@ -27,8 +27,8 @@ namespace ReactiveUI.AndroidX
     }
 
     /// <summary>
-    /// Runs work on the main looper: at once when already on the main thread, else posted to it.
-    /// Before the main looper exists, work runs where it is scheduled.
+    /// Runs work on the main looper: posted to it, as Android's handler scheduler does, also from the
+    /// main thread. Before the main looper exists, work runs where it is scheduled.
     /// </summary>
     public sealed class LooperScheduler : IScheduler
     {
@@ -43,12 +43,7 @@ namespace ReactiveUI.AndroidX
         public IDisposable Schedule<TState>(TState state, Func<IScheduler, TState, IDisposable> action)
         {
             var looper = Looper.MainLooper;
-            if (looper == null || looper.IsCurrentThread)
-            {
-                return action(this, state);
-            }
-
-            return Post(looper, state, action, 0);
+            return looper == null ? action(this, state) : Post(looper, state, action, 0);
         }
 
         public IDisposable Schedule<TState>(TState state, TimeSpan dueTime, Func<IScheduler, TState, IDisposable> action)

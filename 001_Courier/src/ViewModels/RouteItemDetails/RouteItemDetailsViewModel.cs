@@ -537,14 +537,14 @@ namespace Courier.ViewModels.RouteItemDetails
         /// <summary>
         /// Completed and Arrived are copied out of the parameters so command can-execute can react
         /// to them. They are later set locally after arrive or complete calls, without waiting for
-        /// a new route emission.
+        /// a new route emission. Completed goes first: stored survey answers are applied as soon as
+        /// Parameters is set, and they need to know whether the item is already completed.
         /// </summary>
         private void SetParameters(Courier.Models.RouteItemParameters parameters)
         {
+            Completed = parameters.Completed;
             Parameters = parameters;
             HasSurvey = CheckHasSurvey(Parameters);
-
-            Completed = Parameters.Completed;
 
             switch (Parameters)
             {
