@@ -68,6 +68,7 @@ namespace Courier.Services.StopCompletion
                     .Upload(item.CompanyId, fileAnswer.Data, fileAnswer.Filename, cancellationToken)
                     .Do(uploadId => fileAnswer.UploadId = uploadId))
                 .Concat()
-                .Any();
+                .Count()
+                .Select(uploaded => uploaded > 0);
     }
 }
