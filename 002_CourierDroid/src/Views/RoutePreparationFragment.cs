@@ -438,6 +438,9 @@ namespace Courier.Droid.Views
                 .Subscribe()
                 .DisposeWith(disposables);
 
+            RegisterRegularRouteBaseAlert(ViewModel.RouteInProgressInteraction)
+                .DisposeWith(disposables);
+
             BindCommands(disposables);
         }
 
