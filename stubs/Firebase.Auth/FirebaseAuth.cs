@@ -1,7 +1,8 @@
 // Stand-in for Firebase.Auth.FirebaseAuth: signs in the accounts of a users JSON file (an array of
 // { "uid", "email", "password", "displayName" }) and refuses the rest. The file is the one the
 // COURIER_USERS_FILE environment variable names, else users.json beside this assembly; it is read
-// on every call, so the back-end stand-in can share and change it.
+// on every call, so the back-end stand-in can share and change it. The signed-in user is kept in a file
+// of the app's data folder (that of FirebaseApp) until sign-out, so it stays signed in across starts.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -15,6 +16,8 @@ namespace Firebase.Auth
     public class FirebaseAuth
     {
         public const string UsersFileVariable = "COURIER_USERS_FILE";
+
+        private const string UserFileName = "firebase_auth_user.json";
 
         private static readonly Lazy<FirebaseAuth> LazyInstance = new Lazy<FirebaseAuth>(() => new FirebaseAuth());
 
@@ -33,7 +36,7 @@ namespace Firebase.Auth
         /// <summary>
         /// Null while nobody is signed in.
         /// </summary>
-        public FirebaseUser CurrentUser => _currentUser;
+        public FirebaseUser CurrentUser => _currentUser ??= ReadUser();
 
         public Task<IAuthResult> SignInWithEmailAndPasswordAsync(string email, string password) =>
             Task.Run<IAuthResult>(() =>
@@ -45,11 +48,39 @@ namespace Firebase.Auth
                 }
 
                 _currentUser = new FirebaseUser(account.Uid, account.Email, account.DisplayName);
+                if (UserFile is { } userFile)
+                {
+                    File.WriteAllText(userFile, JsonSerializer.Serialize(new Account { Uid = account.Uid, Email = account.Email, DisplayName = account.DisplayName }));
+                }
 
                 return new AuthResult(_currentUser);
             });
 
-        public void SignOut() => _currentUser = null;
+        public void SignOut()
+        {
+            _currentUser = null;
+            if (UserFile is { } userFile)
+            {
+                File.Delete(userFile);
+            }
+        }
+
+        /// <summary>
+        /// The file of the signed-in user; null when Firebase was started without a data folder.
+        /// </summary>
+        private static string UserFile => FirebaseApp.Instance?.DataFolder is { } folder ? Path.Combine(folder, UserFileName) : null;
+
+        private static FirebaseUser ReadUser()
+        {
+            var userFile = UserFile;
+            if (userFile == null || !File.Exists(userFile))
+            {
+                return null;
+            }
+
+            var account = JsonSerializer.Deserialize<Account>(File.ReadAllText(userFile));
+            return new FirebaseUser(account.Uid, account.Email, account.DisplayName);
+        }
 
         /// <summary>
         /// No mail leaves this stand-in; an unknown account fails as it would on the server.
