@@ -2,8 +2,8 @@
 // (Courier.Services.Rest.ServerSentEventsService), answering from Data/courier.json: the companies,
 // the couriers (uids) working for each, and each company's tours as TourWorkloadDto objects. Every
 // call needs the signed-in courier's Firebase ID token; a route is found by its id within the company
-// of the X-COMPANY-CODE header. Starting, stopping and completing change the tours; everything posted
-// is kept under "posted".
+// of the X-COMPANY-CODE header. Starting, stopping and completing change the tours (a tour whose stops
+// and end are all completed is done); everything posted is kept under "posted".
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -208,6 +208,12 @@ namespace Backend
                         {
                             stop["completionTime"] = doneTimes.Max().ToString("o", CultureInfo.InvariantCulture);
                         }
+                    }
+
+                    // A tour is done once all its stops, the end location included, are completed.
+                    if (tour["tour"].AsArray().Append(tour["endLocation"]).All(stop => stop?["completionTime"] != null))
+                    {
+                        tour["summary"]["status"] = "Done";
                     }
 
                     store.Posted("completions").Add(Posted(http, routeId, company, completedStops));
