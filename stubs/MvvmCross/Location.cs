@@ -1,5 +1,5 @@
 // Stand-in for the MvvmCross Location plug-in. The watcher is a plain stand-in for the device:
-// it reports the positions and errors it is given (ReportLocation, ReportError) to the callbacks
+// it reports the positions it is given (ReportLocation, by the platform's watcher) to the callback
 // of the running watch, leaving out a position closer than the movement threshold to the last
 // one reported.
 using System;
@@ -66,32 +66,29 @@ namespace MvvmCross.Plugin.Location
         private readonly object _lock = new object();
         private MvxLocationOptions _options;
         private Action<MvxGeoLocation> _success;
-        private Action<MvxLocationError> _error;
         private MvxGeoLocation _lastReported;
 
         public bool Started { get; private set; }
 
         public MvxGeoLocation CurrentLocation { get; private set; }
 
-        public void Start(MvxLocationOptions options, Action<MvxGeoLocation> success, Action<MvxLocationError> error)
+        public virtual void Start(MvxLocationOptions options, Action<MvxGeoLocation> success, Action<MvxLocationError> error)
         {
             lock (_lock)
             {
                 _options = options ?? new MvxLocationOptions();
                 _success = success;
-                _error = error;
                 _lastReported = null;
                 Started = true;
             }
         }
 
-        public void Stop()
+        public virtual void Stop()
         {
             lock (_lock)
             {
                 Started = false;
                 _success = null;
-                _error = null;
             }
         }
 
@@ -107,16 +104,6 @@ namespace MvvmCross.Plugin.Location
                 success = _success;
             }
             success?.Invoke(location);
-        }
-
-        public void ReportError(MvxLocationError error)
-        {
-            Action<MvxLocationError> callback;
-            lock (_lock)
-            {
-                callback = Started ? _error : null;
-            }
-            callback?.Invoke(error);
         }
 
         private static double DistanceInM(MvxGeoLocation from, MvxGeoLocation to)

@@ -1,6 +1,6 @@
 // Stand-in for Google Material (AppBarLayout, CollapsingToolbarLayout), Google Play Services (maps and
 // fused location) and Play Core (app update): the layouts are plain view groups; a map keeps its
-// markers and camera and draws nothing; the location provider has no fix and reports no updates; the
+// markers and camera and draws nothing; the location provider gives the system's position; the
 // app update manager never offers an update.
 using System;
 using System.Collections.Generic;
@@ -111,21 +111,72 @@ namespace Android.Gms.Common.Apis
 
 namespace Android.Gms.Location
 {
+    using global::Android.Locations;
+
     public static class LocationServices
     {
-        public static FusedLocationProviderClient GetFusedLocationProviderClient(Context context) => new FusedLocationProviderClient();
+        public static FusedLocationProviderClient GetFusedLocationProviderClient(Context context) =>
+            new FusedLocationProviderClient((LocationManager) context.GetSystemService(Context.LocationService));
     }
 
     /// <summary>
-    /// No positioning on this host: there is no last location and no updates come.
+    /// The position of the system's LocationManager (on this host the one the host runner sets): its
+    /// last known location, and each new one to the callbacks on their loopers.
     /// </summary>
     public class FusedLocationProviderClient : Java.Lang.Object
     {
-        public Task<global::Android.Locations.Location> GetLastLocationAsync() => Task.FromResult<global::Android.Locations.Location>(null);
+        private readonly LocationManager _locationManager;
+        private readonly Dictionary<LocationCallback, Listener> _listeners = new Dictionary<LocationCallback, Listener>();
 
-        public Task RequestLocationUpdatesAsync(LocationRequest request, LocationCallback callback, Looper looper) => Task.CompletedTask;
+        internal FusedLocationProviderClient(LocationManager locationManager)
+        {
+            _locationManager = locationManager;
+        }
 
-        public Task RemoveLocationUpdatesAsync(LocationCallback callback) => Task.CompletedTask;
+        public Task<global::Android.Locations.Location> GetLastLocationAsync() =>
+            Task.FromResult(_locationManager.GetLastKnownLocation(LocationManager.GpsProvider));
+
+        public Task RequestLocationUpdatesAsync(LocationRequest request, LocationCallback callback, Looper looper)
+        {
+            // A new request for a callback replaces its earlier one.
+            RemoveLocationUpdatesAsync(callback);
+            var listener = new Listener(callback, looper);
+            lock (_listeners)
+            {
+                _listeners[callback] = listener;
+            }
+
+            _locationManager.RequestLocationUpdates(LocationManager.GpsProvider, request.Interval, request.SmallestDisplacement, listener);
+            return Task.CompletedTask;
+        }
+
+        public Task RemoveLocationUpdatesAsync(LocationCallback callback)
+        {
+            lock (_listeners)
+            {
+                if (_listeners.Remove(callback, out var listener))
+                {
+                    _locationManager.RemoveUpdates(listener);
+                }
+            }
+
+            return Task.CompletedTask;
+        }
+
+        private sealed class Listener : Java.Lang.Object, ILocationListener
+        {
+            private readonly LocationCallback _callback;
+            private readonly Looper _looper;
+
+            public Listener(LocationCallback callback, Looper looper)
+            {
+                _callback = callback;
+                _looper = looper;
+            }
+
+            public void OnLocationChanged(global::Android.Locations.Location location) =>
+                new Handler(_looper).Post(() => _callback.OnLocationResult(new LocationResult { Locations = { location } }));
+        }
     }
 
     public class LocationRequest : Java.Lang.Object

@@ -1,7 +1,7 @@
 // Stand-in for the AndroidX layouts and widgets (ConstraintLayout with Group, CoordinatorLayout,
 // SwipeRefreshLayout, NestedScrollView, the AppCompat widgets and Toolbar): plain view groups and
 // views. A constraint Group passes its visibility on to the views it references, and a
-// SwipeRefreshLayout keeps its refreshing state and raises Refresh when asked to.
+// SwipeRefreshLayout keeps its refreshing state and raises Refresh when pulled down.
 using System;
 using System.Linq;
 using Android.Content;
@@ -162,6 +162,27 @@ namespace AndroidX.SwipeRefreshLayout.Widget
         public bool Refreshing { get; set; }
 
         public event EventHandler Refresh;
+
+        /// <summary>
+        /// A pull down the list (a downward swipe) starts a refresh.
+        /// </summary>
+        public override bool OnTouchEvent(MotionEvent e)
+        {
+            switch (e.Action)
+            {
+                case MotionEventActions.Down:
+                    _swipeStartY = e.GetY();
+                    break;
+                case MotionEventActions.Up when Enabled && !Refreshing && e.GetY() > _swipeStartY:
+                    Refreshing = true;
+                    Refresh?.Invoke(this, EventArgs.Empty);
+                    break;
+            }
+
+            return true;
+        }
+
+        private float _swipeStartY;
     }
 }
 

@@ -1,16 +1,21 @@
 // Stand-in for the Android system and the person holding the phone: runs the app on the main-thread
 // loop (creates its [Application], calls OnCreate, starts the MainLauncher activity) and turns plain
 // commands from standard input into what a person does with the screen: dump (the views shown, with id,
-// type and text), tap ID, type ID TEXT, back, quit. A view id is its name in the app's Resource.Id;
-// when several views on screen share it, name#2 is the second one.
+// type and text), tap ID, type ID TEXT, swipe ID (pull down), draw ID (a stroke), back, quit, and into
+// what the device around the app does: pick PATH (the file the next file picker answers) and
+// location LAT LNG (a position fix). A view id is its name in the app's Resource.Id; when several
+// views on screen share it, name#2 is the second one.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Text;
 using System.Threading;
 using Android.App;
+using Android.Content;
+using Android.Locations;
 using Android.OS;
 using Android.Runtime;
 using Android.Views;
@@ -22,6 +27,7 @@ namespace Android.Host
     {
         private const int SettleMillis = 300;
         private const int SettleLimitMillis = 5000;
+        private const string Commands = "dump, tap ID, type ID TEXT, swipe ID, draw ID, back, pick PATH, location LAT LNG, quit";
 
         private readonly Assembly _app;
 
@@ -62,7 +68,7 @@ namespace Android.Host
         private void ReadCommands(TextReader input, TextWriter output, Looper looper)
         {
             Settle(looper);
-            output.WriteLine($"[host] {_app.GetName().Name} started; commands: dump, tap ID, type ID TEXT, back, quit");
+            output.WriteLine($"[host] {_app.GetName().Name} started; commands: {Commands}");
             string line;
             while ((line = input.ReadLine()) != null)
             {
@@ -83,8 +89,12 @@ namespace Android.Host
                     "dump" when parts.Length == 1 => Dump,
                     "tap" when parts.Length == 2 => () => Tap(parts[1]),
                     "type" when parts.Length >= 2 => () => Type(parts[1], parts.Length == 3 ? parts[2] : string.Empty),
+                    "swipe" when parts.Length == 2 => () => Drag(parts[1], "swiped", (0, 0), (0, 150), (0, 300)),
+                    "draw" when parts.Length == 2 => () => Drag(parts[1], "drew on", (10, 10), (60, 30), (110, 10)),
                     "back" when parts.Length == 1 => Back,
-                    _ => () => "commands: dump, tap ID, type ID TEXT, back, quit"
+                    "pick" when parts.Length >= 2 => () => Pick(line.Substring("pick".Length).Trim()),
+                    "location" when parts.Length == 3 => () => Location(parts[1], parts[2]),
+                    _ => () => "commands: " + Commands
                 };
 
                 var result = OnMainThread(looper, command);
@@ -309,6 +319,50 @@ namespace Android.Host
             }
 
             return $"tapped {label} (nothing there reacts)";
+        }
+
+        /// <summary>
+        /// A finger put down on the view, moved through the points and lifted.
+        /// </summary>
+        private static string Drag(string label, string done, params (float X, float Y)[] points)
+        {
+            var view = Find(label, out var error);
+            if (view == null)
+            {
+                return error;
+            }
+
+            var time = Environment.TickCount64;
+            for (var i = 0; i < points.Length; i++)
+            {
+                var action = i == 0 ? MotionEventActions.Down : i == points.Length - 1 ? MotionEventActions.Up : MotionEventActions.Move;
+                view.DispatchTouchEvent(MotionEvent.Obtain(time, time, action, points[i].X, points[i].Y, 0));
+            }
+
+            return $"{done} {label}";
+        }
+
+        private static string Pick(string path)
+        {
+            ActivityThread.NextPickedFile = Path.GetFullPath(path);
+            return $"the next file picked is {Path.GetFullPath(path)}";
+        }
+
+        /// <summary>
+        /// The device's position, as a mock location provider sets it.
+        /// </summary>
+        private static string Location(string latitude, string longitude)
+        {
+            if (!double.TryParse(latitude, NumberStyles.Float, CultureInfo.InvariantCulture, out var lat)
+                || !double.TryParse(longitude, NumberStyles.Float, CultureInfo.InvariantCulture, out var lng))
+            {
+                return "location LAT LNG takes two numbers, such as location 52.0894 5.1202";
+            }
+
+            var locationManager = (LocationManager) Application.Context.GetSystemService(Context.LocationService);
+            locationManager.SetTestProviderLocation(LocationManager.GpsProvider,
+                new Android.Locations.Location { Latitude = lat, Longitude = lng, Time = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() });
+            return $"location {lat.ToString(CultureInfo.InvariantCulture)} {lng.ToString(CultureInfo.InvariantCulture)}";
         }
 
         private static string Type(string label, string text)

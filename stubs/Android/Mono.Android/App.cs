@@ -59,6 +59,19 @@ namespace Android.App
 
         public static string VersionName { get; private set; } = "1.0";
 
+        /// <summary>
+        /// The file the user picks the next time the system's file picker opens (the host runner's
+        /// pick command); once picked it is gone, and with none the user cancels.
+        /// </summary>
+        public static string NextPickedFile
+        {
+            set => _nextPickedFile = value;
+        }
+
+        public static string TakePickedFile() => System.Threading.Interlocked.Exchange(ref _nextPickedFile, null);
+
+        private static string _nextPickedFile;
+
         public static int VersionCode { get; private set; } = 1;
 
         /// <summary>
@@ -175,14 +188,14 @@ namespace Android.App
 
         /// <summary>
         /// An intent naming one of the app's activities starts it on the main loop; an intent for
-        /// another app (dial, view a map) finds nothing on this host and is written to the console.
+        /// another app (dial, view a map) starts that app's stand-in, which writes it to the console.
         /// </summary>
         public static void StartActivity(Context from, Intent intent)
         {
             var type = intent.Component?.Type;
             if (type == null || !typeof(Activity).IsAssignableFrom(type))
             {
-                Console.WriteLine($"[android] no app on this host handles {intent}");
+                Console.WriteLine($"[android] another app opens {intent}");
                 return;
             }
 

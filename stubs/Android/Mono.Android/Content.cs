@@ -214,10 +214,10 @@ namespace Android.Content
         public bool GetBooleanExtra(string name, bool defaultValue) => _extras != null && _extras.ContainsKey(name) ? _extras.GetBoolean(name) : defaultValue;
 
         /// <summary>
-        /// Only the app's own components run on this host; an intent for another app resolves to
-        /// nothing.
+        /// The app's own component; an intent for another app (a map, the dialler) resolves to a
+        /// stand-in activity of that app, which starting prints.
         /// </summary>
-        public ComponentName ResolveActivity(PackageManager packageManager) => Component;
+        public ComponentName ResolveActivity(PackageManager packageManager) => Component ?? new ComponentName(null, typeof(Java.Lang.Object));
 
         public override string ToString() =>
             $"Intent {{ act={Action} dat={Data} cmp={Component?.ClassName} }}";

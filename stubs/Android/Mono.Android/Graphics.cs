@@ -1,6 +1,7 @@
 // Stand-in for Android.Graphics and Android.Graphics.Drawables: colours are real ARGB values; canvases,
-// paints, paths, bitmaps and typefaces keep their settings and draw nothing. A drawable is made from the
-// root tag of its res/drawable XML (shape -> GradientDrawable) or is a colour.
+// paints, paths, bitmaps and typefaces keep their settings and draw nothing (a bitmap keeps the encoded
+// image it was decoded from). A drawable is made from the root tag of its res/drawable XML
+// (shape -> GradientDrawable) or is a colour.
 using System;
 using System.Xml.Linq;
 using Android.Content.Res;
@@ -211,28 +212,46 @@ namespace Android.Graphics
         }
     }
 
+    /// <summary>
+    /// An image that keeps the encoded bytes it was decoded from; with no pixels here, a copy keeps
+    /// its source's bytes, and a bitmap made from nothing is blank.
+    /// </summary>
     public class Bitmap : Java.Lang.Object
     {
-        internal Bitmap(int width, int height)
+        /// <summary>
+        /// A white 8x8 JPEG: what a blank bitmap encodes to.
+        /// </summary>
+        private static readonly byte[] BlankJpeg = Convert.FromBase64String(
+            "/9j/2wBDAAEBAQEBAQEBAQEBAQEBAQEBAQEBAQEBAQEBAQEBAQEBAQEBAQEBAQEBAQEBAQEBAQEBAQEBAQEBAQEBAQEBAQH/wAALCAAIAAgBAREA/8QAHwAAAQUBAQEB" +
+            "AQEAAAAAAAAAAAECAwQFBgcICQoL/8QAFBABAAAAAAAAAAAAAAAAAAAAAP/aAAgBAQAAPwD+/h//2Q==");
+
+        private readonly byte[] _encoded;
+
+        internal Bitmap(int width, int height, byte[] encoded = null)
         {
             Width = width;
             Height = height;
+            _encoded = encoded;
         }
 
         public int Width { get; }
 
         public int Height { get; }
 
-        public static Bitmap CreateBitmap(Bitmap source, int x, int y, int width, int height, Matrix m, bool filter) => new Bitmap(width, height);
+        public static Bitmap CreateBitmap(Bitmap source, int x, int y, int width, int height, Matrix m, bool filter) => new Bitmap(width, height, source._encoded);
 
         public void Recycle()
         {
         }
 
         /// <summary>
-        /// Writes nothing: there is no image data to encode.
+        /// Writes the bytes the image was decoded from (there is no encoder here), or a blank JPEG.
         /// </summary>
-        public bool Compress(CompressFormat format, int quality, System.IO.Stream stream) => true;
+        public bool Compress(CompressFormat format, int quality, System.IO.Stream stream)
+        {
+            stream.Write(_encoded ?? BlankJpeg);
+            return true;
+        }
 
         public sealed class CompressFormat : Java.Lang.Object
         {
@@ -334,8 +353,8 @@ namespace Android.Graphics
     public static class BitmapFactory
     {
         /// <summary>
-        /// No image decoding on this host: the bitmap is empty.
+        /// No image decoding on this host: the bitmap has no size and keeps the bytes.
         /// </summary>
-        public static Bitmap DecodeByteArray(byte[] data, int offset, int length) => new Bitmap(0, 0);
+        public static Bitmap DecodeByteArray(byte[] data, int offset, int length) => new Bitmap(0, 0, data.AsSpan(offset, length).ToArray());
     }
 }

@@ -1,6 +1,7 @@
 // Stand-in for Android.Hardware.Camera2, Android.Media, Android.Provider and Android.Locations: there is
-// no camera, sound or positioning on this host. The camera types exist for the app's camera code to
-// name; a tone plays nothing; the media store has no images; a location is plain data.
+// no camera or sound on this host. The camera types exist for the app's camera code to name, and a
+// camera preview shows a blank picture; a tone plays nothing; the media store has no images; a location
+// is plain data.
 using System;
 using System.Collections.Generic;
 using Android.OS;
@@ -142,6 +143,11 @@ namespace Android.Views
         }
 
         public Android.Graphics.SurfaceTexture SurfaceTexture => IsAttachedToWindow ? _surfaceTexture ??= new Android.Graphics.SurfaceTexture() : null;
+
+        /// <summary>
+        /// The picture shown: no camera or renderer feeds it here, so it is blank.
+        /// </summary>
+        public Android.Graphics.Bitmap Bitmap => new Android.Graphics.Bitmap(Width, Height);
 
         private Android.Graphics.SurfaceTexture _surfaceTexture;
     }

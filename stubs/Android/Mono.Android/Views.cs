@@ -1,5 +1,5 @@
 // Stand-in for Android.Views: a view tree that keeps its state (id, visibility, enabled, alpha, layout
-// params, background, tags) and raises its events (click, focus, layout, attach). Measuring, layout
+// params, background, tags) and raises its events (click, touch, focus, layout, attach). Measuring, layout
 // passes, drawing and animation do nothing: sizes stay 0.
 using System;
 using System.Collections.Generic;
@@ -74,7 +74,8 @@ namespace Android.Views
     }
 
     /// <summary>
-    /// A touch; there is no touch screen here, so none is ever made.
+    /// A touch, as the host runner's gestures make them (there is no touch screen); the view's
+    /// coordinates are the screen's.
     /// </summary>
     public class MotionEvent : Java.Lang.Object
     {
@@ -82,9 +83,18 @@ namespace Android.Views
         {
         }
 
-        public MotionEventActions Action { get; }
+        public MotionEventActions Action { get; private set; }
 
-        public float RawX { get; }
+        public float RawX { get; private set; }
+
+        private float _y;
+
+        public static MotionEvent Obtain(long downTime, long eventTime, MotionEventActions action, float x, float y, int metaState) =>
+            new MotionEvent { Action = action, RawX = x, _y = y };
+
+        public float GetX() => RawX;
+
+        public float GetY() => _y;
     }
 
     public class ViewOutlineProvider : Java.Lang.Object
@@ -426,6 +436,22 @@ namespace Android.Views
         }
 
         public virtual bool OnTouchEvent(MotionEvent e) => false;
+
+        /// <summary>
+        /// A touch goes to the touch listener and the Touch handlers first; when none handles it, to
+        /// OnTouchEvent.
+        /// </summary>
+        public virtual bool DispatchTouchEvent(MotionEvent e)
+        {
+            if (_onTouchListener?.OnTouch(this, e) == true)
+            {
+                return true;
+            }
+
+            var args = new TouchEventArgs(true, e);
+            Touch?.Invoke(this, args);
+            return (Touch != null && args.Handled) || OnTouchEvent(e);
+        }
 
         public virtual bool OnInterceptTouchEvent(MotionEvent ev) => false;
 

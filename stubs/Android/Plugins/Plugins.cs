@@ -1,8 +1,10 @@
-// Stand-in for the Android parts of Plugin.CurrentActivity, Xamarin.Essentials (Platform) and
-// Plugin.Permissions (PermissionsImplementation): the current activity is the one the app set, or
-// else the top activity of the stand-in's task; permission results need no forwarding on this host,
+// Stand-in for the Android parts of Plugin.CurrentActivity, Xamarin.Essentials (Platform, and the file
+// picker's answer) and Plugin.Permissions (PermissionsImplementation): the current activity is the one
+// the app set, or else the top activity of the stand-in's task; a file pick gets the file the system's
+// picker is given (the host runner's pick command); permission results need no forwarding on this host,
 // where every permission is granted.
 using System;
+using System.Runtime.CompilerServices;
 using Android.App;
 using Android.Content.PM;
 using Android.OS;
@@ -48,6 +50,10 @@ namespace Xamarin.Essentials
         public static void OnRequestPermissionsResult(int requestCode, string[] permissions, [GeneratedEnum] Permission[] grantResults)
         {
         }
+
+        [ModuleInitializer]
+        internal static void RegisterFilePicker() =>
+            FilePicker.Chooser = options => ActivityThread.TakePickedFile() is { } path ? new[] { path } : null;
     }
 }
 

@@ -1,7 +1,7 @@
 // Stand-in for the Android views of ZXing.Mobile (the camera barcode scanner), SignaturePad
 // (SignaturePadView, and Xamarin.Controls' SignaturePadCanvasView) and Mapsui.UI.Android (MapControl).
 // There is no camera, touch screen or renderer: a scan ends without a result, a pad keeps the strokes it
-// is given, and the map control holds its map and viewport without drawing.
+// is given or drawn on it, and the map control holds its map and viewport without drawing.
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -50,8 +50,8 @@ namespace ZXing.Mobile
 namespace Xamarin.Controls
 {
     /// <summary>
-    /// Keeps the strokes it is given; with no touch screen no stroke is drawn, so StrokeCompleted
-    /// is never raised.
+    /// Keeps the strokes it is given; a touch from down to up draws one more and raises
+    /// StrokeCompleted.
     /// </summary>
     public class SignaturePadCanvasView : View
     {
@@ -82,6 +82,26 @@ namespace Xamarin.Controls
         }
 
         public void Clear() => _strokes.Clear();
+
+        public override bool OnTouchEvent(MotionEvent e)
+        {
+            if (e.Action == MotionEventActions.Down)
+            {
+                _stroke = new List<PointF>();
+            }
+
+            _stroke?.Add(new PointF(e.GetX(), e.GetY()));
+            if (e.Action == MotionEventActions.Up && _stroke != null)
+            {
+                _strokes.Add(_stroke.ToArray());
+                _stroke = null;
+                StrokeCompleted?.Invoke(this, EventArgs.Empty);
+            }
+
+            return true;
+        }
+
+        private List<PointF> _stroke;
     }
 }
 

@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Reactive.Concurrency;
 using System.Reactive.Linq;
 using System.Reactive.Subjects;
@@ -12,8 +13,8 @@ using EvriNor.Mobile.Camera.Platforms.Android.Views;
 namespace EvriNor.Mobile.Camera.Platforms.Android.Services
 {
     /// <summary>
-    /// The camera of a preview view: frames come while it runs, and a photo is the next frame. A
-    /// device without a camera gives no frames, and a photo then never comes.
+    /// The camera of a preview view: frames come while it runs, and a photo is the picture the
+    /// preview shows when the shutter is pressed, as a JPEG.
     /// </summary>
     public class AndroidCameraService : IAndroidCameraService
     {
@@ -65,7 +66,12 @@ namespace EvriNor.Mobile.Camera.Platforms.Android.Services
         }
 
         public IObservable<MediaFile> TakePhoto(PhotoCaptureConfiguration configuration, IScheduler scheduler) =>
-            Frames.Take(1).Select(frame => new MediaFile(frame.Data)).ObserveOn(scheduler);
+            Observable.Defer(() =>
+            {
+                using var photo = new MemoryStream();
+                _stateCallback.CameraView.Bitmap.Compress(global::Android.Graphics.Bitmap.CompressFormat.Jpeg, 100, photo);
+                return Observable.Return(new MediaFile(photo.ToArray()));
+            }).ObserveOn(scheduler);
 
         public void Dispose()
         {
