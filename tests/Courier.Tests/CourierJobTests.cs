@@ -246,6 +246,7 @@ namespace Courier.Tests
 
             var route = Await(Locator.Current.GetService<Courier.IEvrinorApi>().GetRouteDetails(RouteId, CompanyId, default));
             Assert.True(route.Tour.Single(stop => stop.Identifier == StopId).Assignments.Single().Completed);
+            Assert.Equal(Courier.Dto.RouteStatusDto.Done, route.Summary.Status);
             var kept = _app.Posted(posted => posted["resources"] != null && posted["locations"] != null);
             Assert.Equal(13.3904, (double)kept["locations"].AsArray().Single()["body"]["longitude"]);
             var answers = kept["answers"][RouteId + "/T-200-S1-D"]["answers"].AsArray();

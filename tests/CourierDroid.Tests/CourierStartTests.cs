@@ -14,7 +14,7 @@ namespace CourierDroid.Tests
     /// Courier as a person starts it: the Android stand-in's host runner launches the app against the
     /// back-end stand-in, the courier signs in and sees the routes of the day.
     /// </summary>
-    public sealed class CourierStartTests : IDisposable
+    public sealed partial class CourierStartTests : IDisposable
     {
         private static readonly TimeSpan ScreenTimeout = TimeSpan.FromSeconds(60);
 
@@ -25,7 +25,7 @@ namespace CourierDroid.Tests
 
         public CourierStartTests()
         {
-            _server = BackendServer.Create(new[] { "--urls", "http://127.0.0.1:0" });
+            _server = BackendServer.Create(new[] { "--urls", "http://127.0.0.1:0", $"--{BackendServer.StateSetting}={Path.Combine(_dataFolder, "server")}" });
             _server.StartAsync().GetAwaiter().GetResult();
         }
 
