@@ -130,14 +130,16 @@ namespace CourierDroid.Tests
         }
 
         /// <summary>
-        /// At the first stop's position, the courier taps Arrived and confirms being early; the
-        /// arrival screen is returned.
+        /// At the first stop's position, the courier taps Arrived, confirming an arrival outside the
+        /// stop's time window (early or late, by the time of day) when asked; the arrival screen is
+        /// returned.
         /// </summary>
         private string ArriveAtTheFirstStop()
         {
+            const string Arrived = "OnSiteInstructions TextView \"Side entrance\"";
             Send("location 52.0894 5.1202");
-            Step("tap ArrivalButton", "android:title TextView \"Early\"");
-            return Step("tap android:button1", "OnSiteInstructions TextView \"Side entrance\"");
+            var screen = Step("tap ArrivalButton", "android:button1", Arrived);
+            return screen.Contains(Arrived) ? screen : Step("tap android:button1", Arrived);
         }
 
         /// <summary>
@@ -168,7 +170,7 @@ namespace CourierDroid.Tests
         /// <summary>
         /// Sends the command and waits until the main screen shows the text; that screen is returned.
         /// </summary>
-        private string Step(string command, string shows)
+        private string Step(string command, params string[] shows)
         {
             Send(command);
             return WaitForScreen(Main, shows);

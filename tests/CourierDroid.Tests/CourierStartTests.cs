@@ -103,9 +103,9 @@ namespace CourierDroid.Tests
         }
 
         /// <summary>
-        /// Dumps the screen until the activity shows the text; the last dump is returned.
+        /// Dumps the screen until the activity shows one of the texts; the last dump is returned.
         /// </summary>
-        private string WaitForScreen(string activity, string text)
+        private string WaitForScreen(string activity, params string[] texts)
         {
             var deadline = DateTime.UtcNow + ScreenTimeout;
             while (DateTime.UtcNow < deadline && !_app.HasExited)
@@ -114,13 +114,13 @@ namespace CourierDroid.Tests
                 Send("dump");
                 Thread.Sleep(1000);
                 var dump = Output().Substring(start);
-                if (dump.Contains("[" + activity + "]") && dump.Contains(text))
+                if (dump.Contains("[" + activity + "]") && texts.Any(dump.Contains))
                 {
                     return dump;
                 }
             }
 
-            throw new TimeoutException($"{activity} did not show {text}:{Environment.NewLine}{Output()}");
+            throw new TimeoutException($"{activity} did not show {string.Join(" or ", texts)}:{Environment.NewLine}{Output()}");
         }
 
         private static string RepositoryRoot()

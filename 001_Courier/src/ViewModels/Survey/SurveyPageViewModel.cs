@@ -22,7 +22,7 @@ namespace Courier.ViewModels.Survey
     /// <summary>
     /// A single survey page that the driver can submit or discard.
     /// </summary>
-    public class SurveyPageViewModel : BaseViewModel, IPagePresentation
+    public class SurveyPageViewModel : BaseViewModel, IPagePresentation, IExceptionHandlingViewModel
     {
         public SurveyPageViewModel(
             ISurveyPageService surveyPageService,

@@ -50,13 +50,11 @@ namespace EvriNor.Mobile.Core.Platforms.Android.Views.Initializers
                     .Subscribe()
                     .DisposeWith(disposables);
 
-                // Follows the view model and its exception service as they are replaced; a view
-                // model that only has an ExceptionService property (a survey page) shows its messages too.
+                // Follows the view model and its exception service as they are replaced.
                 viewFor.WhenAnyValue(view => view.ViewModel)
                     .Select(viewModel => viewModel is IExceptionHandlingViewModel exceptionHandling
                         ? exceptionHandling.WhenAnyValue(x => x.ExceptionService)
-                        : Observable.Return(viewModel?.GetType().GetProperty(nameof(IExceptionHandlingViewModel.ExceptionService))?.GetValue(viewModel)
-                            as EvriNor.Mobile.Core.Services.Exception.Interfaces.IExceptionService))
+                        : Observable.Return<EvriNor.Mobile.Core.Services.Exception.Interfaces.IExceptionService>(null))
                     .Switch()
                     .Select(exceptionService => exceptionService?.ErrorMessages ?? Observable.Empty<string>())
                     .Switch()
