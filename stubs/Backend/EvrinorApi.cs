@@ -2,9 +2,10 @@
 // Data/evrinor.json: the users' preferences, the service centres and who may work at each, and the
 // journeys (routes) of each centre with their tour legs (parcels) and tangling (uncleansed) legs.
 // Every call but the health check needs the basic authentication of a user of the users file. A
-// journey claimed by the user is the one the journeys call continues; claiming, starting, releasing,
-// completing, delivering, relocating and adding addresses change the journeys; everything posted is
-// kept under "posted".
+// journey claimed by the user is the one the journeys call continues; claiming, starting (which
+// claims a free journey too), releasing (which completes a journey whose legs are all done),
+// completing, delivering (every leg at the stop), relocating and adding addresses change the
+// journeys; everything posted is kept under "posted".
 using System;
 using System.Linq;
 using System.Text.Json.Nodes;
@@ -177,6 +178,12 @@ namespace Backend
                     string routeCode, ulong? routeDateCode, string extrapayload) =>
                 OnJourney(http, countryCode, serviceCentre, routeName, routeCode, routeDateCode, null, (entry, email) =>
                 {
+                    if (entry["claimedBy"] == null && !(bool)entry["completed"])
+                    {
+                        entry["claimedBy"] = email;
+                        entry["journey"]["lastClaimTime"] = Store.Now;
+                    }
+
                     if (!Same((string)entry["claimedBy"], email))
                     {
                         return Results.Conflict();
@@ -208,6 +215,7 @@ namespace Backend
 
                     entry["claimedBy"] = null;
                     entry["started"] = false;
+                    entry["completed"] = entry["legs"]["tourLegs"].AsArray().All(leg => (bool)leg["done"]);
                     return Changed("releases", Record(entry, email, extrapayload));
                 }));
 
@@ -224,7 +232,8 @@ namespace Backend
                     return Changed("completions", Record(entry, email, null));
                 }));
 
-            // A parcel delivered (or not) on the claimed journey; the day in the path is not needed to find it.
+            // A parcel delivered (or not) on the claimed journey, reported for its whole stop: every leg
+            // at the parcel's stop is marked. The day in the path is not needed to find it.
             journey.MapPost("/tour/leg/deliveredOnDay" + Route + "/{username}/{parcelId}/{planDate}", async (HttpContext http,
                 string countryCode, string serviceCentre, string routeName, string routeCode, string username, string parcelId, string planDate) =>
             {
@@ -241,8 +250,12 @@ namespace Backend
                         return Results.StatusCode(StatusCodes.Status403Forbidden);
                     }
 
-                    parcel["done"] = (bool)delivered["delivered"];
-                    parcel["clientDoneTime"] = (bool)delivered["delivered"] ? delivered["clientMoment"]?.DeepClone() : null;
+                    foreach (var leg in entry["legs"]["tourLegs"].AsArray().Where(leg => Stop(leg) == Stop(parcel)))
+                    {
+                        leg["done"] = (bool)delivered["delivered"];
+                        leg["clientDoneTime"] = (bool)delivered["delivered"] ? delivered["clientMoment"]?.DeepClone() : null;
+                    }
+
                     var record = Record(entry, email, null);
                     record["parcelId"] = parcelId;
                     record["body"] = delivered.DeepClone();
@@ -402,8 +415,7 @@ namespace Backend
             var legs = entry["legs"]["tourLegs"].AsArray();
             var units = legs.SelectMany(leg => leg["units"]?.AsArray() ?? new JsonArray()).ToList();
             journey["numberOfPackages"] = legs.Count;
-            journey["numberOfArrivals"] = legs.Select(leg => leg["geocodeLocation"]?["groupedAs"]?.ToJsonString()
-                                                             ?? $"{leg["geocodeLocation"]?["latitude"]},{leg["geocodeLocation"]?["longitude"]}").Distinct().Count();
+            journey["numberOfArrivals"] = legs.Select(Stop).Distinct().Count();
             journey["piecesToDeliver"] = (int)units.Sum(unit => (double?)unit["deliver"] ?? 0);
             journey["piecesToRetrieve"] = (int)units.Sum(unit => (double?)unit["retrieve"] ?? 0);
             journey["amountOfTanglingLegs"] = entry["tanglingLegs"].AsArray().Count;
@@ -411,7 +423,14 @@ namespace Backend
         }
 
         /// <summary>
-        /// A tour leg at the first result of a geocoder's answer, after the journey's other legs.
+        /// The stop a leg belongs to: its number in the journey, else its coordinates.
+        /// </summary>
+        private static string Stop(JsonNode leg) => leg["geocodeLocation"]?["groupedAs"]?.ToJsonString()
+                                                    ?? $"{leg["geocodeLocation"]?["latitude"]},{leg["geocodeLocation"]?["longitude"]}";
+
+        /// <summary>
+        /// A tour leg at the first result of a geocoder's answer, after the journey's other legs
+        /// (its stop numbered after theirs).
         /// </summary>
         private static JsonObject NewLeg(JsonArray legs, string parcelId, JsonNode result, bool pickup)
         {
@@ -436,7 +455,8 @@ namespace Backend
                     ["streetName"] = Component("route"),
                     ["streetNumber"] = Component("street_number"),
                     ["postalCode"] = Component("postal_code"),
-                    ["locationName"] = Component("locality")
+                    ["locationName"] = Component("locality"),
+                    ["groupedAs"] = legs.Select(leg => (int?)leg["geocodeLocation"]?["groupedAs"] ?? 0).DefaultIfEmpty(0).Max() + 1
                 },
                 ["timeConstraints"] = new JsonArray(),
                 ["units"] = new JsonArray()
