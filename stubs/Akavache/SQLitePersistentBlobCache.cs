@@ -212,9 +212,14 @@ namespace Akavache.Sqlite3
             return typeof(T).FullName;
         }
 
+        /// <summary>
+        /// The value itself is stored as plain JSON and reads back as the type it is asked for
+        /// (a route stored as its overview reads back as the overview); only a member holding a
+        /// subtype of its declared type names that type.
+        /// </summary>
         private static byte[] Serialize<T>(T value)
         {
-            return Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(value, typeof(T), ObjectSettings));
+            return Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(value, ObjectSettings));
         }
 
         private static T Deserialize<T>(byte[] data)
