@@ -8,9 +8,9 @@ namespace QualaDor.Plugins.Queue
     public class Plugin : IMvxPlugin
     {
         /// <summary>
-        /// Registers QueueService against IQueueService when the plugin loads, so callers resolve
-        /// the queue through Mvx.
+        /// Registers one shared QueueService against IQueueService when the plugin loads, so every
+        /// caller that resolves the queue through Mvx starts and feeds the same worker.
         /// </summary>
-        public void Load() => Mvx.RegisterType<IQueueService, QueueService>();
+        public void Load() => Mvx.LazyConstructAndRegisterSingleton<IQueueService, QueueService>();
     }
 }

@@ -46,7 +46,7 @@ namespace Evrinor.Service.Refit
         public FinishStopQueueTask()
             : base()
         {
-            // Several of these jobs may run together and a failed one is retried. The retry is
+            // The shared queue runs these jobs one at a time and retries a failed one. The retry is
             // decided only by the result Start returns, so the first call must be safe to repeat.
             this.Behavior = TaskBehavior.RetryIfFailed;
         }

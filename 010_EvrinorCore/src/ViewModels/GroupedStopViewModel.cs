@@ -377,11 +377,13 @@ namespace Evrinor.Core.ViewModels
         }
 
         /// <summary>
-        /// Reacts to survey results from the messenger. It marks the stop done only when at least
-        /// one parcel has a survey and every survey has answers.
+        /// Reacts to survey results from the messenger. The stop is reloaded, so its parcels carry
+        /// the answers just stored, and marked done only when at least one parcel has a survey and
+        /// every survey has answers.
         /// </summary>
         private async void HandleResolveAsHandled(ReporterResultMessage message)
         {
+            await LoadData();
             if (AllParcelsExcludeSurvey || !AllParcelsSurveyFinished) return;
             await HandleResolveAsHandled();
         }

@@ -359,12 +359,14 @@ namespace Evrinor.Core.ViewModels
         }
 
         /// <summary>
-        /// Survey results arrive through the messenger. The stop is resolved automatically only
-        /// when at least one parcel has a survey and every such survey has answers. Being async
-        /// void, any exception raised in here is not observed by the publisher.
+        /// Survey results arrive through the messenger. The stop is reloaded, so its parcels carry
+        /// the answers just stored, and resolved automatically only when at least one parcel has a
+        /// survey and every such survey has answers. Being async void, any exception raised in
+        /// here is not observed by the publisher.
         /// </summary>
         private async void HandleResolveAsHandled(ReporterResultMessage d)
         {
+            await LoadData();
             if (!AllParcelsExcludeSurvey && AllParcelsSurveyFinished)
             {
                 await HandleResolveAsHandled();

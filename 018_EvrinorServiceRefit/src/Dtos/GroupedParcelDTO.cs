@@ -30,7 +30,7 @@ namespace Evrinor.Service.Refit.Dtos
             var deliveryAddress = new DeliveryAddress(new Collection<Parcel>(CreateParcels(parcelsToConvert).ToList()),
                 GetGroupIdentifier(parcelsToConvert), CreateAddress(first),
                 CreateRouteDetails(first), sequenceNumber: GetSequenceNumber(first),
-                arrivalTimeUtc: ConvertDeliveryTimeUtc(first))
+                deliveredTime: ConvertDeliveryTimeUtc(first))
             {
                 // A zero or negative driving time or service duration becomes null, while at
                 // parcel level any value is kept.

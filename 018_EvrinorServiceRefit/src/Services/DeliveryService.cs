@@ -127,7 +127,7 @@ namespace Evrinor.Service.Refit.Services
                 if (ProfileService.AllowUncleansedStops)
                 {
                     // The tangling legs are cached with a route date code of 0, so this read
-                    // always uses the key that has no date.
+                    // and the refresh in UpdateRoute use the key that has no date.
                     var tanglingLegs = await RetreiveTanglingLegsUnsafe(name, code, cancellationToken).FirstAsync();
 
                     route2 = new Route(routeHeader, deliveries, routeHeader.StartLocation, routeHeader.EndLocation)
@@ -161,8 +161,8 @@ namespace Evrinor.Service.Refit.Services
         private IObservable<IEnumerable<IUncleansedStop>> RetreiveTanglingLegsUnsafe(string name, string code, CancellationToken cancellationToken)
         {
             var localLiveCache = Mvx.Resolve<ILocalLiveCacheService>();
-            // This key always uses route date code 0, while UpdateRoute writes the tangling legs
-            // under the real route date code.
+            // This key always uses route date code 0, as UpdateRoute's refresh of the tangling
+            // legs does.
             var key = createCacheKeyWithRouteCodeAndRouteName(TanglingLegsKey, name, code, routeDateCode: 0);
 
             return localLiveCache.GetOrFetchObject(key,
@@ -269,9 +269,9 @@ namespace Evrinor.Service.Refit.Services
                 {
                     var tanglingLegs = await RestService.GetTanglingLegs(name, code, cancellationToken);
                     var tanglingLegsCache = tanglingLegs.Cast<UncleansedStop>();
-                    // Unlike the read path in RetreiveTanglingLegsUnsafe, this key uses the real
-                    // route date code.
-                    await localLiveCache.InsertObject(createCacheKeyWithRouteCodeAndRouteName(TanglingLegsKey, name, code, routeDateCode), tanglingLegsCache, RouteAndDeliveriesInProgressExperation).FirstAsync();
+                    // The same key as the read path in RetreiveTanglingLegsUnsafe, with route date
+                    // code 0.
+                    await localLiveCache.InsertObject(createCacheKeyWithRouteCodeAndRouteName(TanglingLegsKey, name, code, routeDateCode: 0), tanglingLegsCache, RouteAndDeliveriesInProgressExperation).FirstAsync();
                     route.UncleansedStops = tanglingLegsCache;
                 }
 
