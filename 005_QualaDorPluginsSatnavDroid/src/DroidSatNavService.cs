@@ -15,6 +15,7 @@ namespace QualaDor.Plugins.Satnav.Droid
 	{
 		private const string GoogleNavigationBike = "b";
 		private const string GoogleNavigationCar = "d";
+		private const string GoogleNavigationWalking = "w";
 		private const string GoogleMapsPackageName = "com.google.android.apps.maps";
 
 		private ILogService _logService;
@@ -78,9 +79,10 @@ namespace QualaDor.Plugins.Satnav.Droid
 
 		private static string GetGoogleNavigationMode(NavigationMode mode)
 		{
-			// Every mode other than Bike, apart from None handled by the caller, maps to car
-			// navigation.
-			return mode == NavigationMode.AutomaticallyStartCycling ? GoogleNavigationBike : GoogleNavigationCar;
+			// Every mode other than cycling and walking, apart from the manual selection handled by
+			// the caller, maps to car navigation.
+			return mode == NavigationMode.AutomaticallyStartCycling ? GoogleNavigationBike
+				: mode == NavigationMode.AutomaticallyStartWalking ? GoogleNavigationWalking : GoogleNavigationCar;
 		}
 
 		private void StartNavigationIntentForUri(string geoString, string packageName = null)
