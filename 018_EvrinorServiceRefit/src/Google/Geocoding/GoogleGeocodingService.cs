@@ -117,9 +117,18 @@ namespace Evrinor.Service.Google.Geocoding
                 _mappingHasBeenCreated = true;
             }
 
-            return (googleResponse.Results ?? new List<Rest.Result>())
+            var results = (googleResponse.Results ?? new List<Rest.Result>())
                 .Select(result => Mapper.Map<Rest.Result, GeocodingResult>(result))
                 .ToList();
+
+            // The app reads the address component types in upper case ("ROUTE"), as
+            // GeocodingResponseDTO does, and lower-cases them again for the back-end.
+            foreach (var component in results.SelectMany(result => result.AddressComponents ?? new List<AddressComponent>()))
+            {
+                component.Types = component.Types?.Select(type => type.ToUpperInvariant()).ToList();
+            }
+
+            return results;
         }
     }
 }
