@@ -3,17 +3,24 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Text.Json.Nodes;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using Acr.UserDialogs;
 using Akavache;
+using Backend;
 using Evrinor.Core;
 using Evrinor.Core.Interfaces;
 using Evrinor.Core.Interfaces.EvrinorService;
 using Evrinor.Core.Models;
 using Evrinor.Core.Models.ReporterExtensions;
+using Evrinor.Core.PresentableModels;
 using Evrinor.Core.ViewModels;
+using Evrinor.Service.Cache.Services;
+using Evrinor.Service.Customerlogic.Cloud;
+using Evrinor.Service.Google.Geocoding;
 using Evrinor.Service.Stubs;
+using Microsoft.AspNetCore.Builder;
 using MvvmCross;
 using MvvmCross.Commands;
 using MvvmCross.Core;
@@ -25,6 +32,7 @@ using MvvmCross.ViewModels;
 using Plugin.Settings;
 using QualaDor.Reporter.Lib.Core.Domain;
 using QualaDor.Reporter.Lib.Core.Validation;
+using QualaDor.Reporter.Plugins.MultiMedia.Domain;
 using Version.Plugin;
 using Version.Plugin.Abstractions;
 using Xunit;
@@ -32,23 +40,43 @@ using Xunit;
 namespace Evrinor.Tests
 {
     [CollectionDefinition(Name)]
-    public class EvrinorAppCollection : ICollectionFixture<EvrinorApp>
+    public class EvrinorAppCollection : ICollectionFixture<EvrinorApp>, ICollectionFixture<BackEnd>
     {
         public const string Name = "Evrinor app";
     }
 
     /// <summary>
-    /// The Evrinor jobs on the offline back-end that a "testdomain" login selects, driven through
-    /// the view models as the app's navigation shows them.
+    /// The Evrinor jobs, driven through the view models as the app's navigation shows them: on the
+    /// offline back-end that a "testdomain" login selects, and on the back-end stand-in that the
+    /// live domains reach.
     /// </summary>
     [Collection(EvrinorAppCollection.Name)]
-    public class EvrinorJobTests
+    public class EvrinorJobTests : IDisposable
     {
         private readonly EvrinorApp _app;
+        private readonly BackEnd _backEnd;
 
-        public EvrinorJobTests(EvrinorApp app)
+        public EvrinorJobTests(EvrinorApp app, BackEnd backEnd)
         {
             _app = app;
+            _backEnd = backEnd;
+        }
+
+        /// <summary>
+        /// The screens a test opened close, as their views do: made invisible and disposed.
+        /// </summary>
+        public void Dispose()
+        {
+            lock (_app.Presenter.Shown)
+            {
+                foreach (var viewModel in _app.Presenter.Shown.OfType<BaseViewModel>())
+                {
+                    viewModel.OnMadeInvisible();
+                    viewModel.Dispose();
+                }
+
+                _app.Presenter.Shown.Clear();
+            }
         }
 
         [Fact]
@@ -120,32 +148,126 @@ namespace Evrinor.Tests
             Assert.Equal("Jansen", stored.Parcels.Single(p => p.ParcelId == parcel.ParcelId).SurveyAnswers.Extension["naam"]);
         }
 
-        private async Task<ServiceCentresViewModel> LogIn(string domain)
+        [Fact]
+        public async Task ARouteIsClaimedDeliveredAndFinishedOnTheLiveBackEnd()
+        {
+            // On the live path the route is refreshed as the driver pulls the list down.
+            var route = await OpenClaimedRoute("demo", "UTR-Noord");
+            await route.ReloadData();
+
+            // A stop delivered ahead of the current one is resolved out of order: its screen closes.
+            var ahead = await OpenStop(route, route.Locations.First(l => !l.IsCurrent));
+            await FillInTheSurvey(ahead, ahead.Parcels.Single());
+            await Eventually(() => _app.Presenter.Closed.Contains(ahead));
+
+            await route.ReloadData();
+            var stop = await OpenCurrentStop(route);
+            var sync = await _app.Next<SynchronizationViewModel>(async () =>
+            {
+                var first = stop.CurrentNextStop.GroupIdentifier;
+                foreach (var parcel in stop.Parcels)
+                    await FillInTheSurvey(stop, parcel);
+                await Eventually(() => stop.CurrentNextStop.GroupIdentifier != first);
+                await FillInTheSurvey(stop, stop.Parcels.Single());
+            });
+            var finish = await _app.Next<FinishViewModel>(() => Visible(sync));
+            var routes = await Visible(await _app.Next<AvailableRoutesViewModel>(() => Execute(finish.FinishCommand)));
+            await routes.ReloadData();
+            Assert.DoesNotContain(routes.AvailableRoutes, r => r.Name == "UTR-Noord");
+
+            // The route as the app last read it from the back-end: no stop left open.
+            await route.LoadData();
+            Assert.Empty(route.Locations);
+            var journey = _backEnd.Journey("UTR-Noord");
+            Assert.True((bool)journey["completed"]);
+            Assert.All(journey["legs"]["tourLegs"].AsArray(), leg => Assert.True((bool)leg["done"]));
+            Assert.Equal(new[] { "UTR-1003", "UTR-1001", "UTR-1004" }, _backEnd.Posted("deliveries").Select(d => (string)d["parcelId"]));
+        }
+
+        [Fact]
+        public async Task AnAddressIsAddedToTheRouteFromThePickedGeocodingResult()
+        {
+            var route = await OpenClaimedRoute("dravario", "UTR-Oost");
+            var address = await Visible(await _app.Next<AddOrEditStopInformationViewModel>(() => Execute(route.AddNewAddress)));
+            address.StreetName = "Oudegracht";
+            address.City = "Utrecht";
+            var results = await _app.Next<ValidateGeocodingResponsesViewModel>(() => Execute(address.AddOrUpdateStop));
+            Assert.Equal(2, results.GeocodingResults.Count);
+            results.SelectedResult = results.GeocodingResults.Single(r => r.FormattedAddress.StartsWith("Oudegracht 12,"));
+            await Execute(results.AddOrUpdateStop);
+
+            await route.ReloadData();
+            var added = Assert.Single(route.Locations, l => l.Location.ReadableAddress.StreetName == "Oudegracht");
+            Assert.Equal("12", added.Location.ReadableAddress.HouseNumber);
+            await Execute(route.ReleaseRoute);
+        }
+
+        [Fact]
+        public async Task TheEndLocationMovesToThePickedAddress()
+        {
+            var route = await OpenClaimedRoute("dravario", "UTR-Oost");
+            var end = await Visible(await _app.Next<StartEndLocationViewModel>(() => Execute(route.ItemHasBeenSelected, route.Route.EndLocation)));
+            var address = await Visible(await _app.Next<AddOrEditStopInformationViewModel>(() => Execute(end.EditAddress)));
+            address.StreetName = "Kanaalstraat";
+            address.HouseNumber = "88";
+            address.City = "Utrecht";
+            var results = await _app.Next<ValidateGeocodingResponsesViewModel>(() => Execute(address.AddOrUpdateStop));
+            await Execute(results.AddOrUpdateStop);
+
+            await end.LoadData();
+            Assert.StartsWith("Kanaalstraat 88", end.Location.RawAddress);
+            Assert.Equal(52.0905, end.Location.GeoLocation.Latitude);
+            await Execute(route.ReleaseRoute);
+        }
+
+        private async Task<ServiceCentresViewModel> LogIn(string domain, string username = "driver", string password = "test")
         {
             var login = await _app.Next<LoginViewModel>(() => Mvx.Resolve<IMvxNavigationService>().Navigate<LoginViewModel>());
-            login.Username.Value = "driver";
-            login.Password.Value = "test";
+            login.Username.Value = username;
+            login.Password.Value = password;
             login.Domain.Value = domain;
             return await Visible(await _app.Next<ServiceCentresViewModel>(() => Execute(login.Login)));
         }
 
-        private async Task<AvailableRoutesViewModel> OpenAvailableRoutes(string domain)
+        /// <summary>
+        /// Offline: the first service centre; live (a route named): driver@example.com in Utrecht.
+        /// </summary>
+        private async Task<AvailableRoutesViewModel> OpenAvailableRoutes(string domain, bool live = false)
         {
-            var serviceCentres = await LogIn(domain);
-            return await Visible(await _app.Next<AvailableRoutesViewModel>(() => Execute(serviceCentres.SelectServiceCentre, serviceCentres.ServiceCentres.First())));
+            var serviceCentres = live ? await LogIn(domain, "driver@example.com", "driver123") : await LogIn(domain);
+            var centre = serviceCentres.ServiceCentres.First(c => !live || c.Name == "Utrecht");
+            return await Visible(await _app.Next<AvailableRoutesViewModel>(() => Execute(serviceCentres.SelectServiceCentre, centre)));
         }
 
-        private async Task<RouteViewModel> OpenClaimedRoute(string domain)
+        private async Task<RouteViewModel> OpenClaimedRoute(string domain, string routeName = null)
         {
-            var routes = await OpenAvailableRoutes(domain);
-            routes.SelectedRoute = routes.AvailableRoutes.First();
+            var routes = await OpenAvailableRoutes(domain, routeName != null);
+            routes.SelectedRoute = routes.AvailableRoutes.First(r => routeName == null || r.Name == routeName);
             return await Visible(await _app.Next<RouteViewModel>(() => Execute(routes.SelectRoute)));
         }
 
-        private async Task<StopViewModel> OpenCurrentStop(RouteViewModel route)
+        private Task<StopViewModel> OpenCurrentStop(RouteViewModel route) => OpenStop(route, route.Locations.Single(l => l.IsCurrent));
+
+        private async Task<StopViewModel> OpenStop(RouteViewModel route, PresentableDeliveryAddress stop)
         {
-            var current = route.Locations.Single(l => l.IsCurrent);
-            return await Visible(await _app.Next<StopViewModel>(() => Execute(route.ItemHasBeenSelected, current)));
+            return await Visible(await _app.Next<StopViewModel>(() => Execute(route.ItemHasBeenSelected, stop)));
+        }
+
+        /// <summary>
+        /// The demo domain's questionnaire: delivered, the receiver's name and a signature.
+        /// </summary>
+        private async Task FillInTheSurvey(StopViewModel stop, Parcel parcel)
+        {
+            var outcome = await _app.Next<MultipleChoiceQuestionViewModel>(() => Execute(stop.SelectParcel, parcel));
+            outcome.Items.Single(i => i.Id == "afgeleverd").ItemSelected.Execute(null);
+            var receiver = await _app.Next<StringQuestionViewModel>(() => Execute(outcome.NextQuestion));
+            receiver.Value = "Jansen";
+            var signature = await _app.Next<SignaturePadViewModel>(() => Execute(receiver.NextQuestion));
+            signature.Value = new[] { new PointFR(1, 2) };
+            var filledIn = await _app.Next<FilledInQuestionsViewModel>(() => Execute(signature.NextQuestion));
+            await Execute(filledIn.FinishCurrentSurvey);
+            // Back on the stop, which shows the parcel answered (or has moved on to the next stop).
+            await Eventually(() => stop.CurrentNextStop.Parcels.All(p => p.ParcelId != parcel.ParcelId || p.SurveyHasBeenCompleted));
         }
 
         /// <summary>
@@ -192,6 +314,9 @@ namespace Evrinor.Tests
             BlobCache.LocalMachine = null;
             BlobCache.Secure = null;
             CrossSettings.Current = new SettingsImplementation(Path.Combine(Folder, "settings.json"));
+            // The cache service keeps the first settings service it resolves in a static field, which
+            // a test class that runs it outside the app may have filled; the app starts without it.
+            typeof(LocalLiveCacheService).GetField("_settingsService", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 
             new HostSetup(Presenter).EnsureInitialized();
             Next<LoginViewModel>(() => Mvx.Resolve<IMvxAppStart>().StartAsync()).GetAwaiter().GetResult();
@@ -276,7 +401,7 @@ namespace Evrinor.Tests
                 Mvx.RegisterSingleton<IVersion>(CrossVersion.Current);
                 Mvx.RegisterSingleton<ILocationSettingsDetector>(new LocationAlwaysOn());
                 Mvx.RegisterSingleton<ILastLocationProvider>(new NoLocationYet());
-                Mvx.RegisterSingleton<IRouteMaintenanceServiceManager>(new NoRouteMaintenance());
+                Mvx.RegisterSingleton<IRouteMaintenanceServiceManager>(new RouteUpdates());
             }
         }
 
@@ -288,6 +413,8 @@ namespace Evrinor.Tests
             public List<IMvxViewModel> Shown { get; } = new List<IMvxViewModel>();
 
             public List<MvxPresentationHint> Hints { get; } = new List<MvxPresentationHint>();
+
+            public List<IMvxViewModel> Closed { get; } = new List<IMvxViewModel>();
 
             public Task<bool> Show(MvxViewModelRequest request)
             {
@@ -302,7 +429,12 @@ namespace Evrinor.Tests
                 return Task.FromResult(true);
             }
 
-            public Task<bool> Close(IMvxViewModel viewModel) => Task.FromResult(true);
+            public Task<bool> Close(IMvxViewModel viewModel)
+            {
+                lock (Closed)
+                    Closed.Add(viewModel);
+                return Task.FromResult(true);
+            }
         }
 
         /// <summary>Stands in for the Android location settings: location is on.</summary>
@@ -316,13 +448,20 @@ namespace Evrinor.Tests
         }
 
         /// <summary>
-        /// Stands in for the Android foreground service that polls the route and uploads the
-        /// positions: there is none here.
+        /// Stands in for the Android foreground service: it polls the claimed route through the
+        /// app's route updater, as that service does, and uploads no positions.
         /// </summary>
-        private sealed class NoRouteMaintenance : IRouteMaintenanceServiceManager
+        private sealed class RouteUpdates : IRouteMaintenanceServiceManager
         {
+            private IRouteUpdater _updater;
+
             public void StartRouteUpdate(string routeName, string routeCode, ulong routeDateCode)
             {
+                if (_updater?.IsRouteUpdateRunning != true)
+                {
+                    _updater = Mvx.Resolve<IRouteUpdater>();
+                    _updater.StartPollAndSendMessages(routeName, routeCode, routeDateCode);
+                }
             }
 
             public void StartLocationUpload()
@@ -331,10 +470,15 @@ namespace Evrinor.Tests
 
             public void ResetRouteUpdateTimer(string routeName, string routeCode, ulong routeDateCode)
             {
+                if (_updater?.IsRouteUpdateRunning == true)
+                    _updater.ResetShutdownTimer();
+                else
+                    StartRouteUpdate(routeName, routeCode, routeDateCode);
             }
 
             public void StopService()
             {
+                _updater?.StopPollAndSendMessages();
             }
         }
 
@@ -343,5 +487,39 @@ namespace Evrinor.Tests
         {
             public Task<GeoLocation> GetLastKnownLocation() => Task.FromResult<GeoLocation>(null);
         }
+    }
+
+    /// <summary>
+    /// The back-end stand-in on a free port of 127.0.0.1, where the app's settings point the live
+    /// domains and their geocoding; what it keeps is written to a folder of its own.
+    /// </summary>
+    public sealed class BackEnd : IDisposable
+    {
+        private readonly string _stateFolder = Path.Combine(Path.GetTempPath(), "Evrinor.Tests." + Guid.NewGuid().ToString("N"));
+        private readonly WebApplication _server;
+
+        public BackEnd()
+        {
+            _server = BackendServer.Create(new[] { "--urls", "http://127.0.0.1:0", $"--{BackendServer.StateSetting}={_stateFolder}" });
+            _server.StartAsync().GetAwaiter().GetResult();
+            Environment.SetEnvironmentVariable(BaseProfile.ApiUrlSetting, _server.Urls.Single());
+            Environment.SetEnvironmentVariable(GoogleGeocodingService.UrlSetting, _server.Urls.Single() + "/maps/api/geocode/json");
+        }
+
+        public JsonNode Journey(string name) => Kept()["journeys"].AsArray().Single(j => (string)j["journey"]["name"] == name);
+
+        /// <summary>
+        /// What the app posted under the given name, in the order it arrived.
+        /// </summary>
+        public JsonArray Posted(string name) => Kept()["posted"][name]?.AsArray() ?? new JsonArray();
+
+        public void Dispose()
+        {
+            _server.StopAsync().GetAwaiter().GetResult();
+            if (Directory.Exists(_stateFolder))
+                Directory.Delete(_stateFolder, true);
+        }
+
+        private JsonNode Kept() => JsonNode.Parse(File.ReadAllText(Path.Combine(_stateFolder, "evrinor.json")));
     }
 }
