@@ -16,7 +16,6 @@ using Evrinor.Core.Models;
 using Evrinor.Core.Models.ReporterExtensions;
 using Evrinor.Core.PresentableModels;
 using Evrinor.Core.ViewModels;
-using Evrinor.Service.Cache.Services;
 using Evrinor.Service.Customerlogic.Cloud;
 using Evrinor.Service.Google.Geocoding;
 using Evrinor.Service.Stubs;
@@ -314,9 +313,6 @@ namespace Evrinor.Tests
             BlobCache.LocalMachine = null;
             BlobCache.Secure = null;
             CrossSettings.Current = new SettingsImplementation(Path.Combine(Folder, "settings.json"));
-            // The cache service keeps the first settings service it resolves in a static field, which
-            // a test class that runs it outside the app may have filled; the app starts without it.
-            typeof(LocalLiveCacheService).GetField("_settingsService", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 
             new HostSetup(Presenter).EnsureInitialized();
             Next<LoginViewModel>(() => Mvx.Resolve<IMvxAppStart>().StartAsync()).GetAwaiter().GetResult();
