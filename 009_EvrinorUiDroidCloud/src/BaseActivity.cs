@@ -1,4 +1,5 @@
 using Android.OS;
+using Android.Widget;
 using Evrinor.Core.ViewModels;
 using MvvmCross;
 using MvvmCross.DroidX;
@@ -7,8 +8,9 @@ using QualaDor.Plugins.Logger;
 namespace Evrinor.Ui.Droid.Cloud
 {
     /// <summary>
-    /// The app-compat activity the map screens derive from: the MvvmCross setup is ensured before
-    /// the view model is taken, and the logger is resolved on first use.
+    /// The app-compat activity the app's screens derive from: the MvvmCross setup is ensured before
+    /// the view model is taken, the view model is told when its screen comes to the front and
+    /// leaves it, and the logger is resolved on first use.
     /// </summary>
     public class BaseActivity<TViewModel> : MvxAppCompatActivity<TViewModel> where TViewModel : BaseViewModel
     {
@@ -20,5 +22,22 @@ namespace Evrinor.Ui.Droid.Cloud
             MvvmCross.Platforms.Android.Core.MvxAndroidSetupSingleton.EnsureSingletonAvailable(this.ApplicationContext).EnsureInitialized();
             base.OnCreate(bundle);
         }
+
+        protected override void OnResume()
+        {
+            base.OnResume();
+            ViewModel?.OnMadeVisible();
+        }
+
+        protected override void OnPause()
+        {
+            ViewModel?.OnMadeInvisible();
+            base.OnPause();
+        }
+
+        /// <summary>
+        /// Shows a text of the view model's language files on a view of the screen.
+        /// </summary>
+        protected void SetText(int viewId, string text) => FindViewById<TextView>(viewId).Text = text;
     }
 }

@@ -68,6 +68,18 @@ namespace Evrinor.Ui.Droid.Cloud
                 Acr.UserDialogs.UserDialogs.Init(this);
         }
 
+        protected override void OnResume()
+        {
+            base.OnResume();
+            ViewModel?.OnMadeVisible();
+        }
+
+        protected override void OnPause()
+        {
+            ViewModel?.OnMadeInvisible();
+            base.OnPause();
+        }
+
         /// <summary>
         /// A missing view or a throwing action is logged rather than crashing; the action may
         /// receive null when the id is not found.

@@ -2,13 +2,9 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Reactive.Linq;
 using System.Text;
 using System.Threading;
-using Akavache;
 using Backend;
-using Evrinor.Core.Models;
-using Evrinor.Core.Models.Navigation;
 using Xunit;
 
 namespace EvrinorDroid.Tests
@@ -22,35 +18,28 @@ namespace EvrinorDroid.Tests
         private static readonly string Root = FindRoot();
 
         [Fact]
-        public void AStartWithAClaimedRouteContinuesOnTheRouteScreen()
+        public void AFreshStartLogsInThroughTheLoginView()
         {
             var folder = Path.Combine(Path.GetTempPath(), "EvrinorDroid.Tests." + Guid.NewGuid().ToString("N"));
-            var dataHome = Environment.GetEnvironmentVariable("XDG_DATA_HOME");
             var server = BackendServer.Create(new[] { "--urls", "http://127.0.0.1:0" });
             server.StartAsync().GetAwaiter().GetResult();
             try
             {
-                // The route the driver had claimed, in the app's local cache, as the app keeps it.
-                Environment.SetEnvironmentVariable("XDG_DATA_HOME", Path.Combine(folder, "data"));
-                BlobCache.ApplicationName = "EvrinorCloud";
-                BlobCache.LocalMachine = null;
-                BlobCache.LocalMachine.InsertObject("CachedSelectedSimpleRoute",
-                    new SimpleRoute("UTR-Noord", "R01", 1736121600000, RecalculationState.Completed, DateTimeOffset.UtcNow)).Wait();
+                var output = RunAppUntil(folder, server.Urls.Single(), "[Evrinor.Ui.Droid.Cloud.Views.ServiceCentresView]",
+                    "tap login_button",
+                    "type login_username driver@example.com",
+                    "type login_password driver123",
+                    "type login_domain acme",
+                    "tap login_button");
 
-                var output = RunAppUntil(folder, server.Urls.Single(), "[Evrinor.Ui.Droid.Cloud.Views.RouteView]");
-
-                Assert.Contains("[Evrinor.Ui.Droid.Cloud.Views.RouteView]", output);
-                Assert.Contains("toolbar Toolbar", output);
-                Assert.Contains("tvTopBar TextView", output);
-                // The screen's title is bound to the view model, whose text comes from the app's files.
-                Assert.Contains("route_title TextView \"Route\"", output);
-                // The route update runs in the location foreground service, with its notification.
-                Assert.Contains("[notification] EvriNor: ", output);
+                // The first attempt, with nothing filled in, shows each field's error.
+                Assert.Contains("login_username_error TextView \"Vul een gebruikersnaam in.\"", output);
+                Assert.Contains("[Evrinor.Ui.Droid.Cloud.Views.ServiceCentresView]", output);
+                Assert.Contains("service_centre_item TextView \"Amsterdam\"", output);
+                Assert.Contains("service_centre_item#2 TextView \"Utrecht\"", output);
             }
             finally
             {
-                BlobCache.LocalMachine = null;
-                Environment.SetEnvironmentVariable("XDG_DATA_HOME", dataHome);
                 server.StopAsync().GetAwaiter().GetResult();
                 if (Directory.Exists(folder))
                     Directory.Delete(folder, true);
@@ -58,10 +47,11 @@ namespace EvrinorDroid.Tests
         }
 
         /// <summary>
-        /// Runs the app in the host runner and dumps its screen until the given screen is shown (or
-        /// half a minute has passed), then quits; the answer is all the app wrote.
+        /// Runs the app in the host runner until its login view shows, gives it the commands (each
+        /// followed by a dump), then dumps its screen until the given screen is shown (each wait at
+        /// most half a minute) and quits; the answer is all the app wrote.
         /// </summary>
-        private static string RunAppUntil(string folder, string apiUrl, string screen)
+        private static string RunAppUntil(string folder, string apiUrl, string screen, params string[] commands)
         {
             var start = new ProcessStartInfo("dotnet")
             {
@@ -91,11 +81,23 @@ namespace EvrinorDroid.Tests
                     return output.ToString();
             }
 
-            for (var waited = 0; waited < 30000 && !Text().Contains(screen) && !process.HasExited; waited += 500)
+            void DumpUntil(string shown)
             {
-                process.StandardInput.WriteLine("dump");
-                Thread.Sleep(500);
+                for (var waited = 0; waited < 30000 && !Text().Contains(shown) && !process.HasExited; waited += 500)
+                {
+                    process.StandardInput.WriteLine("dump");
+                    Thread.Sleep(500);
+                }
             }
+
+            DumpUntil("[Evrinor.Ui.Droid.Cloud.Views.LoginView]");
+            foreach (var command in commands)
+            {
+                process.StandardInput.WriteLine(command);
+                process.StandardInput.WriteLine("dump");
+            }
+
+            DumpUntil(screen);
 
             if (!process.HasExited)
                 process.StandardInput.WriteLine("quit");

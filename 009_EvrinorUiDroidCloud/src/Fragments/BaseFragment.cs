@@ -7,7 +7,8 @@ using MvvmCross.Platforms.Android.Views.Fragments;
 namespace Evrinor.Ui.Droid.Cloud.Fragments
 {
     /// <summary>
-    /// A reporter screen: its view is the layout FragmentId, bound to the fragment's view model.
+    /// A reporter screen: its view is the layout FragmentId, bound to the fragment's view model, which
+    /// is told when the screen comes to the front and leaves it.
     /// </summary>
     public abstract class BaseFragment<TViewModel> : MvxFragment<TViewModel> where TViewModel : BaseViewModel
     {
@@ -17,6 +18,18 @@ namespace Evrinor.Ui.Droid.Cloud.Fragments
         {
             base.OnCreateView(inflater, container, savedInstanceState);
             return this.BindingInflate(FragmentId, container, false);
+        }
+
+        public override void OnResume()
+        {
+            base.OnResume();
+            ViewModel?.OnMadeVisible();
+        }
+
+        public override void OnPause()
+        {
+            ViewModel?.OnMadeInvisible();
+            base.OnPause();
         }
     }
 }

@@ -2,8 +2,9 @@
 // the view model), fluent binding sets (CreateBindingSet, Bind, For, To, Mode, Apply) and
 // BindingInflate, which inflates a layout and binds each view's MvxBind pairs of the simple
 // "Target Path" form ("Text Name; Click Save"). A binding sets its target from the view-model path
-// (a.b.c) and again whenever a property on the path changes; a text field's Text also writes back,
-// and Click runs the bound command. Views are updated on the main loop.
+// (a.b.c) and again whenever a property on the path changes (a property that fails to read gives no
+// value); a text field's Text, a check box's Checked and a list's or spinner's SelectedItem also write
+// back, and Click runs the bound command. Views are updated on the main loop.
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -17,6 +18,7 @@ using Android.Util;
 using Android.Views;
 using Android.Widget;
 using MvvmCross.Binding.BindingContext;
+using MvvmCross.Platforms.Android.Binding.Views;
 using MvvmCross.UI;
 
 namespace MvvmCross.Binding
@@ -40,6 +42,7 @@ namespace MvvmCross.Binding
         private readonly List<(INotifyPropertyChanged Source, PropertyChangedEventHandler Handler)> _subscriptions = new List<(INotifyPropertyChanged, PropertyChangedEventHandler)>();
         private object _source;
         private bool _updating;
+        private Action _unsubscribe;
 
         public MvxPathBinding(object target, string targetName, string path, MvxBindingMode mode)
         {
@@ -48,9 +51,42 @@ namespace MvvmCross.Binding
             _path = string.IsNullOrEmpty(path) ? Array.Empty<string>() : path.Split('.');
             _mode = mode;
             if (target is View view && targetName == "Click")
+            {
                 view.Click += OnClick;
-            else if (target is EditText text && targetName == "Text" && (mode == MvxBindingMode.Default || mode == MvxBindingMode.TwoWay))
-                text.AfterTextChanged += OnTextChanged;
+                _unsubscribe = () => view.Click -= OnClick;
+            }
+            else if (mode == MvxBindingMode.Default || mode == MvxBindingMode.TwoWay)
+            {
+                SubscribeToTarget();
+            }
+        }
+
+        /// <summary>The target's own changes that go back to the view model.</summary>
+        private void SubscribeToTarget()
+        {
+            switch (_target)
+            {
+                case EditText text when _targetName == "Text":
+                    EventHandler<Android.Text.AfterTextChangedEventArgs> edited = (sender, e) => WriteBack(text.Text);
+                    text.AfterTextChanged += edited;
+                    _unsubscribe = () => text.AfterTextChanged -= edited;
+                    break;
+                case CompoundButton button when _targetName == "Checked":
+                    EventHandler<CompoundButton.CheckedChangeEventArgs> toggled = (sender, e) => WriteBack(e.IsChecked);
+                    button.CheckedChange += toggled;
+                    _unsubscribe = () => button.CheckedChange -= toggled;
+                    break;
+                case MvxSpinner spinner when _targetName == "SelectedItem":
+                    EventHandler<AdapterView.ItemSelectedEventArgs> picked = (sender, e) => WriteBack(spinner.Adapter.GetRawItem(e.Position));
+                    spinner.ItemSelected += picked;
+                    _unsubscribe = () => spinner.ItemSelected -= picked;
+                    break;
+                case MvxListView list when _targetName == "SelectedItem":
+                    EventHandler<AdapterView.ItemClickEventArgs> clicked = (sender, e) => WriteBack(list.Adapter.GetRawItem(e.Position));
+                    ((ListView)list).ItemClick += clicked;
+                    _unsubscribe = () => ((ListView)list).ItemClick -= clicked;
+                    break;
+            }
         }
 
         /// <summary>Takes the source (the data context) and sets the target from it.</summary>
@@ -63,10 +99,7 @@ namespace MvvmCross.Binding
         public void Dispose()
         {
             Unsubscribe();
-            if (_target is View view && _targetName == "Click")
-                view.Click -= OnClick;
-            if (_target is EditText text)
-                text.AfterTextChanged -= OnTextChanged;
+            _unsubscribe?.Invoke();
         }
 
         private void Refresh()
@@ -88,7 +121,7 @@ namespace MvvmCross.Binding
                     _subscriptions.Add((observable, handler));
                 }
 
-                value = value.GetType().GetProperty(name, BindingFlags.Public | BindingFlags.Instance)?.GetValue(value);
+                value = ReadProperty(value, name);
             }
 
             if (_targetName == "Click" || _mode == MvxBindingMode.OneWayToSource || _source == null)
@@ -115,9 +148,14 @@ namespace MvvmCross.Binding
                 case "Hidden" when _target is View view:
                     view.Visibility = AsBool(value) ? ViewStates.Gone : ViewStates.Visible;
                     return;
+                case "SelectedItem" when _target is MvxSpinner spinner:
+                    spinner.SetSelection(spinner.Adapter.GetPosition(value));
+                    return;
+                case "SelectedItem" when _target is MvxListView:
+                    return;
             }
 
-            var property = _target.GetType().GetProperty(_targetName, BindingFlags.Public | BindingFlags.Instance)
+            var property = FindProperty(_target.GetType(), _targetName)
                            ?? throw new InvalidOperationException($"{_target.GetType().Name} has no property {_targetName} to bind");
             var converted = Convert(value, property.PropertyType);
             if (!Equals(property.GetValue(_target), converted))
@@ -149,20 +187,20 @@ namespace MvvmCross.Binding
                 command.Execute(null);
         }
 
-        /// <summary>A text field's edit goes back to the last property of the path.</summary>
-        private void OnTextChanged(object sender, EventArgs e)
+        /// <summary>A change made on the target goes back to the last property of the path.</summary>
+        private void WriteBack(object value)
         {
             if (_updating || _path.Length == 0)
                 return;
             var owner = _source;
             foreach (var name in _path.Take(_path.Length - 1))
-                owner = owner?.GetType().GetProperty(name)?.GetValue(owner);
-            var property = owner?.GetType().GetProperty(_path[^1]);
+                owner = ReadProperty(owner, name);
+            var property = owner == null ? null : FindProperty(owner.GetType(), _path[^1]);
             if (property?.CanWrite != true)
                 return;
             try
             {
-                property.SetValue(owner, Convert(((EditText)_target).Text, property.PropertyType));
+                property.SetValue(owner, Convert(value, property.PropertyType));
             }
             catch (FormatException)
             {
@@ -173,8 +211,34 @@ namespace MvvmCross.Binding
         {
             object value = _source;
             foreach (var name in _path)
-                value = value?.GetType().GetProperty(name)?.GetValue(value);
+                value = ReadProperty(value, name);
             return value;
+        }
+
+        /// <summary>A property of the path; one that is missing or throws gives null.</summary>
+        private static object ReadProperty(object owner, string name)
+        {
+            try
+            {
+                return owner == null ? null : FindProperty(owner.GetType(), name)?.GetValue(owner);
+            }
+            catch (TargetInvocationException)
+            {
+                return null;
+            }
+        }
+
+        /// <summary>The public property of that name, the most derived where a subclass hides one.</summary>
+        private static PropertyInfo FindProperty(Type type, string name)
+        {
+            for (; type != null; type = type.BaseType)
+            {
+                var property = type.GetProperty(name, BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly);
+                if (property != null)
+                    return property;
+            }
+
+            return null;
         }
 
         private void Unsubscribe()
@@ -361,6 +425,7 @@ namespace MvvmCross.Platforms.Android.Binding.BindingContext
             {
                 AndroidX.Fragment.App.Fragment fragment => fragment.LayoutInflater,
                 Context context => LayoutInflater.From(context),
+                View ownerView => LayoutInflater.From(ownerView.Context),
                 _ => throw new InvalidOperationException($"{owner.GetType().Name} has no context to inflate with")
             };
             var factory = new BindingFactory(inflater.Factory2, inflater.Context);
