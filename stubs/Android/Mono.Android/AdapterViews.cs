@@ -94,11 +94,11 @@ namespace Android.Widget
     }
 
     /// <summary>
-    /// NotifyDataSetChanged tells the views that show the adapter.
+    /// NotifyDataSetChanged tells the view that shows the adapter.
     /// </summary>
     public abstract class BaseAdapter : Java.Lang.Object, IListAdapter, ISpinnerAdapter
     {
-        private DataSetObserver _observers;
+        private DataSetObserver _observer;
 
         public abstract int Count { get; }
 
@@ -108,9 +108,9 @@ namespace Android.Widget
 
         public virtual View GetDropDownView(int position, View convertView, ViewGroup parent) => GetView(position, convertView, parent);
 
-        public void RegisterDataSetObserver(DataSetObserver observer) => _observers = observer;
+        public void RegisterDataSetObserver(DataSetObserver observer) => _observer = observer;
 
-        public void NotifyDataSetChanged() => _observers?.OnChanged();
+        public void NotifyDataSetChanged() => _observer?.OnChanged();
     }
 
     public abstract class AdapterView : ViewGroup

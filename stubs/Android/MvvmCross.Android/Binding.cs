@@ -152,6 +152,7 @@ namespace MvvmCross.Binding
                     spinner.SetSelection(spinner.Adapter.GetPosition(value));
                     return;
                 case "SelectedItem" when _target is MvxListView:
+                    // A list does not show which of its items is selected.
                     return;
             }
 
