@@ -10,7 +10,7 @@ namespace Evrinor.Ui.Droid.Cloud
     /// <summary>
     /// The app-compat activity the app's screens derive from: the MvvmCross setup is ensured before
     /// the view model is taken, the view model is told when its screen comes to the front and
-    /// leaves it, and the logger is resolved on first use.
+    /// leaves it and is disposed when the screen closes, and the logger is resolved on first use.
     /// </summary>
     public class BaseActivity<TViewModel> : MvxAppCompatActivity<TViewModel> where TViewModel : BaseViewModel
     {
@@ -33,6 +33,19 @@ namespace Evrinor.Ui.Droid.Cloud
         {
             ViewModel?.OnMadeInvisible();
             base.OnPause();
+        }
+
+        /// <summary>
+        /// A screen closed for good disposes its view model, which ends its subscriptions.
+        /// </summary>
+        protected override void OnDestroy()
+        {
+            if (IsFinishing)
+            {
+                ViewModel?.Dispose();
+            }
+
+            base.OnDestroy();
         }
 
         /// <summary>

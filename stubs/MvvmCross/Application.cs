@@ -127,13 +127,16 @@ namespace MvvmCross.Core
         public virtual IEnumerable<Assembly> GetViewModelAssemblies() => new[] { (_app?.GetType() ?? GetType()).Assembly };
 
         /// <summary>
-        /// The setup's assembly and every assembly it references, directly or through others,
+        /// The setup's assembly, the loaded assemblies that use MvvmCross (an app's plug-ins that
+        /// nothing references), and every assembly these reference, directly or through others,
         /// apart from the framework's.
         /// </summary>
         protected virtual IEnumerable<Assembly> GetPluginAssemblies()
         {
             var found = new Dictionary<string, Assembly>();
-            var pending = new Stack<Assembly>();
+            var mvvmCross = typeof(IMvxPlugin).Assembly.GetName().Name;
+            var pending = new Stack<Assembly>(AppDomain.CurrentDomain.GetAssemblies()
+                .Where(a => a.GetReferencedAssemblies().Any(r => r.Name == mvvmCross)));
             pending.Push(GetType().Assembly);
             while (pending.Count > 0)
             {

@@ -20,23 +20,56 @@ namespace EvrinorDroid.Tests
         [Fact]
         public void AFreshStartLogsInThroughTheLoginView()
         {
+            var output = RunAppUntil("[Evrinor.Ui.Droid.Cloud.Views.ServiceCentresView]",
+                "tap login_button",
+                "type login_username driver@example.com",
+                "type login_password driver123",
+                "type login_domain acme",
+                "tap login_button");
+
+            // The first attempt, with nothing filled in, shows each field's error.
+            Assert.Contains("login_username_error TextView \"Vul een gebruikersnaam in.\"", output);
+            Assert.Contains("[Evrinor.Ui.Droid.Cloud.Views.ServiceCentresView]", output);
+            Assert.Contains("service_centre_item TextView \"Amsterdam\"", output);
+            Assert.Contains("service_centre_item#2 TextView \"Utrecht\"", output);
+        }
+
+        /// <summary>
+        /// The sat-nav plug-in that nothing in the app references is loaded from the app's package,
+        /// so Navigate on a claimed route opens the navigation app at the current stop.
+        /// </summary>
+        [Fact]
+        public void NavigatingFromAClaimedRouteOpensTheNavigationAppAtTheCurrentStop()
+        {
+            var output = RunAppUntil("another app opens Intent",
+                "type login_username driver@example.com",
+                "type login_password driver123",
+                "type login_domain demo",
+                "tap login_button",
+                "until service_centre_item#2",
+                "tap service_centre_item#2",
+                "until available_route_item",
+                "tap available_route_item",
+                "until route_navigate",
+                "tap route_navigate");
+
+            Assert.Contains("dat=google.navigation:q=52.0894,5.1202", output);
+        }
+
+        /// <summary>
+        /// Runs the app in the host runner, against a back-end stand-in of its own, until its login
+        /// view shows, gives it the commands (each followed by a dump; "until TEXT" dumps until the
+        /// text is shown), then dumps its screen until the given text is shown (each wait at most
+        /// half a minute) and quits; the answer is all the app wrote.
+        /// </summary>
+        private static string RunAppUntil(string shows, params string[] commands)
+        {
             var folder = Path.Combine(Path.GetTempPath(), "EvrinorDroid.Tests." + Guid.NewGuid().ToString("N"));
             var server = BackendServer.Create(new[] { "--urls", "http://127.0.0.1:0" });
             server.StartAsync().GetAwaiter().GetResult();
             try
             {
-                var output = RunAppUntil(folder, server.Urls.Single(), "[Evrinor.Ui.Droid.Cloud.Views.ServiceCentresView]",
-                    "tap login_button",
-                    "type login_username driver@example.com",
-                    "type login_password driver123",
-                    "type login_domain acme",
-                    "tap login_button");
-
-                // The first attempt, with nothing filled in, shows each field's error.
-                Assert.Contains("login_username_error TextView \"Vul een gebruikersnaam in.\"", output);
-                Assert.Contains("[Evrinor.Ui.Droid.Cloud.Views.ServiceCentresView]", output);
-                Assert.Contains("service_centre_item TextView \"Amsterdam\"", output);
-                Assert.Contains("service_centre_item#2 TextView \"Utrecht\"", output);
+                return RunApp(folder, server.Urls.Single(), shows, commands);
             }
             finally
             {
@@ -46,12 +79,7 @@ namespace EvrinorDroid.Tests
             }
         }
 
-        /// <summary>
-        /// Runs the app in the host runner until its login view shows, gives it the commands (each
-        /// followed by a dump), then dumps its screen until the given screen is shown (each wait at
-        /// most half a minute) and quits; the answer is all the app wrote.
-        /// </summary>
-        private static string RunAppUntil(string folder, string apiUrl, string screen, params string[] commands)
+        private static string RunApp(string folder, string apiUrl, string shows, string[] commands)
         {
             var start = new ProcessStartInfo("dotnet")
             {
@@ -93,11 +121,17 @@ namespace EvrinorDroid.Tests
             DumpUntil("[Evrinor.Ui.Droid.Cloud.Views.LoginView]");
             foreach (var command in commands)
             {
+                if (command.StartsWith("until ", StringComparison.Ordinal))
+                {
+                    DumpUntil(command.Substring("until ".Length));
+                    continue;
+                }
+
                 process.StandardInput.WriteLine(command);
                 process.StandardInput.WriteLine("dump");
             }
 
-            DumpUntil(screen);
+            DumpUntil(shows);
 
             if (!process.HasExited)
                 process.StandardInput.WriteLine("quit");

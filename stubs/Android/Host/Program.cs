@@ -1,6 +1,7 @@
 // Stand-in for the Android system starting an app: loads the app assembly (a Droid app built as a
-// library) with its dependencies from its .deps.json, runs the module initializers of the assemblies it
-// references (as Xamarin's runtime does at start-up), then hands over to the host runner.
+// library) with its dependencies from its .deps.json and the other assemblies of its folder (its
+// package), runs their module initializers (as Xamarin's runtime does at start-up), then hands over to
+// the host runner.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -39,7 +40,19 @@ namespace Android.Host
                 dependencies.Native(name) is { } path ? NativeLibrary.Load(path) : IntPtr.Zero;
 
             var app = AssemblyLoadContext.Default.LoadFromAssemblyPath(appPath);
-            Initialize(app, new HashSet<string>());
+            var done = new HashSet<string>();
+            Initialize(app, done);
+
+            // Every assembly of the app's package is loaded at start, as Xamarin.Android preloads
+            // them, also those that the app's code does not reference (plug-ins found by attribute).
+            foreach (var file in Directory.GetFiles(Path.GetDirectoryName(appPath)!, "*.dll"))
+            {
+                if (dependencies.Managed(Path.GetFileNameWithoutExtension(file)) == file)
+                {
+                    Initialize(Assembly.Load(Path.GetFileNameWithoutExtension(file)), done);
+                }
+            }
+
             return app;
         }
 

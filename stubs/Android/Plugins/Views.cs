@@ -157,6 +157,11 @@ namespace SignaturePad
         public void LoadPoints(PointF[] points) => _canvas.LoadStrokes(new[] { points });
 
         public void Clear() => _canvas.Clear();
+
+        /// <summary>
+        /// A touch on the pad draws on its canvas.
+        /// </summary>
+        public override bool OnTouchEvent(MotionEvent e) => _canvas.OnTouchEvent(e);
     }
 }
 
