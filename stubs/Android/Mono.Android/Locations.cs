@@ -17,11 +17,17 @@ namespace Android.Locations
 
         public bool IsProviderEnabled(string provider) => provider == GpsProvider || provider == NetworkProvider;
 
+        /// <summary>
+        /// A listener that already listens keeps listening once.
+        /// </summary>
         public void RequestLocationUpdates(string provider, long minTimeMs, float minDistanceM, ILocationListener listener)
         {
             lock (_listeners)
             {
-                _listeners.Add(listener);
+                if (!_listeners.Contains(listener))
+                {
+                    _listeners.Add(listener);
+                }
             }
         }
 
