@@ -115,12 +115,7 @@ namespace CourierDroid.Tests
         /// </summary>
         private void SignInAndStartTheRoute()
         {
-            Launch();
-            WaitForScreen("Courier.Droid.Views.LoginActivity", "Username EditText");
-            Send("type Username courier@example.com");
-            Send("type Password courier123");
-            Send("tap LoginButton");
-            WaitForScreen(Main, "RouteName TextView \"Utrecht Centrum\"");
+            SignIn();
             Step("tap ShowDetailsButton", "StartDrivingButton Button \"Start driving\"");
             var check = Step("tap StartDrivingButton", "SurveyNumberEditText");
             Assert.Single(check.Split("TextView \"Vehicle check\"").Skip(1));
@@ -157,6 +152,16 @@ namespace CourierDroid.Tests
             Step("tap ConfirmationButton", "\"Photo taken\"");
             Step("draw SignaturePadCanvasView", "SurveyDrawingResetText TextView \"Draw again\"");
             Step("tap SurveyConfirmationButton#4", "TitleText TextView \"Boekhandel Bilt\"");
+        }
+
+        private void SignIn()
+        {
+            Launch();
+            WaitForScreen("Courier.Droid.Views.LoginActivity", "Username EditText");
+            Send("type Username courier@example.com");
+            Send("type Password courier123");
+            Send("tap LoginButton");
+            WaitForScreen(Main, "RouteName TextView \"Utrecht Centrum\"");
         }
 
         private void ScanByHand(string barcode)

@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Net.Http;
 using System.Text;
 using System.Threading;
 using Backend;
@@ -42,6 +43,29 @@ namespace CourierDroid.Tests
             var screen = WaitForScreen("Courier.Droid.Views.MainActivity", "RouteName TextView");
             Assert.Contains("RouteName TextView \"Utrecht Centrum\"", screen);
             Assert.Contains("RouteName#2 TextView \"Utrecht Oost\"", screen);
+        }
+
+        [Fact]
+        public void EachPullOnTheRouteListFetchesTheRoutesAgain()
+        {
+            SignIn();
+
+            ChangeTheSecondRoute("start");
+            Step("swipe SwipeRefreshLayout", "StatusText TextView \"Assigned\"");
+            ChangeTheSecondRoute("stop");
+            Step("swipe SwipeRefreshLayout", "StatusText#2 TextView \"Completed\"");
+        }
+
+        /// <summary>
+        /// Starts or stops the route Utrecht Oost on the back-end; the route list shows it once it fetches again.
+        /// </summary>
+        private void ChangeTheSecondRoute(string action)
+        {
+            using var client = new HttpClient();
+            client.DefaultRequestHeaders.Add("Authorization", "Bearer courier-1");
+            client.DefaultRequestHeaders.Add("X-COMPANY-CODE", "ACME");
+            client.PostAsync($"{_server.Urls.Single()}/api/v1/tour/T-101/{action}", new StringContent("{}", Encoding.UTF8, "application/json"))
+                .GetAwaiter().GetResult().EnsureSuccessStatusCode();
         }
 
         /// <summary>

@@ -65,13 +65,17 @@ namespace Courier.ViewModels
         {
             _routeViewModelsCache = new SourceList<AvailableRouteViewModel>();
 
-            // These commands only return an empty list. They make the command properties non-null
-            // for bindings until initialisation replaces them with the real fetch commands.
-            FetchRoutesCommand = ReactiveCommand.Create(
-                () => new List<RouteDescription>());
+            // The fetch commands are made here, so a view binds the commands that fetch from its
+            // first activation on. They run once initialisation has set the logout service.
+            FetchRoutesCommand = ReactiveCommand.CreateFromObservable(
+                () => FetchRoutes(LogoutService.CancellationToken));
 
-            RefreshRoutesCommand = ReactiveCommand.Create(
-                () => new List<RouteDescription>());
+            // Refreshing is disabled while logout is running.
+            RefreshRoutesCommand = ReactiveCommand.CreateFromObservable(
+                () => FetchRoutes(LogoutService.CancellationToken),
+                this.WhenAnyObservable(viewModel => viewModel.LogoutService.LogoutCommand.IsExecuting)
+                    .Select(x => !x)
+                    .ObserveOn(RxApp.MainThreadScheduler));
 
             // This interaction is replaced by the route stop service's interaction once
             // initialisation finishes.
@@ -161,22 +165,12 @@ namespace Courier.ViewModels
                     // The page uses the same confirmation interaction as the route stop service,
                     // so a view bound to it handles the stop prompt.
                     StopDrivingConfirmation = _routeStopService.StopDrivingConfirmation;
-
-                    FetchRoutesCommand = ReactiveCommand.CreateFromObservable(
-                        () => FetchRoutes(LogoutService.CancellationToken));
-
-                    // Refreshing is disabled while logout is running.
-                    RefreshRoutesCommand = ReactiveCommand.CreateFromObservable(
-                        () => FetchRoutes(LogoutService.CancellationToken),
-                        logoutCommand.IsExecuting
-                            .Select(x => !x)
-                            .ObserveOn(RxApp.MainThreadScheduler));
                 }).PublishLast();
 
             // PublishLast with a permanent connection runs the initialisation once, at
             // construction. Every later activation subscribes to the same cached result, so
-            // dependencies are not rebuilt. The activation block below only runs after the real
-            // commands and the menu exist.
+            // dependencies are not rebuilt. The activation block below only runs after the page's
+            // services and the menu exist.
             newCreationInit.PermanentConnect();
 
             this.WhenActivated(disposables =>
