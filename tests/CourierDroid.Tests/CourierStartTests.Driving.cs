@@ -99,6 +99,18 @@ namespace CourierDroid.Tests
         }
 
         [Fact]
+        public void LoggingOutFromTheDrivingMenuLeadsToTheLogin()
+        {
+            SignInAndStartTheRoute();
+
+            Send("tap RouteDetailsMenuButton");
+            Send("tap CollapseButton");
+            Step("tap LogoutButton", "\"Are you sure you want to log out?\"");
+            Send("tap android:button1");
+            WaitForScreen("Courier.Droid.Views.LoginActivity", "Username EditText");
+        }
+
+        [Fact]
         public void StoppingTheDrivenRouteEndsIt()
         {
             SignInAndStartTheRoute();

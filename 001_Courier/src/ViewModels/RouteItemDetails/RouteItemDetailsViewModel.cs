@@ -160,9 +160,10 @@ namespace Courier.ViewModels.RouteItemDetails
             ArrivalCommand = CreateArrivalCommand();
             NavigateCommand = CreateNavigateCommand();
 
+            // The menu logs out through the main logout service, whose confirmation the main screen answers.
             MenuViewModel = new MenuViewModel(
                     MenuType.RouteInfoDriving,
-                    LogoutService.LogoutCommand,
+                    MainLogoutService.LogoutCommand,
                     null,
                     null)
                 {
