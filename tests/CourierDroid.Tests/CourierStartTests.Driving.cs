@@ -111,6 +111,19 @@ namespace CourierDroid.Tests
         }
 
         [Fact]
+        public void ARefusedSurveyPageShowsItsMessageOnceAfterAReturnFromTheScanner()
+        {
+            const string Refused = "\"The scanned barcode is not valid.\"";
+            SignInAndStartTheRoute();
+            ArriveAtTheFirstStop();
+            Step("tap CompletionButton", "\"Scan the parcels\"");
+            ScanByHand("PARCEL-1-WITH-A-TOO-LONG-TAG");
+
+            var refused = Step("tap SurveyConfirmationButton#2", Refused);
+            Assert.Single(refused.Split(Refused).Skip(1));
+        }
+
+        [Fact]
         public void StoppingTheDrivenRouteEndsIt()
         {
             SignInAndStartTheRoute();

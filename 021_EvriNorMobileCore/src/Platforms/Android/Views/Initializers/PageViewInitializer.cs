@@ -3,6 +3,7 @@ using System.Reactive;
 using System.Reactive.Concurrency;
 using System.Reactive.Disposables;
 using System.Reactive.Linq;
+using System.Runtime.CompilerServices;
 using EvriNor.Mobile.Core.Extensions;
 using EvriNor.Mobile.Core.Initializers.Interfaces;
 using EvriNor.Mobile.Core.Services.Interfaces;
@@ -19,6 +20,9 @@ namespace EvriNor.Mobile.Core.Platforms.Android.Views.Initializers
     /// </summary>
     public class PageViewInitializer : IPageViewInitializer
     {
+        // A screen is initialised again each time its view is created again; its activation handler is registered once.
+        private static readonly ConditionalWeakTable<object, object> ActivatedViews = new();
+
         private readonly ILoggingService _loggingService;
         private readonly IAlertService _alertService;
 
@@ -42,6 +46,11 @@ namespace EvriNor.Mobile.Core.Platforms.Android.Views.Initializers
                 .Select(_ => Unit.Default)
                 .PublishLast()
                 .PermanentConnect();
+
+            if (!ActivatedViews.TryAdd(viewFor, null))
+            {
+                return creationInit;
+            }
 
             viewFor.WhenActivated(disposables =>
             {
