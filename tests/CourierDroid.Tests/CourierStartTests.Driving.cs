@@ -99,6 +99,31 @@ namespace CourierDroid.Tests
         }
 
         [Fact]
+        public void LoggingOutFromTheDrivingMenuLeadsToTheLogin()
+        {
+            SignInAndStartTheRoute();
+
+            Send("tap RouteDetailsMenuButton");
+            Send("tap CollapseButton");
+            Step("tap LogoutButton", "\"Are you sure you want to log out?\"");
+            Send("tap android:button1");
+            WaitForScreen("Courier.Droid.Views.LoginActivity", "Username EditText");
+        }
+
+        [Fact]
+        public void ARefusedSurveyPageShowsItsMessageOnceAfterAReturnFromTheScanner()
+        {
+            const string Refused = "\"The scanned barcode is not valid.\"";
+            SignInAndStartTheRoute();
+            ArriveAtTheFirstStop();
+            Step("tap CompletionButton", "\"Scan the parcels\"");
+            ScanByHand("PARCEL-1-WITH-A-TOO-LONG-TAG");
+
+            var refused = Step("tap SurveyConfirmationButton#2", Refused);
+            Assert.Single(refused.Split(Refused).Skip(1));
+        }
+
+        [Fact]
         public void StoppingTheDrivenRouteEndsIt()
         {
             SignInAndStartTheRoute();
@@ -115,12 +140,7 @@ namespace CourierDroid.Tests
         /// </summary>
         private void SignInAndStartTheRoute()
         {
-            Launch();
-            WaitForScreen("Courier.Droid.Views.LoginActivity", "Username EditText");
-            Send("type Username courier@example.com");
-            Send("type Password courier123");
-            Send("tap LoginButton");
-            WaitForScreen(Main, "RouteName TextView \"Utrecht Centrum\"");
+            SignIn();
             Step("tap ShowDetailsButton", "StartDrivingButton Button \"Start driving\"");
             var check = Step("tap StartDrivingButton", "SurveyNumberEditText");
             Assert.Single(check.Split("TextView \"Vehicle check\"").Skip(1));
@@ -157,6 +177,16 @@ namespace CourierDroid.Tests
             Step("tap ConfirmationButton", "\"Photo taken\"");
             Step("draw SignaturePadCanvasView", "SurveyDrawingResetText TextView \"Draw again\"");
             Step("tap SurveyConfirmationButton#4", "TitleText TextView \"Boekhandel Bilt\"");
+        }
+
+        private void SignIn()
+        {
+            Launch();
+            WaitForScreen("Courier.Droid.Views.LoginActivity", "Username EditText");
+            Send("type Username courier@example.com");
+            Send("type Password courier123");
+            Send("tap LoginButton");
+            WaitForScreen(Main, "RouteName TextView \"Utrecht Centrum\"");
         }
 
         private void ScanByHand(string barcode)
