@@ -4,8 +4,8 @@
 // Every call but the health check needs the basic authentication of a user of the users file. A
 // journey claimed by the user is the one the journeys call continues; claiming, starting (which
 // claims a free journey too), releasing (which completes a journey whose legs are all done),
-// completing, delivering (every leg at the stop), relocating and adding addresses change the
-// journeys; everything posted is kept under "posted".
+// completing, delivering (every leg at the stop), relocating and adding addresses (planned after the
+// last stop, the journey then recalculated) change the journeys; everything posted is kept under "posted".
 using System;
 using System.Linq;
 using System.Text.Json.Nodes;
@@ -323,6 +323,9 @@ namespace Backend
                         }
 
                         legs.Add(leg);
+                        // The journey is recalculated with the new stop, later than its last calculation.
+                        var status = entry["journey"]["recalculationStatus"];
+                        status["lastCalculation"] = Math.Max(Store.Now, (long)status["lastCalculation"] + 1000);
                         var record = Record(entry, email, null);
                         record["parcelId"] = (string)leg["parcelId"];
                         return Changed("addresses", record);
@@ -430,7 +433,7 @@ namespace Backend
 
         /// <summary>
         /// A tour leg at the first result of a geocoder's answer, after the journey's other legs
-        /// (its stop numbered after theirs).
+        /// (its stop numbered after theirs and reached five minutes' drive after the last one).
         /// </summary>
         private static JsonObject NewLeg(JsonArray legs, string parcelId, JsonNode result, bool pickup)
         {
@@ -445,7 +448,8 @@ namespace Backend
                 ["pickup"] = pickup,
                 ["distance"] = legs.Select(leg => (int?)leg["distance"] ?? 0).DefaultIfEmpty(0).Max(),
                 ["arrivalTime"] = legs.Select(leg => ((int?)leg["arrivalTime"] ?? 0) + ((int?)leg["serviceDuration"] ?? 0)).DefaultIfEmpty(0).Max() + 300,
-                ["drivingTime"] = 300,
+                ["expectedArrivalTime"] = legs.Select(leg => ((long?)leg["expectedArrivalTime"] ?? 0) + ((int?)leg["serviceDuration"] ?? 0) * 1000L).DefaultIfEmpty(0).Max() + 300000,
+                ["drivingTime"] = legs.Select(leg => (int?)leg["drivingTime"] ?? 0).DefaultIfEmpty(0).Max() + 300,
                 ["serviceDuration"] = 120,
                 ["geocodeLocation"] = new JsonObject
                 {

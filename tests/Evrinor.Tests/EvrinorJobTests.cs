@@ -195,9 +195,11 @@ namespace Evrinor.Tests
             results.SelectedResult = results.GeocodingResults.Single(r => r.FormattedAddress.StartsWith("Oudegracht 12,"));
             await Execute(results.AddOrUpdateStop);
 
-            await route.ReloadData();
-            var added = Assert.Single(route.Locations, l => l.Location.ReadableAddress.StreetName == "Oudegracht");
-            Assert.Equal("12", added.Location.ReadableAddress.HouseNumber);
+            // The route's next poll finds the journey recalculated, and the screen shows the address last.
+            await Mvx.Resolve<IDeliveryService>().GetLatestRouteStatusAndSendAnUpdateMessage(route.Route.Name, route.Route.Code, route.Route.RouteDateCode, default);
+            await Eventually(() => route.Locations.Any(l => l.Location.ReadableAddress.StreetName == "Oudegracht"));
+            var added = route.Locations.Last().Location.ReadableAddress;
+            Assert.Equal(("Oudegracht", "12"), (added.StreetName, added.HouseNumber));
             await Execute(route.ReleaseRoute);
         }
 
