@@ -10,6 +10,7 @@ using Acr.UserDialogs;
 using Akavache;
 using Backend;
 using Evrinor.Core;
+using Evrinor.Core.Helpers;
 using Evrinor.Core.Interfaces;
 using Evrinor.Core.Interfaces.EvrinorService;
 using Evrinor.Core.Models;
@@ -180,7 +181,7 @@ namespace Evrinor.Tests
             var journey = _backEnd.Journey("UTR-Noord");
             Assert.True((bool)journey["completed"]);
             Assert.All(journey["legs"]["tourLegs"].AsArray(), leg => Assert.True((bool)leg["done"]));
-            Assert.Equal(new[] { "UTR-1003", "UTR-1001", "UTR-1004" }, _backEnd.Posted("deliveries").Select(d => (string)d["parcelId"]));
+            Assert.Equal(new[] { "UTR-1003", "UTR-1001", "UTR-1004" }, _backEnd.Posted("deliveries").Where(d => (string)d["routeName"] == "UTR-Noord").Select(d => (string)d["parcelId"]));
         }
 
         [Fact]
@@ -201,6 +202,26 @@ namespace Evrinor.Tests
             var added = route.Locations.Last().Location.ReadableAddress;
             Assert.Equal(("Oudegracht", "12"), (added.StreetName, added.HouseNumber));
             await Execute(route.ReleaseRoute);
+        }
+
+        [Fact]
+        public async Task AStopDeliveredWhileTheBackEndIsDownIsSentOnceItIsBack()
+        {
+            var route = await OpenClaimedRoute("acme", "UTR-Oost");
+            var stop = await OpenCurrentStop(route);
+            var delivered = stop.CurrentNextStop;
+
+            _backEnd.Down();
+            await Execute(stop.MarkAddressAsDone);
+            await Eventually(() => stop.CurrentNextStop.GroupIdentifier != delivered.GroupIdentifier);
+            Assert.Equal(1, await Mvx.Resolve<IQueueHelper>().GetAmountOfTasksForRoute(route.Route.Name, route.Route.Code, route.Route.RouteDateCode));
+            // Down for longer than one call's own retries (2, 4 and 8 seconds), so the queue keeps the delivery.
+            await Task.Delay(TimeSpan.FromSeconds(16));
+
+            // Releasing the route waits until the queue has sent what it holds.
+            _backEnd.Up();
+            await Execute(route.ReleaseRoute);
+            Assert.Single(_backEnd.Posted("deliveries"), d => (string)d["parcelId"] == delivered.Parcels.Single().ParcelId);
         }
 
         [Fact]
@@ -494,15 +515,23 @@ namespace Evrinor.Tests
     public sealed class BackEnd : IDisposable
     {
         private readonly string _stateFolder = Path.Combine(Path.GetTempPath(), "Evrinor.Tests." + Guid.NewGuid().ToString("N"));
-        private readonly WebApplication _server;
+        private readonly string _url;
+        private WebApplication _server;
 
         public BackEnd()
         {
-            _server = BackendServer.Create(new[] { "--urls", "http://127.0.0.1:0", $"--{BackendServer.StateSetting}={_stateFolder}" });
-            _server.StartAsync().GetAwaiter().GetResult();
-            Environment.SetEnvironmentVariable(BaseProfile.ApiUrlSetting, _server.Urls.Single());
-            Environment.SetEnvironmentVariable(GoogleGeocodingService.UrlSetting, _server.Urls.Single() + "/maps/api/geocode/json");
+            Up("http://127.0.0.1:0");
+            _url = _server.Urls.Single();
+            Environment.SetEnvironmentVariable(BaseProfile.ApiUrlSetting, _url);
+            Environment.SetEnvironmentVariable(GoogleGeocodingService.UrlSetting, _url + "/maps/api/geocode/json");
         }
+
+        public void Down() => _server.StopAsync().GetAwaiter().GetResult();
+
+        /// <summary>
+        /// Starts the server again at its address, with what it kept.
+        /// </summary>
+        public void Up() => Up(_url);
 
         public JsonNode Journey(string name) => Kept()["journeys"].AsArray().Single(j => (string)j["journey"]["name"] == name);
 
@@ -516,6 +545,12 @@ namespace Evrinor.Tests
             _server.StopAsync().GetAwaiter().GetResult();
             if (Directory.Exists(_stateFolder))
                 Directory.Delete(_stateFolder, true);
+        }
+
+        private void Up(string url)
+        {
+            _server = BackendServer.Create(new[] { "--urls", url, $"--{BackendServer.StateSetting}={_stateFolder}" });
+            _server.StartAsync().GetAwaiter().GetResult();
         }
 
         private JsonNode Kept() => JsonNode.Parse(File.ReadAllText(Path.Combine(_stateFolder, "evrinor.json")));

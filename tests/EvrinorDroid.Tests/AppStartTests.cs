@@ -13,7 +13,7 @@ namespace EvrinorDroid.Tests
     /// Evrinor Cloud started through the host runner as the README starts it, against the back-end
     /// stand-in, with its data in a folder of its own.
     /// </summary>
-    public class AppStartTests
+    public partial class AppStartTests
     {
         private static readonly string Root = FindRoot();
 
@@ -118,7 +118,8 @@ namespace EvrinorDroid.Tests
                 }
             }
 
-            DumpUntil("[Evrinor.Ui.Droid.Cloud.Views.LoginView]");
+            if (commands.Length > 0)
+                DumpUntil("[Evrinor.Ui.Droid.Cloud.Views.LoginView]");
             foreach (var command in commands)
             {
                 if (command.StartsWith("until ", StringComparison.Ordinal))

@@ -1,0 +1,49 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Threading.Tasks;
+using Backend;
+using Xunit;
+
+namespace EvrinorDroid.Tests
+{
+    public partial class AppStartTests
+    {
+        /// <summary>
+        /// The app is closed on a claimed route and started again: it continues on the route screen.
+        /// </summary>
+        [Fact]
+        public async Task AStartWithAClaimedRouteContinuesOnTheRouteScreen()
+        {
+            var folder = Path.Combine(Path.GetTempPath(), "EvrinorDroid.Tests." + Guid.NewGuid().ToString("N"));
+            var server = BackendServer.Create(new[] { "--urls", "http://127.0.0.1:0" });
+            await server.StartAsync();
+            try
+            {
+                RunApp(folder, server.Urls.Single(), "route_item", new[]
+                {
+                    "type login_username driver@example.com",
+                    "type login_password driver123",
+                    "type login_domain demo",
+                    "tap login_button",
+                    "until service_centre_item#2",
+                    "tap service_centre_item#2",
+                    "until available_route_item",
+                    "tap available_route_item"
+                });
+
+                var output = RunApp(folder, server.Urls.Single(), "route_item", Array.Empty<string>());
+
+                Assert.Contains("[Evrinor.Ui.Droid.Cloud.Views.RouteView]", output);
+                Assert.Contains("route_title TextView \"UTR-Noord-R01\"", output);
+                Assert.DoesNotContain("[Evrinor.Ui.Droid.Cloud.Views.LoginView]", output);
+            }
+            finally
+            {
+                await server.StopAsync();
+                if (Directory.Exists(folder))
+                    Directory.Delete(folder, true);
+            }
+        }
+    }
+}
