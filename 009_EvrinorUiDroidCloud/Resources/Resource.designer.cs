@@ -284,6 +284,10 @@ namespace Evrinor.Ui.Droid.Cloud
             public const int loading_indicator = 2131230834;
             // aapt resource value: 0x7f080073
             public const int persistent_error = 2131230835;
+            // aapt resource value: 0x7f080074
+            public const int reporter_answers = 2131230836;
+            // aapt resource value: 0x7f080075
+            public const int reporter_answer_item = 2131230837;
 
             private Id()
             {
@@ -350,6 +354,8 @@ namespace Evrinor.Ui.Droid.Cloud
             public const int item_service_centre = 2131427355;
             // aapt resource value: 0x7f0b001c
             public const int view_status = 2131427356;
+            // aapt resource value: 0x7f0b001d
+            public const int item_reporter_answer = 2131427357;
 
             private Layout()
             {

@@ -13,7 +13,7 @@ namespace EvrinorDroid.Tests
     /// Evrinor Cloud started through the host runner as the README starts it, against the back-end
     /// stand-in, with its data in a folder of its own.
     /// </summary>
-    public class AppStartTests
+    public partial class AppStartTests
     {
         private static readonly string Root = FindRoot();
 

@@ -215,14 +215,6 @@ namespace Evrinor.Ui.Droid.Cloud.Fragments
                 formats.Add(BarcodeFormat.PDF_417);
                 formats.Add(BarcodeFormat.AZTEC);
             }
-            else if (q.EnabledBarcodeTypes == BarcodeTypes.Code39)
-            {
-                formats.Add(BarcodeFormat.CODE_39);
-            }
-            else if (q.EnabledBarcodeTypes == BarcodeTypes.Code128)
-            {
-                formats.Add(BarcodeFormat.CODE_128);
-            }
             return formats;
         }
 

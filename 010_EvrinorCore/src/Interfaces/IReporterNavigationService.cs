@@ -25,6 +25,10 @@ namespace Evrinor.Core.Interfaces
         Task<bool> ShowFirstQuestion();
         Task<bool> ShowNextQuestion();
         Task<bool> ShowNextQuestion(IQuestion currentQuestion);
+        /// <summary>
+        /// Shows a question of the route taken again, as the current question.
+        /// </summary>
+        Task<bool> ShowQuestion(IQuestion question);
 
         IList<IQuestion> GetFilledinQuestions();
     }

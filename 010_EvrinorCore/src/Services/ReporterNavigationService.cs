@@ -90,6 +90,12 @@ namespace Evrinor.Core.Services
 
         public Task<bool> ShowNextQuestion(IQuestion currentQuestion) => ShowViewModel(GetNextQuestion(currentQuestion, true));
 
+        /// <summary>
+        /// The question before the one that follows it is the question itself, the first and the
+        /// last too; stepping back to it makes it the current question.
+        /// </summary>
+        public Task<bool> ShowQuestion(IQuestion question) => ShowViewModel(GetPreviousQuestion(GetNextQuestion(question), true));
+
         public IList<IQuestion> GetFilledinQuestions() => new List<IQuestion>(GetQuestions(QuestionFilterMode.Answered));
 
         public IList<IQuestion> GetQuestions(QuestionFilterMode filterMode) => _reporterNavigator.GetQuestions(filterMode);

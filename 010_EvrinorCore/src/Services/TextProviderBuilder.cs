@@ -72,6 +72,7 @@ namespace Evrinor.Core.Services
                 toReturn.Add(nameof(Core.ViewModels.BaseViewModel), nameof(Core.ViewModels.BaseViewModel));
                 toReturn.Add(nameof(Core.ViewModels.BaseMapsViewModel), nameof(Core.ViewModels.BaseMapsViewModel));
                 toReturn.Add(nameof(Core.ViewModels.BaseReporterQuestionViewModel), nameof(Core.ViewModels.BaseReporterQuestionViewModel));
+                toReturn.Add(nameof(Core.ViewModels.ReporterViewModel), nameof(Core.ViewModels.ReporterViewModel));
                 toReturn.Add("EnumTranslations", "EnumTranslations");
                 toReturn.Add("QueueHelper", "QueueHelper");
                 toReturn.Add("Notification", "Notification");

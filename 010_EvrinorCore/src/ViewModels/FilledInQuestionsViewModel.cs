@@ -71,6 +71,7 @@ namespace Evrinor.Core.ViewModels
                 return new MvxCommand<IQuestion>(item =>
                 {
                     this.SelectedItem = item;
+                    Mvx.Resolve<IReporterNavigationService>().ShowQuestion(item);
                 });
             }
         }

@@ -97,6 +97,7 @@ namespace Evrinor.Core.ViewModels
             RaisePropertyChanged(() => DomainHint);
             RaisePropertyChanged(() => CheckboxSavePassword);
             RaisePropertyChanged(() => LoginButtonText);
+            RaisePropertyChanged(() => Title);
         }
 
         public string UsernameHint

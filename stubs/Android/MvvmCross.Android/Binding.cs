@@ -1,16 +1,21 @@
 // Stand-in for MvvmCross data binding on Android: the binding context of a view (its data context,
 // the view model), fluent binding sets (CreateBindingSet, Bind, For, To, Mode, Apply) and
 // BindingInflate, which inflates a layout and binds each view's MvxBind pairs of the simple
-// "Target Path" form ("Text Name; Click Save"). A binding sets its target from the view-model path
-// (a.b.c) and again whenever a property on the path changes (a property that fails to read gives no
-// value); a text field's Text, a check box's Checked and a list's or spinner's SelectedItem also write
-// back, and Click runs the bound command. Views are updated on the main loop.
+// "Target Path" form ("Text Name; Click Save"), or "Target Converter(Path)" with the value converter
+// that MvvmCross names so (the class ConverterValueConverter or ConverterConverter). A binding sets
+// its target from the view-model path (a.b.c; "." is the data context itself) and again whenever a
+// property on the path changes (a property that fails to read gives no value); a text field's
+// Text, a check box's Checked and a list's or spinner's SelectedItem also write back, and Click runs
+// the bound command. Views are updated on the main loop.
 using System;
 using System.Collections.Generic;
+using System.Collections.Concurrent;
 using System.ComponentModel;
+using System.Globalization;
 using System.Linq;
 using System.Linq.Expressions;
 using System.Reflection;
+using System.Text.RegularExpressions;
 using System.Windows.Input;
 using Android.Content;
 using Android.OS;
@@ -18,6 +23,7 @@ using Android.Util;
 using Android.Views;
 using Android.Widget;
 using MvvmCross.Binding.BindingContext;
+using MvvmCross.Converters;
 using MvvmCross.Platforms.Android.Binding.Views;
 using MvvmCross.UI;
 
@@ -35,9 +41,11 @@ namespace MvvmCross.Binding
     /// <summary>One target property kept in step with one view-model path.</summary>
     public sealed class MvxPathBinding : IDisposable
     {
+        private static readonly ConcurrentDictionary<string, IMvxValueConverter> Converters = new ConcurrentDictionary<string, IMvxValueConverter>();
         private readonly object _target;
         private readonly string _targetName;
         private readonly string[] _path;
+        private readonly IMvxValueConverter _converter;
         private readonly MvxBindingMode _mode;
         private readonly List<(INotifyPropertyChanged Source, PropertyChangedEventHandler Handler)> _subscriptions = new List<(INotifyPropertyChanged, PropertyChangedEventHandler)>();
         private object _source;
@@ -48,7 +56,14 @@ namespace MvvmCross.Binding
         {
             _target = target;
             _targetName = targetName;
-            _path = string.IsNullOrEmpty(path) ? Array.Empty<string>() : path.Split('.');
+            var call = Regex.Match(path ?? string.Empty, @"^(\w+)\((.*)\)$");
+            if (call.Success)
+            {
+                _converter = Converters.GetOrAdd(call.Groups[1].Value, FindConverter);
+                path = call.Groups[2].Value.Trim();
+            }
+
+            _path = string.IsNullOrEmpty(path) || path == "." ? Array.Empty<string>() : path.Split('.');
             _mode = mode;
             if (target is View view && targetName == "Click")
             {
@@ -130,7 +145,7 @@ namespace MvvmCross.Binding
             _updating = true;
             try
             {
-                SetTarget(value);
+                SetTarget(_converter == null ? value : _converter.Convert(value, typeof(object), null, CultureInfo.CurrentCulture));
             }
             finally
             {
@@ -162,6 +177,15 @@ namespace MvvmCross.Binding
             if (!Equals(property.GetValue(_target), converted))
                 property.SetValue(_target, converted);
         }
+
+        /// <summary>The app's value converter of that name, as MvvmCross registers them by class name.</summary>
+        private static IMvxValueConverter FindConverter(string name) =>
+            (IMvxValueConverter)Activator.CreateInstance(AppDomain.CurrentDomain.GetAssemblies()
+                .Where(assembly => !assembly.IsDynamic)
+                .SelectMany(assembly => assembly.GetExportedTypes())
+                .FirstOrDefault(type => !type.IsAbstract && typeof(IMvxValueConverter).IsAssignableFrom(type)
+                                        && (type.Name == name + "ValueConverter" || type.Name == name + "Converter"))
+                ?? throw new InvalidOperationException($"No value converter {name}"));
 
         private static bool AsBool(object value) => value is bool b ? b : value is MvxVisibility v ? v == MvxVisibility.Visible : value != null;
 
