@@ -10,7 +10,8 @@ namespace EvrinorDroid.Tests
     public partial class AppStartTests
     {
         /// <summary>
-        /// The app is closed on a claimed route and started again: it continues on the route screen.
+        /// The app is closed on a claimed route and started again: it continues on the route screen,
+        /// and its current stop opens with the stop's details.
         /// </summary>
         [Fact]
         public async Task AStartWithAClaimedRouteContinuesOnTheRouteScreen()
@@ -32,11 +33,13 @@ namespace EvrinorDroid.Tests
                     "tap available_route_item"
                 });
 
-                var output = RunApp(folder, server.Urls.Single(), "route_item", Array.Empty<string>());
+                var output = RunApp(folder, server.Urls.Single(), "stop_receiver TextView \"Bakkerij de Gracht\"",
+                    new[] { "until route_item", "tap route_item" });
 
                 Assert.Contains("[Evrinor.Ui.Droid.Cloud.Views.RouteView]", output);
                 Assert.Contains("route_title TextView \"UTR-Noord-R01\"", output);
                 Assert.DoesNotContain("[Evrinor.Ui.Droid.Cloud.Views.LoginView]", output);
+                Assert.Contains("stop_receiver TextView \"Bakkerij de Gracht\"", output);
             }
             finally
             {

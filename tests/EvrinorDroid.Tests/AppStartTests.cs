@@ -58,7 +58,7 @@ namespace EvrinorDroid.Tests
 
         /// <summary>
         /// Runs the app in the host runner, against a back-end stand-in of its own, until its login
-        /// view shows, gives it the commands (each followed by a dump; "until TEXT" dumps until the
+        /// view shows (unless the first command waits itself), gives it the commands (each followed by a dump; "until TEXT" dumps until the
         /// text is shown), then dumps its screen until the given text is shown (each wait at most
         /// half a minute) and quits; the answer is all the app wrote.
         /// </summary>
@@ -118,7 +118,7 @@ namespace EvrinorDroid.Tests
                 }
             }
 
-            if (commands.Length > 0)
+            if (commands.Length > 0 && !commands[0].StartsWith("until ", StringComparison.Ordinal))
                 DumpUntil("[Evrinor.Ui.Droid.Cloud.Views.LoginView]");
             foreach (var command in commands)
             {

@@ -18,13 +18,30 @@ namespace Evrinor.Core.Models.Utils
             var hash = 17;
             foreach (var element in source)
             {
-                var hashElement = EqualityComparer<T>.Default.GetHashCode(element);
+                var hashElement = element is string text ? GetStableHashCode(text) : EqualityComparer<T>.Default.GetHashCode(element);
                 if(hashElement != 0)
                 { 
                     hash *= hashElement;
                 }
             }
             return hash;
+        }
+
+        /// <summary>
+        /// A string's hash that is the same in every run, unlike string.GetHashCode on .NET, so an
+        /// identifier cached by an earlier run still matches the one made now.
+        /// </summary>
+        private static int GetStableHashCode(string text)
+        {
+            unchecked
+            {
+                var hash = 17;
+                foreach (var character in text)
+                {
+                    hash = hash * 31 + character;
+                }
+                return hash;
+            }
         }
 
         public static long ConvertToUnixTimeInSecondsUtc(DateTimeOffset utc)
