@@ -8,7 +8,8 @@ namespace EvrinorDroid.Tests
     /// </summary>
     public partial class AppStartTests
     {
-        private static readonly string[] ToTheFirstStop =
+        /// <summary>Logs in on the demo domain and claims a route of Utrecht.</summary>
+        private static readonly string[] ToAClaimedRoute =
         {
             "type login_username driver@example.com",
             "type login_password driver123",
@@ -17,11 +18,15 @@ namespace EvrinorDroid.Tests
             "until service_centre_item#2",
             "tap service_centre_item#2",
             "until available_route_item",
-            "tap available_route_item",
+            "tap available_route_item"
+        };
+
+        private static readonly string[] ToTheFirstStop = ToAClaimedRoute.Concat(new[]
+        {
             "until route_item",
             "tap route_item",
             "until parcel_item"
-        };
+        }).ToArray();
 
         private static readonly string[] ToTheReceiversName = ToTheFirstStop.Concat(new[]
         {

@@ -21,17 +21,7 @@ namespace EvrinorDroid.Tests
             await server.StartAsync();
             try
             {
-                RunApp(folder, server.Urls.Single(), "route_item", new[]
-                {
-                    "type login_username driver@example.com",
-                    "type login_password driver123",
-                    "type login_domain demo",
-                    "tap login_button",
-                    "until service_centre_item#2",
-                    "tap service_centre_item#2",
-                    "until available_route_item",
-                    "tap available_route_item"
-                });
+                RunApp(folder, server.Urls.Single(), "route_item", ToAClaimedRoute);
 
                 var output = RunApp(folder, server.Urls.Single(), "stop_receiver TextView \"Bakkerij de Gracht\"",
                     new[] { "until route_item", "tap route_item" });

@@ -42,16 +42,7 @@ namespace EvrinorDroid.Tests
         public void NavigatingFromAClaimedRouteOpensTheNavigationAppAtTheCurrentStop()
         {
             var output = RunAppUntil("another app opens Intent",
-                "type login_username driver@example.com",
-                "type login_password driver123",
-                "type login_domain demo",
-                "tap login_button",
-                "until service_centre_item#2",
-                "tap service_centre_item#2",
-                "until available_route_item",
-                "tap available_route_item",
-                "until route_navigate",
-                "tap route_navigate");
+                ToAClaimedRoute.Concat(new[] { "until route_navigate", "tap route_navigate" }).ToArray());
 
             Assert.Contains("dat=google.navigation:q=52.0894,5.1202", output);
         }
