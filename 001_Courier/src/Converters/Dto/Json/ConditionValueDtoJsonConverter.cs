@@ -61,7 +61,8 @@ namespace Courier.Converters.Dto.Json
                         jToken = jToken[ValuePropertyName] ??
                                  throw new ArgumentException("\"value\" property is not found.", nameof(jToken));
                         break;
-                    // Integer tokens do not match any case and fall through to the default null.
+                    // Integer tokens are read as double, the same as float tokens.
+                    case JTokenType.Integer:
                     case JTokenType.Float:
                         return CreateConstant<double>(jToken);
                     case JTokenType.Boolean:
