@@ -109,7 +109,7 @@ namespace Courier.Converters.Dto
                 id: assignmentDto.Identifier,
                 type: ToAssignmentType(assignmentDto.Type),
                 surveyId: assignmentDto.SurveyId,
-                hasSurvey: assignmentDto.Completed,
+                hasSurvey: assignmentDto.SurveyId != null,
                 completed: assignmentDto.Completed,
                 units: assignmentDto.Units?.Select(ToUnits).ToList(),
                 alcoholCheckRequired: assignmentDto.Interactions.AlcoholCheckRequired,
