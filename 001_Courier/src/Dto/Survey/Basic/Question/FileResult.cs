@@ -3,13 +3,13 @@ using System.Diagnostics.CodeAnalysis;
 namespace Courier.Dto.Survey.Basic.Question
 {
     /// <summary>
-    /// Get-only with no setter or constructor, so both values stay null here.
+    /// Holds the id and filename of a file.
     /// </summary>
     [ExcludeFromCodeCoverage]
     public class FileResult
     {
-        public string Id { get; }
+        public string Id { get; set; }
 
-        public string Filename { get; }
+        public string Filename { get; set; }
     }
 }
