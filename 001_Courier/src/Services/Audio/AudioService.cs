@@ -61,8 +61,13 @@ namespace Courier.Services.Audio
                 Load(file);
             }
 
-            // Throws KeyNotFoundException if loading just failed, since no player was added.
-            _players[file].Play();
+            // If loading just failed, no player was added, so nothing is played this time.
+            if (! _players.TryGetValue(file, out var player))
+            {
+                return;
+            }
+
+            player.Play();
             _logService.Information("{file} played", file);
         }
 
