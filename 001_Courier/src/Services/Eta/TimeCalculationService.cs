@@ -36,9 +36,8 @@ namespace Courier.Services.Eta
                     {
                         if (routeItem.Completed)
                         {
-                            // Assumes every completed item has a completion time; when it is null,
-                            // Value throws.
-                            lastCompletionTimeUtc = routeItem.CompletionTimeUtc.Value;
+                            // Keeps the last known completion time when this item has none.
+                            lastCompletionTimeUtc = routeItem.CompletionTimeUtc ?? lastCompletionTimeUtc;
                             return null;
                         }
 
@@ -54,7 +53,7 @@ namespace Courier.Services.Eta
                         if (routeItem.Completed)
                         {
                             var previousDoneTime = lastCompletionTimeUtc;
-                            lastCompletionTimeUtc = routeItem.CompletionTimeUtc.Value;
+                            lastCompletionTimeUtc = routeItem.CompletionTimeUtc ?? lastCompletionTimeUtc;
                             // A completed pause reports the completion time of the item before it,
                             // or the base time when there is none.
                             return previousDoneTime;
