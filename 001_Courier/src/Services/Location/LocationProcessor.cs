@@ -37,6 +37,7 @@ namespace Courier.Services.Location
                 .Where((IList<UploadableLocation> locations) => locations.Any())
                 .SelectMany(locations => locationService.UploadLocations(locations))
                 .SelectMany(locations => _locationsStorage.Delete(locations))
+                .Retry()
                 .Subscribe();
         }
 
