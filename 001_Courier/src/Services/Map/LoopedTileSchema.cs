@@ -67,7 +67,8 @@ namespace Courier.Services.Map
       // Rows are clamped to the matrix because the map does not wrap vertically.
       var firstRow = Math.Max(tileRange.FirstRow,
         GetMatrixFirstRow(levelId));
-      var rowCount = Math.Min((long)tileRange.RowCount, GetMatrixHeight(levelId));
+      var rowCount = Math.Min((long)tileRange.FirstRow + tileRange.RowCount,
+        GetMatrixFirstRow(levelId) + GetMatrixHeight(levelId)) - firstRow;
       for (var col = tileRange.FirstCol;
         col < tileRange.FirstCol + tileRange.ColCount;
         col++)
