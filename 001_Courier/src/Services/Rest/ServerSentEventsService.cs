@@ -53,8 +53,8 @@ namespace Courier.Services.Rest
             .SelectMany(stream => 
               Observable.Using(() => stream, 
                 _ => Observable.Using(() => new StreamReader(stream), 
-                  reader => Observable.Repeat(Observable.FromAsync(reader.ReadLineAsync))))))
-        .Where(json => !string.IsNullOrWhiteSpace(json))
+                  reader => Observable.Repeat(Observable.FromAsync(reader.ReadLineAsync)).TakeWhile(line => line != null)))))
+        .Where(json => !string.IsNullOrWhiteSpace(json) && json.StartsWith(DataPrefix, StringComparison.Ordinal))
         .Select(json => json.Substring(DataPrefix.Length))
         .Select(json => JsonConvert.DeserializeObject<TourWorkloadDto>(json,
           new TimeSpanJsonConverter(),
