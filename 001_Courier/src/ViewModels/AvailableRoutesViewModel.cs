@@ -296,6 +296,8 @@ namespace Courier.ViewModels
                             .Subscribe(e => LoggingService.Error(e, "Going back to route failed"))
                             .DisposeWith(disposables);
 
+                        var stopsListCommandErrors = new SerialDisposable().DisposeWith(disposables);
+
                         _drivingService.Route
                             .ObserveOn(RxApp.MainThreadScheduler)
                             .Do(route =>
@@ -317,6 +319,9 @@ namespace Courier.ViewModels
                                                 routeDescription.Id,
                                                 routeDescription.CompanyId))
                                     );
+                                    stopsListCommandErrors.Disposable = MenuViewModel.ShowStopsListCommand.ThrownExceptions
+                                        .Do(e => ExceptionService.Handle(e))
+                                        .Subscribe(e => LoggingService.Error(e, "Showing stops failed"));
                                     MenuViewModel.BackToRouteCommand = _backToRouteCommand;
                                     MenuViewModel.RouteName = routeDescription.Name;
                                     MenuViewModel.TotalStops = route.Items.Count.ToString(CultureInfo.CurrentCulture);
