@@ -169,7 +169,13 @@ namespace Courier.ViewModels
                     this.LoginCommand
                         .Do(_ => appCenterService.SetUserId(this.Username))
                         .ObserveOn(RxApp.TaskpoolScheduler)
-                        .SelectMany(_ => navigationService.Navigate<MainViewModel>(null))
+                        .SelectMany(_ => navigationService.Navigate<MainViewModel>(null)
+                            .Select(navigated => Unit.Default)
+                            .Catch((Exception e) =>
+                            {
+                                this.ExceptionService.Handle(e);
+                                return Observable.Empty<Unit>();
+                            }))
                         .Do(_ => this.LoggingService.Information("Logged in"))
                         .Subscribe();
 
