@@ -212,6 +212,7 @@ namespace Courier.ViewModels
         /// </summary>
         public int GetCurrentStopIndex()
             => Math.Min(_stopsCache.Items
+                                .OrderBy(stop => stop.SequenceNumber)
                                 .TakeWhile(stop => stop.Completed)
                                 .Count(),
                         _stopsCache.Items.Count() - 1);
