@@ -35,11 +35,12 @@ namespace Courier.ViewModels.Survey.Basic.Question
             : base(drawing)
         {
             logService = (logService ?? Locator.Current.GetService<ILoggingService>()).Bind(this);
-            // The default holds until Strokes is first set; WhenAnyValue emits null at once and
-            // then replaces it with null.
+            // The default holds until Strokes is first set; the initial value that WhenAnyValue
+            // emits at once is skipped.
             Input = drawing.Default;
 
             this.WhenAnyValue(x => x.Strokes)
+                .Skip(1)
                 .Select(strokes =>
                 {
                     try
