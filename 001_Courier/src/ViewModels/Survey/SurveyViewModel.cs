@@ -114,13 +114,13 @@ namespace Courier.ViewModels.Survey
                                 .Select(surveyResult => surveyAnswerConverter.ToTypedAnswers(surveyResult.Answers))
                                 .Select(answers => new Models.Answers(CallerId, SurveyId, answers))
                                 .ObserveOn(RxApp.MainThreadScheduler)
-                                .SelectMany(answers => answersStorage.Save(answers))
-                                .Do(_ => navigate.OnNext(new NavigateBack()))
-                                .Catch((Exception e) =>
-                                {
-                                    ExceptionService?.Handle(e);
-                                    return Observable.Return(Unit.Default);
-                                })
+                                .SelectMany(answers => answersStorage.Save(answers)
+                                    .Do(_ => navigate.OnNext(new NavigateBack()))
+                                    .Catch((Exception e) =>
+                                    {
+                                        ExceptionService?.Handle(e);
+                                        return Observable.Return(Unit.Default);
+                                    }))
                                 .Subscribe()
                                 .DisposeWith(disposables);
 
