@@ -65,7 +65,7 @@ namespace Courier.Droid.Views.AvailableRoutes
             var nextPointPosition = parent.GetChildAdapterPosition(childInContact);
             // A second header is only drawn if the row touching the pinned header's bottom edge is
             // a different row that starts a group.
-            if (childInContact != topChild && _listener.IsHeader(nextPointPosition))
+            if (childInContact != topChild && nextPointPosition != RecyclerView.NoPosition && _listener.IsHeader(nextPointPosition))
             {
                 var nextHeaderViewModel = GetViewModelForItem(nextPointPosition);
                 if (nextHeaderViewModel != null)
