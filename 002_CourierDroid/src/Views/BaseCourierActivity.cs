@@ -45,9 +45,9 @@ namespace Courier.Droid.Views
             // complete.
             Xamarin.Essentials.Platform.OnRequestPermissionsResult(requestCode, permissions, grantResults);
             base.OnRequestPermissionsResult(requestCode, permissions, grantResults);
-            // Listeners are told only when every requested permission was granted; All returns
-            // true for an empty result array, so a cancelled request also notifies.
-            if (grantResults.All(grantResult => grantResult == Permission.Granted))
+            // Listeners are told only when every requested permission was granted; an empty
+            // result array from a cancelled request does not notify.
+            if (grantResults.Length > 0 && grantResults.All(grantResult => grantResult == Permission.Granted))
             {
                 Splat.Locator.Current.GetService<IListenPermissions>()
                     .OnPermissionGranted(requestCode);
