@@ -104,6 +104,7 @@ namespace Courier.Droid.Views
         /// </summary>
         public void OnAnimationEnd(Animator? animation)
         {
+            Animate().SetListener(null);
             Visibility = ViewStates.Gone;
             OnDismiss();
         }

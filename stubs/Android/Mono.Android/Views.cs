@@ -115,6 +115,7 @@ namespace Android.Views
         private IOnClickListener _onClickListener;
         private EventHandler _click;
         private IOnApplyWindowInsetsListener _insetsListener;
+        private ViewPropertyAnimator _animator;
 
         protected View(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer)
         {
@@ -464,7 +465,10 @@ namespace Android.Views
 
         public static View Inflate(Context context, int resource, ViewGroup root) => LayoutInflater.From(context).Inflate(resource, root);
 
-        public ViewPropertyAnimator Animate() => new ViewPropertyAnimator(this);
+        /// <summary>
+        /// The view's one animator, as on Android: a listener set on it stays for later animations.
+        /// </summary>
+        public ViewPropertyAnimator Animate() => _animator ??= new ViewPropertyAnimator(this);
 
         protected virtual void OnAttachedToWindow()
         {
