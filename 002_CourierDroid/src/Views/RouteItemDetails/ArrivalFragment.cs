@@ -399,8 +399,8 @@ namespace Courier.Droid.Views.RouteItemDetails
                                         // case in case the back value is also matched by it;
                                         // popping up to and including this screen returns to
                                         // whatever was below it.
-                                        case NavigateBack<RouteItemDetailsArgs> _:
-                                            View.FindNavController().PopBackStack(Resource.Id.ArrivalFragment, false);
+                                        case NavigateBack _:
+                                            View.FindNavController().PopBackStack(Resource.Id.ArrivalFragment, true);
                                             break;
                                         case RouteItemDetailsArgs routeItemDetailsArgs:
                                             View.FindNavController().NavigateToRouteItemDetails(routeItemDetailsArgs);
