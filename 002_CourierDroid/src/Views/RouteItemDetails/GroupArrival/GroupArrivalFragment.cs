@@ -207,10 +207,9 @@ namespace Courier.Droid.Views.RouteItemDetails.GroupArrival
                         this.WhenAnyObservable(x => x.ViewModel.CompleteStopCommand)
                             .Do(navigationArgs =>
                             {
-                                // A NavigateBack result pops everything above this screen, keeping
-                                // this screen itself; item details args push the details screen
-                                // instead.
-                                if (navigationArgs is NavigateBack<RouteItemDetailsArgs>) AndroidX.Navigation.Navigation.FindNavController(this.View).PopBackStack(Resource.Id.groupArrivalFragment, false);
+                                // A NavigateBack result pops this screen and everything above it;
+                                // item details args push the details screen instead.
+                                if (navigationArgs is NavigateBack) AndroidX.Navigation.Navigation.FindNavController(this.View).PopBackStack(Resource.Id.groupArrivalFragment, true);
                                 else if (navigationArgs is RouteItemDetailsArgs args) AndroidX.Navigation.Navigation.FindNavController(this.View).NavigateToRouteItemDetails(args);
                             })
                             .Subscribe()
