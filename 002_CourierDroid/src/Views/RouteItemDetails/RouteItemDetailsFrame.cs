@@ -54,7 +54,7 @@ namespace Courier.Droid.Views.RouteItemDetails
             // frame: 1000 px with TopMargin 500 gives 600 - 100 = 500 px.
             if (contentHeight < TopMargin)
             {
-                heightToApply -= TopMargin - contentHeight;
+                heightToApply = System.Math.Max(0, heightToApply - (TopMargin - contentHeight));
             }
 
             // The incoming mode is kept, so an UNSPECIFIED spec stays unbounded and its size is
