@@ -196,7 +196,8 @@ namespace Courier.Droid.Views.RouteManagement
                         }
                     })
                     .Catch<INavigationArgs, Exception>(_ => Observable.Return((INavigationArgs)null))
-                    .Subscribe();
+                    .Subscribe()
+                    .DisposeWith(disposables);
             });
             return root;
         }
