@@ -209,7 +209,8 @@ namespace Courier.Droid.Views
                                 break;
                         }
                     })
-                    .Subscribe();
+                    .Subscribe()
+                    .DisposeWith(_viewCreationDisposables);
             }
 
             // These are set right away so the button looks right before activation. The Status
