@@ -69,7 +69,7 @@ namespace Courier.Droid.Views.Survey.Advanced.Question
             // subscription joins _subscriptions so OnDestroyView can release them together with
             // the view.
             _creation
-                .ObserveOn(RxApp.TaskpoolScheduler)
+                .ObserveOn(RxApp.MainThreadScheduler)
                 .Do(_ =>
                 {
                     // The camera service is read at click time on a background thread, and clicks
