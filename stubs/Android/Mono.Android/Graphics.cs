@@ -352,6 +352,10 @@ namespace Android.Graphics
 {
     public static class BitmapFactory
     {
+        public class Options
+        {
+        }
+
         /// <summary>
         /// No image decoding on this host: the bitmap has no size and keeps the bytes.
         /// </summary>

@@ -108,7 +108,18 @@ namespace Android.Provider
                 public const string Id = "_id";
                 public const string DateAdded = "date_added";
             }
+
+            public static class Thumbnails
+            {
+                // The host has no media store, so there is no thumbnail, as with LoadThumbnail.
+                public static Android.Graphics.Bitmap GetThumbnail(Android.Content.ContentResolver cr, long origId, ThumbnailKind kind, Android.Graphics.BitmapFactory.Options options) => null;
+            }
         }
+    }
+
+    public enum ThumbnailKind
+    {
+        MiniKind = 1
     }
 }
 

@@ -151,6 +151,10 @@ namespace Courier.Droid.Views.Survey.Advanced.Question
                     // Decoding, rotating and compressing run on the task pool, off the UI thread.
                     // Results return to the main thread only for ProcessPhoto.
                     var bmp = BitmapFactory.DecodeByteArray(file, 0, file.Length);
+                    if (bmp == null)
+                    {
+                        return null;
+                    }
                     var matrix = new Matrix();
                     // The picked image is turned 90 degrees clockwise and re-encoded as JPEG at
                     // quality 100. ProcessPhoto then receives the same MediaFile shape as a camera
@@ -161,9 +165,15 @@ namespace Courier.Droid.Views.Survey.Advanced.Question
                     rotatedBitmap.Compress(Bitmap.CompressFormat.Jpeg, 100, stream);
                     return stream.ToArray();
                 })
-                .Select(bytes => new MediaFile(bytes))
+                .Select(bytes => bytes == null ? null : new MediaFile(bytes))
                 .ObserveOn(RxApp.MainThreadScheduler)
-                .Do(ProcessPhoto)
+                .Do(photo =>
+                {
+                    if (photo != null)
+                    {
+                        ProcessPhoto(photo);
+                    }
+                })
                 .Do(_ => Progress.Visibility = ViewStates.Invisible)
                 .Subscribe();
 
@@ -237,6 +247,12 @@ namespace Courier.Droid.Views.Survey.Advanced.Question
                                 imageId);
 
                             //Load a scaled down version of the given image.
+                            if ((int)Build.VERSION.SdkInt < 29)
+                            {
+#pragma warning disable 618
+                                return MediaStore.Images.Thumbnails.GetThumbnail(Context.ContentResolver, imageId, ThumbnailKind.MiniKind, null);
+#pragma warning restore 618
+                            }
                             var size = new Size((int) _cameraLibraryButtonSize, (int) _cameraLibraryButtonSize);
                             return Context.ContentResolver?.LoadThumbnail(imageUri, size, null);
                         })
