@@ -88,7 +88,8 @@ namespace Courier.Droid.Views.Survey.Advanced.Question
                             // with a comma separator becomes 12.
                             var strings = text.Split(CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator);
                             string decimalsString = strings[0];
-                            double decimals = double.Parse(decimalsString);
+                            // An empty or sign-only part before the separator keeps the default of 0.
+                            double.TryParse(decimalsString, out double decimals);
                             
                             // Check for max
                             if (viewModel.Max is { } max && decimals > max)
