@@ -61,7 +61,6 @@ namespace Courier.Droid.Views.Survey.Basic.Question
                         : ViewStates.Gone;
 
                     var dateTime = viewModel.Input.ToLocalTime();
-                    SurveyDateTimeDatePicker.DateTime = dateTime.DateTime;
                     // A missing bound falls back to the picker's default, so a reused holder drops
                     // limits set by the previous view model.
                     var maxDate = viewModel.MaxDateUtc?.ToLocalTime().ToUnixTimeMilliseconds() ?? _maxAvailableDateMillis;
@@ -70,8 +69,10 @@ namespace Courier.Droid.Views.Survey.Basic.Question
                     SurveyDateTimeDatePicker.MaxDate = AlignDateTimeMillis(maxDate);
                     var minDate = viewModel.MinDateUtc?.ToLocalTime().ToUnixTimeMilliseconds() ?? _minAvailableDateMillis;
                     SurveyDateTimeDatePicker.MinDate = AlignDateTimeMillis(minDate);
+                    SurveyDateTimeDatePicker.DateTime = dateTime.DateTime;
                     SurveyDateTimeResultTitle.Text = AppResources.SurveyDateTimeCellSeparatorKindTime;
                     SurveyDateTimeResultValue.Text = CreateSeparatorValueTime();
+                    SurveyDateTimeDatePicker.Visibility = ViewStates.Visible;
                     SurveyDateTimeTimePicker.Visibility = ViewStates.Gone;
                     SurveyDateTimeTimePicker.Hour = dateTime.Hour;
                     SurveyDateTimeTimePicker.Minute = dateTime.Minute;
