@@ -530,9 +530,17 @@ namespace Android.Widget
         {
         }
 
+        public static Toast MakeText(Context context, string text, ToastLength duration) => new Toast(context) { _text = text };
+
         public void SetText(string s) => _text = s;
 
         public void Show() => Console.WriteLine("[toast] " + _text);
+    }
+
+    public enum ToastLength
+    {
+        Short = 0,
+        Long = 1
     }
 }
 

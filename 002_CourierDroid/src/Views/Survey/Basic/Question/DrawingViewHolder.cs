@@ -66,7 +66,7 @@ namespace Courier.Droid.Views.Survey.Basic.Question
                     .Do(message =>
                     {
                         ResetSignature();
-                        var toast = new Toast(parent.Context);
+                        var toast = Toast.MakeText(parent.Context, string.Empty, ToastLength.Short);
                         toast.SetText(AppResources.SurveyDrawingCellSvgError);
                         toast.Show();
                     })
