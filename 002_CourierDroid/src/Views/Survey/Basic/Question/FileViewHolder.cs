@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Reactive.Disposables;
 using System.Reactive.Linq;
 using System.Reactive.Threading.Tasks;
 using Android.Views;
@@ -30,13 +31,16 @@ namespace Courier.Droid.Views.Survey.Basic.Question
             // SelectMany lets later clicks start new picks while earlier ones are still reading,
             // and results are appended in completion order.
             SurveyFileAddButton.Events().Click
-                .SelectMany(_ => FilePicker.PickMultipleAsync().ToObservable())
-                .Where(files => files != null)
-                .SelectMany(files => files.Select(file => file.ToBytes().Select(bytes => new global::Survey.Models.Basic.Question.FileResult(file.FileName, bytes))).ForkJoin())
+                .Select(_ => ViewModel)
+                .SelectMany(clickedViewModel => IgnoreErrors(FilePicker.PickMultipleAsync().ToObservable()
+                    .Where(files => files != null)
+                    .SelectMany(files => files.Select(file => file.ToBytes().Select(bytes => new global::Survey.Models.Basic.Question.FileResult(file.FileName, bytes))).ForkJoin()))
+                    .Select(results => (clickedViewModel, results)))
                 .ObserveOn(RxApp.MainThreadScheduler)
-                .Subscribe(results =>
+                .Subscribe(pick =>
                 {
-                    var viewModel = ViewModel;
+                    var viewModel = pick.clickedViewModel;
+                    var results = pick.results;
                     if (viewModel is null)
                     {
                         return;
@@ -72,8 +76,14 @@ namespace Courier.Droid.Views.Survey.Basic.Question
                         }
                     })).ToList())
                     .Do(results => fileResultsAdapter.SetFileResults(results))
-                    .Subscribe();
+                    .Subscribe()
+                    .DisposeWith(disposables);
             });
+        }
+
+        private static IObservable<T> IgnoreErrors<T>(IObservable<T> source)
+        {
+            return source.Catch<T, Exception>(_ => Observable.Empty<T>());
         }
 
         #region Generated Properties
