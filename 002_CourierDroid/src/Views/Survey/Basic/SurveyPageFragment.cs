@@ -199,12 +199,25 @@ namespace Courier.Droid.Views.Survey.Basic
 
         /// <summary>
         /// Called for both result keys; the bundle's keys are component ids, so one bundle can fill
-        /// several components.
+        /// several components. Every page of the survey gets each result, and the page that fills
+        /// it in clears it, so a recreated view does not fill it in again.
         /// </summary>
         public void OnChanged(Java.Lang.Object p0)
         {
             var bundle = (Bundle)p0;
-            FillInInputs(bundle, ViewModel.SurveyPageService.Components);
+            if (bundle == null || !FillInInputs(bundle, ViewModel.SurveyPageService.Components))
+            {
+                return;
+            }
+
+            var savedStateHandle = Navigation.FindNavController(View).CurrentBackStackEntry.SavedStateHandle;
+            foreach (var key in new[] { "ScanResultKey", "CameraResultKey" })
+            {
+                if (p0.Equals(savedStateHandle.Get(key)))
+                {
+                    savedStateHandle.Set(key, null);
+                }
+            }
         }
 
         public override void OnDestroyView()
@@ -257,7 +270,7 @@ namespace Courier.Droid.Views.Survey.Basic
             _inputMethodManager = context.GetSystemService(Context.InputMethodService) as InputMethodManager;
         }
 
-        private void FillInInputs(Bundle bundle, IReadOnlyCollection<IComponentPresentation> components)
+        private bool FillInInputs(Bundle bundle, IReadOnlyCollection<IComponentPresentation> components)
         {
             // The counter rises on each entry and, because of the finally block, falls on every
             // exit, so it always equals the current nesting depth.
@@ -265,11 +278,12 @@ namespace Courier.Droid.Views.Survey.Basic
             if (_recursionCounter > MaxRecursion)
             {
                 // Beyond the depth limit, deeper components are quietly skipped.
-                return;
+                return false;
             }
 
             try
             {
+                var filled = false;
                 foreach (var component in components)
                 {
                     if (component is BarcodeViewModel barcodeViewModel && bundle.ContainsKey(barcodeViewModel.Id))
@@ -279,6 +293,7 @@ namespace Courier.Droid.Views.Survey.Basic
                         barcodeViewModel.Input = bundle
                                                  .GetStringArrayList(barcodeViewModel.Id)
                                                  ?.FirstOrDefault();
+                        filled = true;
                     }
                     else if (component is MultipleBarcodeViewModel multipleBarcodeViewModel && bundle.ContainsKey(multipleBarcodeViewModel.Id))
                     {
@@ -287,6 +302,7 @@ namespace Courier.Droid.Views.Survey.Basic
                                                           .GetStringArrayList(multipleBarcodeViewModel.Id)
                                                           ?.Select(barcode => new MultipleBarcodeOption(barcode, MultipleBarcodeOptionType.Added))
                                                           ?? new List<MultipleBarcodeOption>());
+                        filled = true;
                     }
                     else if (component is PhotoViewModel photoViewModel && bundle.ContainsKey(photoViewModel.Id))
                     {
@@ -299,14 +315,18 @@ namespace Courier.Droid.Views.Survey.Basic
                                 new FileResult("photo.jpeg", imageBytes)
                             };
                         }
+
+                        filled = true;
                     }
                     else if (component is ListViewModel listViewModel)
                     {
                         // A list component has no input of its own; its children are filled from
                         // the same bundle.
-                        FillInInputs(bundle, listViewModel.Components);
+                        filled |= FillInInputs(bundle, listViewModel.Components);
                     }
                 }
+
+                return filled;
             }
             finally
             {
