@@ -155,12 +155,13 @@ namespace Courier.Droid.Views
                                         surveyService.Open(s);
                                     }
                                     
-                                    // Assumes the presentation just opened, or the last one held,
-                                    // is the page for this id and is a SurveyPageViewModel; the
-                                    // cast throws otherwise and goes to the error alert.
-                                    fragment.SetViewModel((SurveyPageViewModel)surveyService
+                                    // Takes the presentation for this page id; presentations are
+                                    // assumed to be SurveyPageViewModels, and the cast or lookup
+                                    // throws otherwise and goes to the error alert.
+                                    fragment.SetViewModel(surveyService
                                         .GetPresentations()
-                                        .Last());
+                                        .Cast<SurveyPageViewModel>()
+                                        .Last(p => p.SurveyPageService.Page.Id == s));
                                 }
                                 
                                 return Observable.Return(Unit.Default);
