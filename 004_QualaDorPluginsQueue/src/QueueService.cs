@@ -49,9 +49,11 @@ namespace QualaDor.Plugins.Queue
         {
             _shouldStop = true;
             _waiterResetEvent.Set(); //Stop waiting on the next task
-            // Blocks the caller until the worker loop exits; if the queue was never started,
-            // nothing sets this event and the call waits forever.
-            _cancellationResetEvent.WaitOne(); //Wait until we can continue
+            // Blocks the caller until the worker loop exits, but only while a loop is running.
+            if (_isExecuting)
+            {
+                _cancellationResetEvent.WaitOne(); //Wait until we can continue
+            }
         }
 
         public async Task Enqueue(QueuedTask task)
