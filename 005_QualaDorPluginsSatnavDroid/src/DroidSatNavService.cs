@@ -23,15 +23,13 @@ namespace QualaDor.Plugins.Satnav.Droid
 
 		public void Navigate(double latitude, double longitude, string description)
 		{
-			// Description and address go into the URI unescaped, so characters like '&' or '#'
-			// change how the query is parsed.
-			var navigationIntentUri = string.Format("geo:0,0?q={0}({1})", CreateCoordinatesString(latitude, longitude), description);
+			var navigationIntentUri = string.Format("geo:0,0?q={0}({1})", CreateCoordinatesString(latitude, longitude), Uri.Encode(description));
 			StartNavigationIntentForUri(navigationIntentUri);
 		}
 
 		public void Navigate(string address)
 		{
-			var navigationIntentUri = string.Format("geo:0,0?q={0}", address);
+			var navigationIntentUri = string.Format("geo:0,0?q={0}", Uri.Encode(address));
 			StartNavigationIntentForUri(navigationIntentUri);
 		}
 

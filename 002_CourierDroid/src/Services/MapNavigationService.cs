@@ -16,8 +16,8 @@ namespace Courier.Droid.Services {
         /// </summary>
         public void Navigate(Coordinates coordinates, string description, VehicleType vehicleType) {
             // With coordinates 52.5,13.4 and description "Depot" this gives
-            // geo:0,0?q=52.5,13.4(Depot). The description is not escaped.
-            StartNavigationIntentForUri($"geo:0,0?q={CreateCoordinatesString(coordinates)}({description})");
+            // geo:0,0?q=52.5,13.4(Depot). The description is escaped.
+            StartNavigationIntentForUri($"geo:0,0?q={CreateCoordinatesString(coordinates)}({Android.Net.Uri.Encode(description)})");
         }
 
         private static void StartNavigationIntentForUri(string geoString) {

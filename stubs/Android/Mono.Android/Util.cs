@@ -48,6 +48,8 @@ namespace Android.Net
 
         public static Uri Parse(string uriString) => new Uri(uriString);
 
+        public static string Encode(string s) => s == null ? null : System.Uri.EscapeDataString(s);
+
         public static Uri FromParts(string scheme, string ssp, string fragment) =>
             new Uri(scheme + ":" + ssp + (fragment == null ? "" : "#" + fragment));
 
