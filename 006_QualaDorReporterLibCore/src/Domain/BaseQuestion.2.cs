@@ -54,10 +54,26 @@ namespace QualaDor.Reporter.Lib.Core.Domain
         public virtual bool TryParseValueFromString(string stringRepresentation, out T typeToConvert)
         {
             // Parsing uses the current culture, so "1,5" and "1.5" read differently per device.
-            // For a Nullable T, ChangeType targets Nullable<> itself.
-            typeToConvert = (T)Convert.ChangeType(stringRepresentation, typeof(T), CultureInfo.CurrentCulture);
-            // The result is false only for a null reference or an empty nullable. An unparsable
-            // string surfaces as an exception from ChangeType.
+            // For a Nullable T, ChangeType targets the underlying type.
+            typeToConvert = default(T);
+            try
+            {
+                typeToConvert = (T)Convert.ChangeType(stringRepresentation, Nullable.GetUnderlyingType(typeof(T)) ?? typeof(T), CultureInfo.CurrentCulture);
+            }
+            catch (FormatException)
+            {
+                return false;
+            }
+            catch (InvalidCastException)
+            {
+                return false;
+            }
+            catch (OverflowException)
+            {
+                return false;
+            }
+            // The result is false for a null reference, an empty nullable, or a string that
+            // cannot be converted.
             return typeToConvert != null;
         }
 
