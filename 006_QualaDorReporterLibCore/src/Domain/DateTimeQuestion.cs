@@ -8,8 +8,8 @@ namespace QualaDor.Reporter.Lib.Core.Domain
     public class DateTimeQuestion : ValiditableBaseQuestion<DateTime?>
     {
         /// <summary>
-        /// "u" writes the value as is and appends Z without converting to UTC. A local time keeps
-        /// its clock reading, for example 2020-12-31 23:59:00Z.
+        /// "u" writes the value as is and appends Z without converting to UTC, so the value is
+        /// converted to UTC before it is written.
         /// </summary>
         private const string STRING_REPRESENTATION = "u";
 
@@ -29,7 +29,7 @@ namespace QualaDor.Reporter.Lib.Core.Domain
         public override string ValueToString()
         {
             // No culture is passed, but the "u" pattern is invariant anyway.
-            return Value == null ? null : Value.Value.ToString(STRING_REPRESENTATION);
+            return Value == null ? null : Value.Value.ToUniversalTime().ToString(STRING_REPRESENTATION);
         }
 
         /// <summary>
