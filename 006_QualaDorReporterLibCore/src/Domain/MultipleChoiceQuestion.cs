@@ -13,8 +13,7 @@ namespace QualaDor.Reporter.Lib.Core.Domain
     public class MultipleChoiceQuestion : ValiditableBaseQuestion<IList<SingleChoiceOption>>
     {
         /// <summary>
-        /// Lazily created. The reference is always non-null, so the null check in GetHashCode never
-        /// takes the 0 branch.
+        /// Lazily created. The reference is always non-null.
         /// </summary>
         private Lazy<List<SingleChoiceOption>> _singleChoiceOptions = new Lazy<List<SingleChoiceOption>>(); 
 
@@ -63,12 +62,11 @@ namespace QualaDor.Reporter.Lib.Core.Domain
             {
                 return true;
             }
-            // The whole string becomes the QuestionId of one option with no Text. Options match by
-            // QuestionId only, so this compares equal to the possible option with that id.
-            typeToConvert = new List<SingleChoiceOption>
-                            {
-                                new SingleChoiceOption { QuestionId = stringRepresentation }
-                            };
+            // Each ';' separated part is matched to a possible option by Text. A part that matches no
+            // Text becomes an option with that QuestionId, which compares equal to the option with that id.
+            typeToConvert = stringRepresentation.Split(';')
+                            .Select(part => PossibleOptions.FirstOrDefault(x => x.Text == part) ?? new SingleChoiceOption { QuestionId = part })
+                            .ToList();
             return true;
         }
 
@@ -165,10 +163,9 @@ namespace QualaDor.Reporter.Lib.Core.Domain
             unchecked
             {
                 int hashCode = base.GetHashCode();
-                // This hashes the Lazy wrapper's reference, not the option contents. Equal
-                // questions can then hash differently even though Equals compares the options by
-                // sequence.
-                hashCode = (hashCode * 397) ^ (_singleChoiceOptions != null ? _singleChoiceOptions.GetHashCode() : 0);
+                // This hashes the option contents in order, matching Equals, which compares the
+                // options by sequence.
+                hashCode = (hashCode * 397) ^ PossibleOptions.Aggregate(0, (h, o) => (h * 397) ^ (o != null ? o.GetHashCode() : 0));
                 hashCode = (hashCode * 397) ^ AllowMultipleSelect.GetHashCode();
                 return hashCode;
             }
