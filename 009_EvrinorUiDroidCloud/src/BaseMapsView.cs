@@ -67,6 +67,7 @@ namespace Evrinor.Ui.Droid.Cloud
 
         protected BitmapDescriptor _currentMarkerIcon;
         protected LatLngBounds.Builder _bounds = new LatLngBounds.Builder();
+        private bool _boundsHasPoints = false;
 
         /// <summary>
         /// Write-only bridge for the view-model's marker icon; the getter always returns null, so
@@ -386,7 +387,7 @@ namespace Evrinor.Ui.Droid.Cloud
 
             // CurrentPosition passes false while the user has moved the map, so position updates
             // add a marker without pulling the camera away.
-            if (moveCamera)
+            if (moveCamera && _boundsHasPoints)
             {
                 MoveCameraToPosition(this._bounds.Build());
             }
@@ -421,6 +422,7 @@ namespace Evrinor.Ui.Droid.Cloud
                 // Every added marker widens _bounds, which is only reset by ClearMarkers, so
                 // repeated position updates keep growing the camera area.
                 _bounds.Include(new LatLng(loc.Latitude, loc.Longitude));
+                _boundsHasPoints = true;
 
                 if (icon != null)
                 {
@@ -463,6 +465,7 @@ namespace Evrinor.Ui.Droid.Cloud
             {
                 _bounds = new LatLngBounds.Builder();
             }
+            _boundsHasPoints = false;
         }
 
         #region IGestureListener
