@@ -84,7 +84,7 @@ namespace Evrinor.Ui.Droid.Cloud.Fragments
                 {
                     // Example: dest "12", dstart 1, source "5" gives "152". An empty field, a lone
                     // "-" or an int overflow makes Parse throw and the edit is rejected.
-                    int input = int.Parse(dest.ToString().Insert(dstart, source.ToString()));
+                    int input = int.Parse(dest.ToString().Remove(dstart, dend - dstart).Insert(dstart, source.ToString().Substring(start, end - start)));
                     if (IsInRange(_min, _max, input))
                         return null;
                 }
