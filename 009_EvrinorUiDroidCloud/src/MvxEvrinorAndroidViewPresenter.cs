@@ -39,7 +39,7 @@ namespace Evrinor.Ui.Droid.Cloud
         {
             // With "ClearStack", the new activity replaces the whole task, so the back button
             // cannot return to earlier screens.
-            if (request.PresentationValues?["NavigationMode"] == "ClearStack")
+            if (request.PresentationValues != null && request.PresentationValues.ContainsKey("NavigationMode") && request.PresentationValues["NavigationMode"] == "ClearStack")
             {
                 var intent = CreateIntentForRequest(request);
                 intent.AddFlags(ActivityFlags.ClearTask | ActivityFlags.NewTask);
