@@ -235,6 +235,7 @@ namespace Evrinor.Ui.Droid.Cloud.Services.Location
         private void StartRouteUpdate(Intent intent)
         {
             CancelRouteUpdateNotification();
+            routeUpdateExtras = intent.Extras;
             string routeName = intent.GetStringExtra(RouteNameExtra);
             string routeCode = intent.GetStringExtra(RouteCodeExtra);
             // If the date code is missing or does not parse, it becomes 0.
@@ -341,9 +342,9 @@ namespace Evrinor.Ui.Droid.Cloud.Services.Location
         {
             Intent intent = new Intent(this, typeof(DroidForegroundService));
             intent.SetAction(StartRouteUpdateAction);
-            // This uses the extras stored by the last StartRouteUpdate, so it assumes that action
-            // has been received since the service was created.
-            intent.PutExtras(routeUpdateExtras);
+            // This uses the extras stored by the last route update start, when there are any.
+            if (routeUpdateExtras != null)
+                intent.PutExtras(routeUpdateExtras);
 
             // The request code differs from the activity intents so the PendingIntents do not
             // replace each other. UpdateCurrent refreshes the extras.
