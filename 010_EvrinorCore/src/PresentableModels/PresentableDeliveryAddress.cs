@@ -56,13 +56,14 @@ namespace Evrinor.Core.PresentableModels
         }
 
         /// <summary>
-        /// The flags are ORed into a stored field and never cleared, so a flag set on an earlier
-        /// read stays set, for example Current after IsCurrent turns false.
+        /// The stored field is cleared on every read, so the flags reflect only the current state.
         /// </summary>
         public DeliveryAddressStatus AddressStatus
         {
             get
             {
+                _addressStatus = default(DeliveryAddressStatus);
+
                 if (IsCurrent)
                 {
                     _addressStatus |= DeliveryAddressStatus.Current;
