@@ -28,8 +28,11 @@ namespace Evrinor.Core.Services
 
         public void AddLocation(CourierLocation location)
         {
-            // The list is not locked, although it is read and cleared on the sending task.
-            listOfLocations.Add(location);
+            // The list is locked because it is also read and trimmed on the sending task.
+            lock (listOfLocations)
+            {
+                listOfLocations.Add(location);
+            }
         }
 
         public async Task StartSendingLocations()
@@ -79,17 +82,22 @@ namespace Evrinor.Core.Services
 
         private async Task SendLocations()
         {
-            if (listOfLocations.Count == 0)
-                return;
+            List<CourierLocation> batch;
+            lock (listOfLocations)
+            {
+                if (listOfLocations.Count == 0)
+                    return;
+                batch = listOfLocations.ToList();
+            }
 
             // The whole batch is sent under the first entry's user and route, on the assumption
             // that the buffer holds positions for one route only.
-            var first = listOfLocations.First();
+            var first = batch.First();
 
             try
             {
                 await deliveryService.SendLocations(first.UserName, first.RouteName, first.RouteCode, first.RouteDate,
-                    listOfLocations.Select(x => x.Location).ToList());
+                    batch.Select(x => x.Location).ToList());
             }
             catch (Exception)
             {
@@ -97,8 +105,11 @@ namespace Evrinor.Core.Services
                 return;
             }
 
-            // Positions added during the upload are cleared too without being sent.
-            listOfLocations.Clear();
+            // Only the positions that were sent are removed; later ones stay for the next pass.
+            lock (listOfLocations)
+            {
+                listOfLocations.RemoveRange(0, batch.Count);
+            }
         }
     }
 }
