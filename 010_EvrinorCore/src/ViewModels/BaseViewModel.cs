@@ -406,11 +406,16 @@ namespace Evrinor.Core.ViewModels
                 // twice gets two instances.
                 return new MvxAsyncCommand(async () =>
                 {
-                    // IsRefreshing is reset only when ReloadData finishes without an exception; if
-                    // it throws, the flag stays true.
+                    // IsRefreshing is reset when ReloadData finishes, whether or not it throws.
                     IsRefreshing = true;
-                    await ReloadData();
-                    IsRefreshing = false;
+                    try
+                    {
+                        await ReloadData();
+                    }
+                    finally
+                    {
+                        IsRefreshing = false;
+                    }
                 });
             }
         }
@@ -531,8 +536,8 @@ namespace Evrinor.Core.ViewModels
             // screen of the logged-out user.
             ShowViewModel(Mvx.Resolve<IMvxSetup>().StartingViewModel, new MvxBundle(new Dictionary<string, string> { { "NavigationMode", "ClearStack" } }));
             // Set only after navigation is started. LogOutUnauthorizedUserWithMessage checks it
-            // before it waits on the semaphore, so a second call already queued there logs out
-            // again.
+            // before and after it waits on the semaphore, so a second call already queued there
+            // does not log out again.
             UserLoggedOut = true;
         }
         /// <summary>
@@ -586,12 +591,18 @@ namespace Evrinor.Core.ViewModels
         protected async Task RunWithBusyIndicator(Func<Task> actionToRun, string loadingText)
         {
             // The dialog is stored in ProgressDialog so OnMadeInvisible can hide it. It is
-            // disposed even on failure, but IsLoading then stays true.
+            // disposed and IsLoading is reset even on failure.
             using (ProgressDialog = DialogService.Loading(loadingText))
             {
                 IsLoading = true;
-                await actionToRun();
-                IsLoading = false;
+                try
+                {
+                    await actionToRun();
+                }
+                finally
+                {
+                    IsLoading = false;
+                }
             }
         }
 
@@ -863,6 +874,11 @@ namespace Evrinor.Core.ViewModels
             try
             {
                 await _logoutSemaphoreSlim.WaitAsync();
+
+                if (UserLoggedOut)
+                {
+                    return;
+                }
 
                 // Show Info when session expired.
                 try
