@@ -356,13 +356,12 @@ namespace Evrinor.Core.ViewModels
         }
 
         /// <summary>
-        /// A route counts as missing if the name or code is blank or the date code is zero; any one
-        /// of these triggers a restore from the cached simple route.
+        /// A route counts as missing if the name or code is blank; either one
+        /// triggers a restore from the cached simple route.
         /// </summary>
         private bool IsRouteDataMissing =>
             string.IsNullOrWhiteSpace(this._name) ||
-            string.IsNullOrWhiteSpace(this._code) ||
-            this._routeDateCode == 0;
+            string.IsNullOrWhiteSpace(this._code);
         protected IProgressDialog StillBusySendingDialog { get; set; }
 
         /// <summary>
