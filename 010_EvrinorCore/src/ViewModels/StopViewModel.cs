@@ -220,8 +220,8 @@ namespace Evrinor.Core.ViewModels
             }
 
             // A failed detail fetch only logs and shows a toast, and CurrentNextStop keeps its
-            // previous value. Callers that read CurrentNextStop afterwards can therefore see the
-            // stop that was loaded before.
+            // previous value, which may be no stop or the one before _stopId. Callers that resolve
+            // the stop therefore check that it is the stop of _stopId.
             try
             {
                 var deliveryDetails = await Service
@@ -322,6 +322,11 @@ namespace Evrinor.Core.ViewModels
             // Data is reloaded first so that a stop already delivered elsewhere is caught before
             // it can be resolved a second time.
             await LoadData();
+            if (CurrentNextStop?.GroupIdentifier != _stopId)
+            {
+                CommandRun = false;
+                return;
+            }
             if (CurrentNextStop.Delivered)
             {
                 DialogService.Toast(_stopAlreadyHandled);
@@ -376,6 +381,10 @@ namespace Evrinor.Core.ViewModels
         private async Task HandleResolveAsHandled()
         {
             await LoadData();
+            if (CurrentNextStop?.GroupIdentifier != _stopId)
+            {
+                return;
+            }
 
             // A stop resolved out of order forces a recalculation, and the next address is not
             // loaded because the route order changes. On success the screen closes, and on failure
