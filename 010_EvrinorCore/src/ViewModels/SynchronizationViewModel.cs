@@ -157,6 +157,12 @@ namespace Evrinor.Core.ViewModels
                                                   questionaryAnswers),
                                               BaseTextSource.GetText(locCompleteReleaseRouteBusy));
 
+                        if (!isCompleted)
+                        {
+                            SyncFailedOnce = true;
+                            return;
+                        }
+
                         // Stored survey answers are deleted only after the unclaim succeeded, so a
                         // failed release keeps them for the retry.
                         await Service.DeleteRouteSurveyAnswers();
