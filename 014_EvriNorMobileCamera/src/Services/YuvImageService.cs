@@ -60,6 +60,7 @@ public class YuvImageService : IYuvImageService
 
                 // rotate to new output
                 input = this._buffer;
+                (width, height) = (height, width);
             }
         }
     }
