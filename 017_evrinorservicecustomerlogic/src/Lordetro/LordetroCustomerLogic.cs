@@ -641,11 +641,11 @@ namespace Evrinor.Service.Customerlogic.Lordetro
             AddSingleChoiceItem(reasonQuestion3, NIET_GEWEEST, remarksQuestion);
             AddSingleChoiceItem(reasonQuestion3, ANDERS, reasonAndersQuestion4);
 
-            AddSingleChoiceItem(reasonQuestion4, MINDER_AANGEBODEN, remarksQuestion);
-            AddSingleChoiceItem(reasonQuestion4, WEIGERING_KLANT, remarksQuestion);
-            AddSingleChoiceItem(reasonQuestion4, TE_VOL, remarksQuestion);
-            // Here the shortfall reasons end at remarks, while "Anders" and the default route go
-            // through barcodes first.
+            AddSingleChoiceItem(reasonQuestion4, MINDER_AANGEBODEN, scannedBarcodesQuestion2);
+            AddSingleChoiceItem(reasonQuestion4, WEIGERING_KLANT, scannedBarcodesQuestion2);
+            AddSingleChoiceItem(reasonQuestion4, TE_VOL, scannedBarcodesQuestion2);
+            // The shortfall reasons, "Anders" and the default route all go through barcodes
+            // first.
             AddSingleChoiceItem(reasonQuestion4, ANDERS, reasonAndersQuestion3);
 
             reasonAndersQuestion3.DefaultNextQuestion = scannedBarcodesQuestion2;
