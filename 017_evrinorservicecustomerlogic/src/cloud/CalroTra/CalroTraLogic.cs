@@ -217,8 +217,8 @@ namespace Evrinor.Service.Customerlogic.Cloud.CalroTra
                 QuestionId = "feedback_klant"
             };
 
-            // The link to the delivery question starts from FeedbackklantQuestion, which currently
-            // has no DefaultNextQuestion, so the chain ends after customer feedback.
+            // The link to the delivery question starts from FeedbackklantQuestion and is set once
+            // the delivery question is created below.
             WaarafgeQuestion.DefaultNextQuestion = FeedbackKwalQuestion;
             FeedbackKwalQuestion.DefaultNextQuestion = FeedbackklantQuestion;
 
@@ -264,6 +264,8 @@ namespace Evrinor.Service.Customerlogic.Cloud.CalroTra
             IetsBezorgdQuestion.DefaultNextQuestion = null;
             IetsBezorgdQuestion.DefaultNextQuestion = bezorgdname;
 
+
+            FeedbackklantQuestion.DefaultNextQuestion = IetsBezorgdQuestion;
 
             questionary.Questions.Add(IetsBezorgdQuestion);
             questionary.Questions.Add(bezorgdname);
