@@ -32,9 +32,8 @@ namespace Evrinor.Service.Customerlogic.Cloud.DraneTix
             if (parcelToUpdate.Survey != null) return parcelToUpdate;
 
             // The age check applies only when the flag is on and the remark contains "nix18" in
-            // any letter case. A null Remark throws here, but only when the flag is on, because &&
-            // skips the remark otherwise.
-            parcelToUpdate.Survey = CreateStartStopSurvey(_crisp && parcelToUpdate.Remark.ToLowerInvariant().Contains("nix18"));
+            // any letter case. A null Remark counts as not containing it.
+            parcelToUpdate.Survey = CreateStartStopSurvey(_crisp && parcelToUpdate.Remark?.ToLowerInvariant().Contains("nix18") == true);
             return parcelToUpdate;
         }
 
