@@ -173,8 +173,8 @@ namespace Evrinor.Service.Refit.Dtos
                 return string.Join(Environment.NewLine, parcelToConvert.Extensions.ROUTEDETAIL_BOOKING.Summary);
             }
 
-            // Only trailing newline characters are trimmed; GeocodeLocation must not be null here.
-            return parcelToConvert.GeocodeLocation.Remark?.TrimEnd(Environment.NewLine.ToCharArray());
+            // Only trailing newline characters are trimmed; a missing GeocodeLocation gives null.
+            return parcelToConvert.GeocodeLocation?.Remark?.TrimEnd(Environment.NewLine.ToCharArray());
         }
 
         /// <summary>
@@ -189,8 +189,8 @@ namespace Evrinor.Service.Refit.Dtos
 
         private static int GetSequenceNumber(RestObjects.Parcel parcelToConvert)
         {
-            // A missing GroupedAs gives sequence number 0.
-            return parcelToConvert.GeocodeLocation.GroupedAs ?? 0;
+            // A missing GeocodeLocation or GroupedAs gives sequence number 0.
+            return parcelToConvert.GeocodeLocation?.GroupedAs ?? 0;
         }
 
         /// <summary>
