@@ -29,6 +29,7 @@ namespace Evrinor.Service.Refit.Services
 		        {
                     SettingsService.Username = courierToLogin.Username;
                     SettingsService.Password = courierToLogin.Password;
+                    Courier = courierToLogin;
                     
 		            if (loginResult.UserProfile != null)
 		            {
@@ -51,6 +52,7 @@ namespace Evrinor.Service.Refit.Services
 		            && !string.IsNullOrEmpty(SettingsService.Password)
 		            && string.Equals(SettingsService.Password, courierToLogin.Password, StringComparison.Ordinal))
 		        {
+                    Courier = courierToLogin;
                     return LoginResult.Succesfull(new UserProfile()
                     {
                         ApplicationLanguage = SettingsService.Language,
