@@ -1,3 +1,4 @@
+using System.Threading;
 using System.Threading.Tasks;
 using MvvmCross;
 using MvvmCross.Plugin.Messenger;
@@ -35,6 +36,7 @@ namespace Evrinor.Service.Stubs
         }
 
         private bool _sendLocationMessages = false;
+        private int _loopId;
 
         /// <summary>
         /// async void: exceptions here cannot be observed by the caller. Stop only takes effect at
@@ -43,11 +45,12 @@ namespace Evrinor.Service.Stubs
         public async void GetLocation()
         {
             _sendLocationMessages = true;
+            var loopId = Interlocked.Increment(ref _loopId);
 
             // With nine points per pass, one full pass of the track takes about 18 seconds.
             var StdDelay = 2000;
 
-            while (_sendLocationMessages)
+            while (_sendLocationMessages && loopId == Volatile.Read(ref _loopId))
             {
                 SendMessage(new LocationMessage(this, 52.07292, 5.04609));
                 await Task.Delay(StdDelay);
