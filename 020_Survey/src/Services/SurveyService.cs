@@ -209,12 +209,13 @@ namespace Survey.Services
             _pages.Add(page);
             // Answers are collected before the new page service is added, so the page receives
             // only the answers of pages opened before it, merged with the context. If two answers
-            // share an Id, or an answer Id equals a context key, ToDictionary throws
-            // ArgumentException.
+            // share an Id, ToDictionary throws ArgumentException. An answer takes precedence over
+            // a context value with the same key.
             var pageService = _surveyPageServiceFactory
                 .Create(page, this, _presentationFactory, CollectAnswers()
                     .ToDictionary(answer => answer.Id, answer => answer.Value)
                     .Concat(_context)
+                    .GroupBy(pair => pair.Key, (key, pairs) => pairs.First())
                     .ToDictionary(
                         pair => pair.Key, 
                         pair => pair.Value
