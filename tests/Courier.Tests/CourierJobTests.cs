@@ -139,7 +139,8 @@ namespace Courier.Tests
             Await(preparation.WhenAnyValue(x => x.TotalStops), stops => stops == "2");
             Assert.Equal(RouteStatus.Available, preparation.Status);
 
-            // The route asks for its start survey first, the vehicle check.
+            // The route asks for its start survey first, the vehicle check. It goes on to a service
+            // page from a whole 500000 km on (Data/courier.json), so this reading ends it.
             var check = Assert.IsType<SurveyArgs>(Await(preparation.StartContinueDrivingCommand.Execute()));
             Assert.Equal("vehicle-check", check.SurveyId);
             var survey = Show(new SurveyViewModel(check.RouteId, check.CompanyId, check.SurveyId, check.CallerId, check.Context));
