@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reactive;
 using System.Reactive.Concurrency;
 using System.Reactive.Linq;
 using System.Reactive.Subjects;
@@ -14,6 +15,7 @@ using Backend;
 using Courier.Models;
 using Courier.Services.Interfaces;
 using Courier.Services.Location.Interfaces;
+using Courier.Storage.Interfaces;
 using EvriNor.Mobile.Core.Platforms.Android.Services;
 using EvriNor.Mobile.Core.Services.Interfaces;
 using EvriNor.Mobile.Core.ViewModels.Interfaces;
@@ -180,6 +182,36 @@ namespace Courier.Tests
         public Subject<PhysicalTag> Tags { get; } = new Subject<PhysicalTag>();
 
         public IObservable<PhysicalTag> ScannedTags => Tags;
+    }
+
+    /// <summary>
+    /// The answers storage of a device whose disk is full at the first save and has room after.
+    /// </summary>
+    public sealed class FullAnswersStorage : IAnswersStorage
+    {
+        private bool _full = true;
+
+        public Answers Saved { get; private set; }
+
+        public IObservable<Unit> Save(Answers value)
+        {
+            if (_full)
+            {
+                _full = false;
+                return Observable.Throw<Unit>(new IOException("No space left on device"));
+            }
+
+            Saved = value;
+            return Observable.Return(Unit.Default);
+        }
+
+        public IObservable<Answers> Get() => Observable.Return(Saved);
+
+        public IObservable<Unit> Delete()
+        {
+            Saved = null;
+            return Observable.Return(Unit.Default);
+        }
     }
 
     [CollectionDefinition("app")]

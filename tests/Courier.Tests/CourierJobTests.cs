@@ -6,6 +6,7 @@ using System.Runtime.CompilerServices;
 using Courier.Factory.ViewModel.Interfaces;
 using Courier.Models;
 using Courier.Models.Navigation;
+using Courier.Models.Survey;
 using Courier.Models.Synchronisation;
 using Courier.Models.Util;
 using Courier.Resources;
@@ -160,6 +161,28 @@ namespace Courier.Tests
             Assert.Equal(RouteId, Await(Locator.Current.GetService<IDrivingService>().Route).RouteDescription.Id);
             var kept = _app.Posted(posted => posted["starts"] != null);
             Assert.Equal("T-200-start", (string)kept["starts"].AsArray().Single()["body"]["identifier"]);
+        }
+
+        [Fact]
+        public void FinishASurveyAgainAfterItsAnswersWereNotSaved()
+        {
+            First(PrepareAndStartTheRoute);
+            var storage = new FullAnswersStorage();
+            var survey = Show(new SurveyViewModel(RouteId, CompanyId, "vehicle-check", RouteId,
+                StartLocationContext.FromStartLocation(RouteId, CompanyId, null), answersStorage: storage));
+            var page = Page(survey, "check");
+            Question<BooleanViewModel>(page).Input = true;
+            Question<NumberViewModel>(page).InputBinding = 48213;
+            var error = Next(survey.ExceptionService.ErrorMessages);
+            Await(page.ConfirmCommand.Execute());
+            Assert.Equal(AppResources.UnknownErrorMessage, Await(error));
+
+            // Once there is room again, finishing saves the answers and closes the survey.
+            var closed = Next(survey.Navigate);
+            Await(page.ConfirmCommand.Execute());
+            Assert.IsType<NavigateBack>(Await(closed));
+            Assert.Equal("vehicle-check", storage.Saved.SurveyId);
+            Back();
         }
 
         [Fact]
