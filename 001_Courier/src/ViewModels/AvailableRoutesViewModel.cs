@@ -291,7 +291,7 @@ namespace Courier.ViewModels
                             .Subscribe(_ => LoggingService.Information("Going back to route"))
                             .DisposeWith(disposables);
 
-                        MenuViewModel.BackToRouteCommand.ThrownExceptions
+                        _backToRouteCommand.ThrownExceptions
                             .Do(e => ExceptionService.Handle(e))
                             .Subscribe(e => LoggingService.Error(e, "Going back to route failed"))
                             .DisposeWith(disposables);
