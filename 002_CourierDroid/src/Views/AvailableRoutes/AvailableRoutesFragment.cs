@@ -294,8 +294,7 @@ namespace Courier.Droid.Views.AvailableRoutes
                         .Subscribe()
                         .DisposeWith(disposables);
 
-                    // The inner subscription to To is added to the activation disposables, but the
-                    // outer subscription is not, so it lives as long as OnMenuService emits.
+                    // The outer subscription and the inner one to To end with the activation.
                     ViewModel
                         .OnMenuService
                         .WhereNotNull()
@@ -315,7 +314,8 @@ namespace Courier.Droid.Views.AvailableRoutes
                                 .InvokeCommand(ViewModel, x => x.Back)
                                 .DisposeWith(disposables);
                         })
-                        .Subscribe();
+                        .Subscribe()
+                        .DisposeWith(disposables);
                 });
 
             // The menu service subscriptions are tied to the view lifetime, not to activation, so
