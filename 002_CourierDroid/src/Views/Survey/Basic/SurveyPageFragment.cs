@@ -138,7 +138,7 @@ namespace Courier.Droid.Views.Survey.Basic
             // The header, adapter and buttons are bound only after the initializer completes, so
             // the commands never fire against a half-set-up page.
             _initializer.InitAsync(this, RxApp.TaskpoolScheduler)
-                .ObserveOn(RxApp.TaskpoolScheduler)
+                .ObserveOn(RxApp.MainThreadScheduler)
                 .Do(_ =>
                 {
                     this.WhenAnyValue(x => x.ViewModel)
