@@ -148,7 +148,7 @@ namespace Courier.Droid.Views.RouteManagement
                 // The refresh and popup bindings wait for page initialization and are created
                 // again on each activation, tied to that activation's disposables.
                 _creation
-                    .ObserveOn(RxApp.TaskpoolScheduler)
+                    .ObserveOn(RxApp.MainThreadScheduler)
                     .Do(__ =>
                     {
                         Observable
