@@ -62,10 +62,9 @@ namespace Courier.Droid.Views
             Username.Hint = AppResources.UsernamePlaceholder;
             Password.Hint = AppResources.PasswordPlaceholder;
 
-            // Setup runs in three stages: the version text on the main thread, event subscriptions
-            // from the task pool with each UI effect moved back to the main thread, then the
-            // bindings on the main thread. The bindings come last, after the subscriptions are set
-            // up.
+            // Setup runs in three stages on the main thread: the version text, the event
+            // subscriptions, then the bindings. The bindings come last, after the subscriptions are
+            // set up.
             CreationInit
                 .ObserveOn(RxApp.MainThreadScheduler)
                 .Do(_ =>
@@ -82,7 +81,7 @@ namespace Courier.Droid.Views
                         LoggingService.Error(e, "Failed get app version");
                     }
                 })
-                .ObserveOn(RxApp.TaskpoolScheduler)
+                .ObserveOn(RxApp.MainThreadScheduler)
                 .Do(__ =>
                 {
                     // Focus moving to the container means the user tapped outside the inputs, so
