@@ -124,6 +124,24 @@ namespace CourierDroid.Tests
         }
 
         [Fact]
+        public void ACountStartingWithTheDecimalSeparatorIsCutToItsWholePart()
+        {
+            SignInAndStartTheRoute();
+            Send("tap RouteDetailsMenuButton");
+            Step("tap StopsListButton", "HeaderTitle TextView \"Stops\"");
+            Step("tap ShowDetailsButton#2", "TitleText TextView \"Boekhandel Bilt\"");
+            Send("location 52.0938 5.1336");
+            if (!Step("tap ArrivalButton", "android:button1", "\"Start survey\"").Contains("\"Start survey\""))
+            {
+                Step("tap android:button1", "\"Start survey\"");
+            }
+
+            Step("tap CompletionButton", "\"Collect the returns\"");
+            Step("type EditText 5", "EditText EditText \"5\"");
+            Step("type EditText .5", "EditText EditText \"0\"");
+        }
+
+        [Fact]
         public void StoppingTheDrivenRouteEndsIt()
         {
             SignInAndStartTheRoute();
