@@ -85,8 +85,10 @@ namespace Courier.Droid.Views.Survey.Basic.Question
                                     editable.Replace(digits, editable.Length(), string.Empty);
                                     // This Replace fires AfterTextChanged again inside this
                                     // handler; the shortened text then passes the check and is
-                                    // stored, and this line stores the same number again.
-                                    viewModel.InputBinding = double.Parse(editable.ToString());
+                                    // stored, and this line stores the same number again. A cut
+                                    // that leaves no number, ".5" cut to ".", was cleared there,
+                                    // and null is stored again.
+                                    viewModel.InputBinding = double.TryParse(editable.ToString(), out double shortened) ? shortened : null;
                                     return;
                                 }
 
