@@ -142,6 +142,15 @@ namespace CourierDroid.Tests
         }
 
         [Fact]
+        public void AReadingStartingWithTheDecimalSeparatorLeavesNoNumber()
+        {
+            SignIn();
+            Step("tap ShowDetailsButton", "StartDrivingButton Button \"Start driving\"");
+            Step("tap StartDrivingButton", "SurveyNumberEditText");
+            Step("type SurveyNumberEditText .5", "SurveyNumberEditText AppCompatEditText \"\" hint=\"km\"");
+        }
+
+        [Fact]
         public void StoppingTheDrivenRouteEndsIt()
         {
             SignInAndStartTheRoute();
