@@ -145,12 +145,14 @@ namespace Courier.Droid.Views.Survey.Advanced.Question
                 })
                 .ObserveOn(RxApp.TaskpoolScheduler)
                 .Where(file => file != null)
-                .SelectMany(file => file.ToBytes())
+                // A file that cannot be read gives null, and like one that cannot be decoded it
+                // shows no photo.
+                .SelectMany(file => file.ToBytes().Catch(Observable.Return<byte[]>(null)))
                 .Select(file =>
                 {
                     // Decoding, rotating and compressing run on the task pool, off the UI thread.
                     // Results return to the main thread only for ProcessPhoto.
-                    var bmp = BitmapFactory.DecodeByteArray(file, 0, file.Length);
+                    var bmp = file == null ? null : BitmapFactory.DecodeByteArray(file, 0, file.Length);
                     if (bmp == null)
                     {
                         return null;
