@@ -108,12 +108,13 @@ namespace Survey.Services
                 .Start(CollectAnswers)
                 .SelectMany(answers =>
                 {
-                    // Answers and context are merged into one dictionary; a context key equal to
-                    // an answer Id makes ToDictionary throw, and duplicate answer Ids throw as
-                    // well.
+                    // Answers and context are merged into one dictionary; an answer takes
+                    // precedence over a context value with the same key, and duplicate answer Ids
+                    // throw.
                     var nextPage = _nextPageResolver.ResolveNextPage(Page,
                         answers.ToDictionary(answer => answer.Id, answer => answer.Value)
-                            .Concat(_context).ToDictionary(pair => pair.Key, pair => pair.Value));
+                            .Concat(_context).GroupBy(pair => pair.Key, (key, pairs) => pairs.First())
+                            .ToDictionary(pair => pair.Key, pair => pair.Value));
 
                     // A null next page means the questionnaire ends, and answers are emitted only
                     // after Finish produces a value.
