@@ -72,6 +72,17 @@ namespace Survey.Tests
         }
 
         [Fact]
+        public async Task An_answer_to_a_question_the_context_prefills_takes_precedence_on_the_next_page()
+        {
+            using var service = new SurveyService(Survey(), new Presentations(new Dictionary<string, object> { ["age"] = 20.0 }),
+                new Dictionary<string, object> { ["age"] = 12.0 });
+
+            await Last(service).Service.Submit();
+
+            Assert.Equal(new[] { "start", "adult" }, service.GetPageIds());
+        }
+
+        [Fact]
         public async Task A_mandatory_question_left_empty_is_refused_and_the_page_stays()
         {
             using var service = new SurveyService(Survey(), new Presentations(new Dictionary<string, object> { ["age"] = 30.0 }),
