@@ -615,9 +615,14 @@ namespace Evrinor.Core.ViewModels
             using (ProgressDialog = DialogService.Loading(loadingText))
             {
                 IsLoading = true;
-                var result = await actionToRun();
-                IsLoading = false;
-                return result;
+                try
+                {
+                    return await actionToRun();
+                }
+                finally
+                {
+                    IsLoading = false;
+                }
             }
         }
 
@@ -626,19 +631,31 @@ namespace Evrinor.Core.ViewModels
             using (ProgressDialog = DialogService.Loading(loadingText))
             {
                 IsLoading = true;
-                actionToRun();
-                IsLoading = false;
+                try
+                {
+                    actionToRun();
+                }
+                finally
+                {
+                    IsLoading = false;
+                }
             }
         }
 
         /// <summary>
-        /// Sets IsLoading without a dialog. If the action throws, IsLoading stays true.
+        /// Sets IsLoading without a dialog, and resets it even if the action throws.
         /// </summary>
         protected async Task RunWithoutBusyIndicator(Func<Task> actionToRun)
         {
             IsLoading = true;
-            await actionToRun();
-            IsLoading = false;
+            try
+            {
+                await actionToRun();
+            }
+            finally
+            {
+                IsLoading = false;
+            }
         }
 
         protected Task RunWithGenericErrorHandeling(Func<Task> actionToRun)
