@@ -829,7 +829,10 @@ namespace Evrinor.Core.ViewModels
 
             await this.RunWithGenericErrorHandeling(async () =>
                 {
-                    await RunWithBusyIndicator(() => this.RouteService.UnclaimRoute(this._name, this._code, this._routeDateCode), this.BaseTextSource.GetText(locCompleteReleaseRouteBusy));
+                    if (!await RunWithBusyIndicator(() => this.RouteService.UnclaimRoute(this._name, this._code, this._routeDateCode), this.BaseTextSource.GetText(locCompleteReleaseRouteBusy)))
+                    {
+                        return;
+                    }
 
                     // Stops the view model and leaves the screen only after the unclaim succeeds.
                     // On failure, the error handler shows the configured message.
