@@ -79,8 +79,8 @@ namespace Evrinor.Service.Customerlogic.DorvaBex
 
                 // Splitting on each character of Environment.NewLine means "\r\n" yields an empty
                 // entry between lines; the empty entries are harmless because the Find calls below
-                // look for a trigger word. A null Remark throws here.
-                var remarkLines = p.Remark.Split(Environment.NewLine.ToCharArray());
+                // look for a trigger word. A null Remark counts as an empty one.
+                var remarkLines = (p.Remark ?? string.Empty).Split(Environment.NewLine.ToCharArray());
                 // Only the first line containing the contract-step trigger is used per parcel; the
                 // trigger includes a trailing space, so "CS:" with nothing after it does not
                 // match.
@@ -93,7 +93,7 @@ namespace Evrinor.Service.Customerlogic.DorvaBex
 
                 // The Length check never rejects anything, since Split always returns at least one
                 // element; the Contains on the whole remark is what decides.
-                if (p.Remark.Contains(cashTriggerWord) && remarkLines.Length != 0)
+                if (p.Remark?.Contains(cashTriggerWord) == true && remarkLines.Length != 0)
                 {
                     var cashRemarkLine = new List<string>(remarkLines).Find(r => r.Contains(cashTriggerWord));
                     // A line is only appended when it is non-blank. The trigger word itself is not
@@ -104,7 +104,7 @@ namespace Evrinor.Service.Customerlogic.DorvaBex
 
                 // Signature detection uses a plain substring on the full remark, so the trigger
                 // matches anywhere, including inside a longer word.
-                if (p.Remark.Contains(signatureTriggerWord))
+                if (p.Remark?.Contains(signatureTriggerWord) == true)
                 {
                     needs.AddOrUpdate(Needs.Signature, string.Empty, p.ParcelId);
                 }
@@ -374,7 +374,7 @@ namespace Evrinor.Service.Customerlogic.DorvaBex
         {
             var surveyUsedForAnyParcel = new Questionary();
             surveyUsedForAnyParcel.UniqueQuestionaryIdId = Guid.NewGuid().ToString();
-            var remarkLines = input.Remark.Split(Environment.NewLine.ToCharArray());
+            var remarkLines = (input.Remark ?? string.Empty).Split(Environment.NewLine.ToCharArray());
 
             #region pickupOptions
             var pickupType = new MultipleChoiceQuestion()
@@ -440,7 +440,7 @@ namespace Evrinor.Service.Customerlogic.DorvaBex
             var surveyUsedForAnyParcel = new Questionary();
             surveyUsedForAnyParcel.UniqueQuestionaryIdId = Guid.NewGuid().ToString();
 
-            var remarkLines = input.Remark.Split(Environment.NewLine.ToCharArray());
+            var remarkLines = (input.Remark ?? string.Empty).Split(Environment.NewLine.ToCharArray());
 
             #region initial controls
             var deliveryType = new MultipleChoiceQuestion()
@@ -488,7 +488,7 @@ namespace Evrinor.Service.Customerlogic.DorvaBex
             #region cashOptions
             // Unlike the batch path, the cash options are added whenever the trigger appears in
             // the remark, even if no line would be appended to the delivered text.
-            if (input.Remark.Contains(cashTriggerWord))
+            if (input.Remark?.Contains(cashTriggerWord) == true)
             {
                 if (remarkLines.Length != 0)
                 {
@@ -563,7 +563,7 @@ namespace Evrinor.Service.Customerlogic.DorvaBex
             #region customersignature
             // The same substring rule as in DetectNeeds decides whether name and signature are
             // asked.
-            if (input.Remark.Contains(signatureTriggerWord))
+            if (input.Remark?.Contains(signatureTriggerWord) == true)
             {
                 deliveryDone.Text += Environment.NewLine + "Let op: Handtekening vereist.";
 
