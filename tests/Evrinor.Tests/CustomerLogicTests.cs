@@ -3,6 +3,9 @@ using System.Linq;
 using Evrinor.Core.Interfaces;
 using Evrinor.Core.Models;
 using Evrinor.Service.Customerlogic.Cloud;
+using Evrinor.Service.Customerlogic.Cloud.CalroTra;
+using Evrinor.Service.Customerlogic.Cloud.DraneTix;
+using Evrinor.Service.Customerlogic.DorvaBex;
 using Evrinor.Service.Customerlogic.Ixtetor;
 using MvvmCross;
 using QualaDor.Reporter.Lib.Core.Domain;
@@ -35,6 +38,26 @@ namespace Evrinor.Tests
             Choose(status, "Deelneemster niet thuis");
             Assert.Same(delivered, navigator.GetNextQuestion(status));
             Assert.Null(navigator.GetNextQuestion(delivered));
+        }
+
+        [Fact]
+        public void CalroTraSurveyAsksWhatWasDeliveredAfterTheCustomerFeedback()
+        {
+            IEvrinorCustomerLogic logic = new CalroTraLogic();
+            var survey = logic.UpdateParcel(new Parcel(), null, null).Survey;
+            var feedback = survey.Questions.Single(q => q.QuestionId == "feedback_klant");
+
+            Assert.Same(survey.Questions.Single(q => q.QuestionId == "iets_bezorgd"), new Navigator(survey).GetNextQuestion(feedback));
+        }
+
+        [Fact]
+        public void AParcelWithoutRemarkGetsItsSurvey()
+        {
+            IEvrinorCustomerLogic crisp = new DraneTixLogic(crisp: true);
+            IEvrinorCustomerLogic dorvaBex = new DorvaBexCustomerLogic();
+
+            Assert.NotNull(crisp.UpdateParcel(new Parcel(), null, null).Survey);
+            Assert.NotNull(dorvaBex.UpdateParcel(new Parcel(), null, null).Survey);
         }
 
         [Fact]
