@@ -7,6 +7,7 @@ using Evrinor.Service.Customerlogic.Cloud.CalroTra;
 using Evrinor.Service.Customerlogic.Cloud.DraneTix;
 using Evrinor.Service.Customerlogic.DorvaBex;
 using Evrinor.Service.Customerlogic.Ixtetor;
+using Evrinor.Service.Customerlogic.Lordetro;
 using MvvmCross;
 using QualaDor.Reporter.Lib.Core.Domain;
 using QualaDor.Reporter.Lib.Core.Navigation;
@@ -38,6 +39,18 @@ namespace Evrinor.Tests
             Choose(status, "Deelneemster niet thuis");
             Assert.Same(delivered, navigator.GetNextQuestion(status));
             Assert.Null(navigator.GetNextQuestion(delivered));
+        }
+
+        [Fact]
+        public void LordetroFlexSwapScansTheLoadedContainersAfterAShortfallReason()
+        {
+            IEvrinorCustomerLogic logic = new LordetroCustomerLogic();
+            var parcel = new Parcel { ParcelId = "FL-1001", Units = new List<Unit> { new Unit("Container", 2, 1) } };
+            var survey = logic.UpdateParcel(parcel, null, null).Survey;
+            var reason = (MultipleChoiceQuestion)survey.Questions.Single(q => q.QuestionId == "stop_reason4");
+
+            Choose(reason, "Minder Aangeboden");
+            Assert.Equal("gescande_containers_geladen", new Navigator(survey).GetNextQuestion(reason).QuestionId);
         }
 
         [Fact]
