@@ -19,6 +19,7 @@ using Evrinor.Core.PresentableModels;
 using Evrinor.Core.ViewModels;
 using Evrinor.Service.Customerlogic.Cloud;
 using Evrinor.Service.Google.Geocoding;
+using Evrinor.Service.Refit.Dtos;
 using Evrinor.Service.Stubs;
 using Microsoft.AspNetCore.Builder;
 using MvvmCross;
@@ -36,6 +37,7 @@ using QualaDor.Reporter.Plugins.MultiMedia.Domain;
 using Version.Plugin;
 using Version.Plugin.Abstractions;
 using Xunit;
+using RestObjects = Evrinor.Service.Refit.RestObjects;
 
 namespace Evrinor.Tests
 {
@@ -240,6 +242,20 @@ namespace Evrinor.Tests
             Assert.StartsWith("Kanaalstraat 88", end.Location.RawAddress);
             Assert.Equal(52.0905, end.Location.GeoLocation.Latitude);
             await Execute(route.ReleaseRoute);
+        }
+
+        /// <summary>
+        /// A parcel of the route that has no geocode location is a stop of its own, without an address.
+        /// </summary>
+        [Fact]
+        public void AParcelWithoutGeocodeLocationIsAStopWithoutAddress()
+        {
+            var legs = new RestObjects.Parcels();
+            legs.TourLegs.Add(new RestObjects.Parcel { ParcelId = "UTR-1009", Done = true, TimeConstraints = new() });
+
+            var stop = legs.ToDeliveryAddress().Single();
+            Assert.Null(stop.Location);
+            Assert.Equal("UTR-1009", stop.Parcels.Single().ParcelId);
         }
 
         private async Task<ServiceCentresViewModel> LogIn(string domain, string username = "driver", string password = "test")
