@@ -320,9 +320,9 @@ namespace Evrinor.Ui.Droid.Cloud
                 // are placed and the camera is moved again.
                 if (ViewModel.LocationService.LastLocation != null)
                 {
-                    var locat = new LatLng(ViewModel.LocationService.LastLocation.Latitude, ViewModel.LocationService.LastLocation.Longitude);
+                    var lastLocation = new LatLng(ViewModel.LocationService.LastLocation.Latitude, ViewModel.LocationService.LastLocation.Longitude);
 
-                    _map.MoveCamera(CameraUpdateFactory.NewLatLngZoom(locat, ZOOM_FACTOR));
+                    _map.MoveCamera(CameraUpdateFactory.NewLatLngZoom(lastLocation, ZOOM_FACTOR));
                 }
 
                 _map.UiSettings.ZoomControlsEnabled = false;

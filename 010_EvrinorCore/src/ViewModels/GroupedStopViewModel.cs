@@ -414,8 +414,8 @@ namespace Evrinor.Core.ViewModels
         /// </summary>
         private async Task<bool> MarkAsDone(bool shouldLoadNextAddress, bool forceRecalculation)
         {
-            GeoLocation raiser = await LocationService.GetLastKnownLocationAsync();
-            if (await Service.MarkAsResolved(CurrentNextStop, raiser, forceRecalculation))
+            GeoLocation lastKnownLocation = await LocationService.GetLastKnownLocationAsync();
+            if (await Service.MarkAsResolved(CurrentNextStop, lastKnownLocation, forceRecalculation))
             {
                 DialogService.Toast(TextSource.GetText("MarkedAsDone"));
                 if (shouldLoadNextAddress)
