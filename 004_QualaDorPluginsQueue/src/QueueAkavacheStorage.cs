@@ -22,14 +22,12 @@ namespace QualaDor.Plugins.Queue
 
         async Task<List<TQueueTaskTypeNormalPrio>> GetNormalPrioRawTasks()
         {
-            List<TQueueTaskTypeNormalPrio> rawList = await Mvx.Resolve<ILocalLiveCacheService>().GetOrCreateObject(CacheNameNormalPrio, () => new List<TQueueTaskTypeNormalPrio>());
-            return rawList;
+            return await Mvx.Resolve<ILocalLiveCacheService>().GetOrCreateObject(CacheNameNormalPrio, () => new List<TQueueTaskTypeNormalPrio>());
         }
 
         async Task<List<TQueueTaskTypeLowPrio>> GetLowPrioRawTasks()
         {
-            List<TQueueTaskTypeLowPrio> rawList = await Mvx.Resolve<ILocalLiveCacheService>().GetOrCreateObject(CacheNameLowPrio, () => new List<TQueueTaskTypeLowPrio>());
-            return rawList;
+            return await Mvx.Resolve<ILocalLiveCacheService>().GetOrCreateObject(CacheNameLowPrio, () => new List<TQueueTaskTypeLowPrio>());
         }
 
         Queue<IQueuedTask> FromListToQueue<TTargetQueueTaskType>(List<TTargetQueueTaskType> list, Queue<IQueuedTask> optionalTargetQueue = null) where TTargetQueueTaskType : IQueuedTask
@@ -70,8 +68,7 @@ namespace QualaDor.Plugins.Queue
             var lowPrioTasks = await GetLowPrioRawTasks();
             // Appends into the normal-priority queue itself, so the result holds normal tasks
             // followed by low ones.
-            var resultQueue = FromListToQueue(lowPrioTasks, normalPrioQueue);
-            return resultQueue;
+            return FromListToQueue(lowPrioTasks, normalPrioQueue);
         }
 
         public async Task<IQueuedTask> PeekTask()

@@ -532,7 +532,7 @@ namespace Evrinor.Ui.Droid.Cloud
             }
 
             // Assumes a non-zero scroll range; reaching here means 0 < |offset| < range.
-            scrollPercentage = (int)(System.Math.Round((100.0 * (double)currentPosition) / (double)totalSrollRange) * -1);
+            scrollPercentage = (int)(System.Math.Round((100.0 * currentPosition) / totalSrollRange) * -1);
             return MapsViewState.Scrolling;
         }
 

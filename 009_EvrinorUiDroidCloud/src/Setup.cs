@@ -39,8 +39,7 @@ namespace Evrinor.Ui.Droid.Cloud
             // data behind under the old name.
             BlobCache.ApplicationName = "EvrinorCloud";
 
-            var app = new App();
-            return app;
+            return new App();
         }
 
         protected override void InitializeApp(IMvxPluginManager pluginManager, IMvxApplication app)

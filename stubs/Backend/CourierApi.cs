@@ -40,7 +40,7 @@ namespace Backend
                 var uid = users.UidOf(context.HttpContext.Request);
                 if (uid == null)
                 {
-                    return (object)Results.Unauthorized();
+                    return Results.Unauthorized();
                 }
 
                 context.HttpContext.Items[UidItem] = uid;

@@ -32,7 +32,7 @@ namespace Backend
                 var email = users.EmailOf(context.HttpContext.Request);
                 if (email == null)
                 {
-                    return (object)Results.Unauthorized();
+                    return Results.Unauthorized();
                 }
 
                 context.HttpContext.Items[EmailItem] = email;

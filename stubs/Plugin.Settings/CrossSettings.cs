@@ -51,7 +51,7 @@ namespace Plugin.Settings
 
         public bool GetValueOrDefault(string key, bool defaultValue)
         {
-            return bool.TryParse(GetValueOrDefault(key, (string)null), out var value) ? value : defaultValue;
+            return bool.TryParse(GetValueOrDefault(key, null), out var value) ? value : defaultValue;
         }
 
         public bool AddOrUpdateValue(string key, string value)

@@ -54,7 +54,7 @@ namespace Evrinor.Ui.Droid.Cloud.Fragments
 
         public void HideKeyboard()
         {
-            InputMethodManager imm = (InputMethodManager)(this.Activity.GetSystemService(Android.Content.Context.InputMethodService) as InputMethodManager);
+            InputMethodManager imm = this.Activity.GetSystemService(Android.Content.Context.InputMethodService) as InputMethodManager;
             View view = this.Activity.CurrentFocus;
             // Without a focused view there is no window token to hide the keyboard from.
             if (view != null)

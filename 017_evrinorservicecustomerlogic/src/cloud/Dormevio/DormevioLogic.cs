@@ -31,7 +31,7 @@ namespace Evrinor.Service.Customerlogic.Cloud.Dormevio
 
 			// Single select, so exactly one delivery outcome is chosen; being obligatory, the
 			// driver cannot skip it.
-			var huidigeStopQuestion = new MultipleChoiceQuestion { AllowMultipleSelect = false } as MultipleChoiceQuestion;
+			var huidigeStopQuestion = new MultipleChoiceQuestion { AllowMultipleSelect = false };
 			huidigeStopQuestion.Description = "Hoe is de huidige stop gegaan?";
 			huidigeStopQuestion.Obligatory = true;
 			huidigeStopQuestion.QuestionId = "hoe_is_de_huidige_stop_gegaan";

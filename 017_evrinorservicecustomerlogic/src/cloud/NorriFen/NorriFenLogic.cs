@@ -67,8 +67,7 @@ namespace Evrinor.Service.Customerlogic.Cloud.NorriFen
 
         private static SignaturePadQuestion CreateSignatureQuestion()
         {
-            var signaturePadQuestion = new SignaturePadQuestion { Description = "Handtekening", QuestionId = "handtekening"};
-            return signaturePadQuestion;
+            return new SignaturePadQuestion { Description = "Handtekening", QuestionId = "handtekening"};
         }
 
         private static StringQuestion CreateAddressQuestion(SignaturePadQuestion signaturePadQuestion)
