@@ -12,7 +12,7 @@ namespace Evrinor.Core.Services
         , IMvxTerminologyProviderBuilder
     {
         public TerminologyProviderBuilder()
-            : base("Evrinor", "BabelResources/Terminology",
+            : base(Constants.GeneralNamespace, Constants.RootFolderForTerminology,
             new EvrinorContentJsonDictionaryTextProvider())
         {
         }

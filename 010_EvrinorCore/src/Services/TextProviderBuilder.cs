@@ -25,7 +25,7 @@ namespace Evrinor.Core.Services
         protected ILogService LogService => _logService = _logService ?? Mvx.Resolve<ILogService>();
 
         public TextProviderBuilder()
-            : base("Evrinor", "BabelResources/Text")
+            : base(Constants.GeneralNamespace, Constants.RootFolderForResources)
         {
         }
 

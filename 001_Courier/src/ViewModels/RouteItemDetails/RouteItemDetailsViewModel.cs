@@ -360,7 +360,7 @@ namespace Courier.ViewModels.RouteItemDetails
                                 var stopsLayer = MapService
                                     .Map
                                     .Layers
-                                    .FirstOrDefault(layer => layer.Name == "StopsLayer");
+                                    .FirstOrDefault(layer => layer.Name == StopsLayer.StopsLayerName);
 
                                 if (stopsLayer != null)
                                 {
