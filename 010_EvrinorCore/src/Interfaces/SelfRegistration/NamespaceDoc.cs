@@ -4,7 +4,6 @@ namespace Evrinor.Core.Interfaces.SelfRegistration
     /// The namespace that AvailableRoutesViewModel imports. It holds nothing that it uses, so this class only
     /// declares it.
     /// </summary>
-    [System.Runtime.CompilerServices.CompilerGenerated]
     internal static class NamespaceDoc
     {
     }
