@@ -10,6 +10,7 @@ using AndroidX.Lifecycle;
 using AndroidX.Navigation;
 using AndroidX.RecyclerView.Widget;
 using Courier.Droid.Services.Interfaces;
+using Courier.Droid.Views.Survey.Advanced.Question;
 using Courier.ViewModels.Survey;
 using Courier.ViewModels.Survey.Advanced.Question;
 using ReactiveUI;
@@ -191,10 +192,10 @@ namespace Courier.Droid.Views.Survey.Basic
 
             var scanBackStack = navController.CurrentBackStackEntry.SavedStateHandle;
             // Observing with ViewLifecycleOwner stops delivery once the view is destroyed.
-            scanBackStack.GetLiveData("ScanResultKey").Observe(ViewLifecycleOwner, this);
+            scanBackStack.GetLiveData(ScanningFragment.ScanResultKey).Observe(ViewLifecycleOwner, this);
 
             var cameraBackStack = navController.CurrentBackStackEntry.SavedStateHandle;
-            cameraBackStack.GetLiveData("CameraResultKey").Observe(ViewLifecycleOwner, this);
+            cameraBackStack.GetLiveData(CameraFragment.CameraResultKey).Observe(ViewLifecycleOwner, this);
         }
 
         /// <summary>
@@ -211,7 +212,7 @@ namespace Courier.Droid.Views.Survey.Basic
             }
 
             var savedStateHandle = Navigation.FindNavController(View).CurrentBackStackEntry.SavedStateHandle;
-            foreach (var key in new[] { "ScanResultKey", "CameraResultKey" })
+            foreach (var key in new[] { ScanningFragment.ScanResultKey, CameraFragment.CameraResultKey })
             {
                 if (p0.Equals(savedStateHandle.Get(key)))
                 {
