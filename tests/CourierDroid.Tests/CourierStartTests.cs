@@ -84,7 +84,7 @@ namespace CourierDroid.Tests
                 UseShellExecute = false
             };
             info.ArgumentList.Add(Path.Combine(root, "stubs", "Android", "Host", build, "AndroidHost.dll"));
-            info.ArgumentList.Add(Path.Combine(root, "002_CourierDroid", build, "Courier.Droid.dll"));
+            info.ArgumentList.Add(Path.Combine(root, "Courier.Droid", build, "Courier.Droid.dll"));
             var url = _server.Urls.Single();
             info.Environment["COURIER_API_URL"] = url + "/api";
             info.Environment["COURIER_UPDATES_URL"] = url + "/api";

@@ -80,7 +80,7 @@ namespace EvrinorDroid.Tests
                 WorkingDirectory = Root
             };
             start.ArgumentList.Add(Path.Combine(Root, "stubs", "Android", "Host", "bin", Configuration, "net10.0", "AndroidHost.dll"));
-            start.ArgumentList.Add(Path.Combine(Root, "009_EvrinorUiDroidCloud", "bin", Configuration, "net10.0", "Evrinor.Ui.Droid.Cloud.dll"));
+            start.ArgumentList.Add(Path.Combine(Root, "Evrinor.Ui.Droid.Cloud", "bin", Configuration, "net10.0", "Evrinor.Ui.Droid.Cloud.dll"));
             start.Environment["EVRINOR_API_URL"] = apiUrl;
             start.Environment["EVRINOR_GEOCODING_URL"] = apiUrl + "/maps/api/geocode/json";
             start.Environment["XDG_DATA_HOME"] = Path.Combine(folder, "data");
