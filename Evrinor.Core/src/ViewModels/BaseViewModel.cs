@@ -594,15 +594,7 @@ namespace Evrinor.Core.ViewModels
             // disposed and IsLoading is reset even on failure.
             using (ProgressDialog = DialogService.Loading(loadingText))
             {
-                IsLoading = true;
-                try
-                {
-                    await actionToRun();
-                }
-                finally
-                {
-                    IsLoading = false;
-                }
+                await RunWithoutBusyIndicator(actionToRun);
             }
         }
 
