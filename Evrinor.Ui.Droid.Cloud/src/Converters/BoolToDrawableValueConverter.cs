@@ -11,8 +11,8 @@ namespace Evrinor.Ui.Droid.Cloud.Converters
     /// </summary>
     public class BoolToDrawableValueConverter : MvxValueConverter<bool,int>
     {
-        private const int DefaultFalseDrawable = 2131165386;
-        private const int DefaultTrueDrawable = 2131165385;
+        private const int DefaultFalseDrawable = Resource.Drawable.default_false;
+        private const int DefaultTrueDrawable = Resource.Drawable.default_true;
 
         protected override int Convert(bool value, Type targetType, object parameter, CultureInfo cultureInfo)
         {

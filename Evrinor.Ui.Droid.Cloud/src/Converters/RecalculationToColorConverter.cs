@@ -11,8 +11,8 @@ namespace Evrinor.Ui.Droid.Cloud.Converters
     /// </summary>
     public class RecalculationToColorConverter : MvxColorValueConverter<bool>
     {
-        private const int InitialColorResource = 2131034219;
-        private const int ValidColorResource = 2131034221;
+        private const int InitialColorResource = Resource.Color.recalculation_initial;
+        private const int ValidColorResource = Resource.Color.recalculation_valid;
 
         protected override Color Convert(bool value, object parameter, CultureInfo culture)
         {

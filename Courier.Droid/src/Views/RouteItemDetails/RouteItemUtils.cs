@@ -11,8 +11,8 @@ namespace Courier.Droid.Views.RouteItemDetails
         /// Resolved once, when the class is first used, through the activity current at that
         /// moment.
         /// </summary>
-        private static readonly ColorStateList ButtonTextColor = GetColorStateList(2131034482);
-        private static readonly ColorStateList ButtonTextColorDisabled = GetColorStateList(2131034483);
+        private static readonly ColorStateList ButtonTextColor = GetColorStateList(Resource.Color.stopDetailsActionButtonTextColor);
+        private static readonly ColorStateList ButtonTextColorDisabled = GetColorStateList(Resource.Color.stopDetailsActionButtonTextColorDisabled);
 
         public static void EnableSurveyChangeButton(ScalingImageButton surveyChangeButton, bool canChangeSurvey)
         {

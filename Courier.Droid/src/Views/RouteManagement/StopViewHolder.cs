@@ -24,9 +24,9 @@ public class StopViewHolder : BaseViewHolder<StopViewModel>
         var context = parent.Context;
 
         // Colours are resolved once per holder and reused on every bind.
-        _receiverNameTextColor = context.Resources.GetColor(2131034495, context.Theme);
+        _receiverNameTextColor = context.Resources.GetColor(Resource.Color.stops_receiver_name_color, context.Theme);
         _receiverNameTextColorCompleted =
-            context.Resources.GetColor(2131034496, context.Theme);
+            context.Resources.GetColor(Resource.Color.stops_receiver_name_color_completed, context.Theme);
         _addressTextColor = context.Resources.GetColor(Resource.Color.stops_address_color, context.Theme);
         _addressTextColorCompleted =
             context.Resources.GetColor(Resource.Color.stops_address_color_completed, context.Theme);

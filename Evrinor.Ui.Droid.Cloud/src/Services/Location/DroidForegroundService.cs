@@ -49,7 +49,7 @@ namespace Evrinor.Ui.Droid.Cloud.Services.Location
         private const string RouteUpdateStoppedNotificationMessage = "RouteUpdateStoppedNotificationMessage";
         private const string RestartRouteUpdateNotificationAction = "RestartRouteUpdateNotification";
         private const string ReleaseRouteNotificationAction = "ReleaseRouteNotification";
-        private const int NotificationIcon = 2131165367;
+        private const int NotificationIcon = Resource.Drawable.notification_icon;
 
         public IMvxLanguageBinder TextSource { get; private set; }
 
