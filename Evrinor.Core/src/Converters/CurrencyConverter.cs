@@ -6,16 +6,16 @@ using MvvmCross.Converters;
 namespace Evrinor.Core.Converters
 {
     /// <summary>
-    /// Formats amounts with a comma decimal separator by regrouping all digits, so it assumes
-    /// exactly two decimals.
+    /// Formats amounts with a comma decimal separator by regrouping the digits of the amount
+    /// written with two decimals.
     /// </summary>
     public class CurrencyConverter : MvxValueConverter<decimal, string>
     {
         protected override string Convert(decimal value, Type targetType, object parameter, CultureInfo culture)
         {
-            // Uses the current culture and drops all non-digits, so 12.5 gives "125" and shows as
-            // "1,25", not "12,50".
-            var onlyDigits = Regex.Replace(value.ToString(), "\\D", "");
+            // Writes two decimals and drops all non-digits, so 12.5 gives "1250" and shows as
+            // "12,50".
+            var onlyDigits = Regex.Replace(value.ToString("F2", CultureInfo.InvariantCulture), "\\D", "");
 
             var sign = value < 0m ? "-" : "";
 
@@ -38,10 +38,11 @@ namespace Evrinor.Core.Converters
 
         protected override decimal ConvertBack(string value, Type targetType, object parameter, CultureInfo culture)
         {
-            // Input with fewer than two digits makes Substring throw.
-            var onlyDigits = Regex.Replace(value, "\\D", "");
+            // Input with fewer than two digits is padded with zeros, so "5" gives 0.05; a leading
+            // minus, as Convert writes it, keeps the amount negative.
+            var onlyDigits = Regex.Replace(value, "\\D", "").PadLeft(2, '0');
             return decimal.Parse(
-                $"{onlyDigits.Substring(0, onlyDigits.Length - 2)}.{onlyDigits.Substring(onlyDigits.Length - 2, 2)}", NumberStyles.Currency, CultureInfo.InvariantCulture);
+                $"{(value.TrimStart().StartsWith("-") ? "-" : "")}{onlyDigits.Substring(0, onlyDigits.Length - 2)}.{onlyDigits.Substring(onlyDigits.Length - 2, 2)}", NumberStyles.Currency, CultureInfo.InvariantCulture);
         }
     }
 }
