@@ -87,6 +87,7 @@ namespace Reporter.Tests
             Assert.True(_questionary.Finished);
 
             Assert.False(_reason.Validate(out _));
+            Assert.False(new TimeQuestion { Obligatory = true }.Validate(out _));
             Assert.Equal(new[] { _crates }, new Navigator(_questionary).GetQuestions(QuestionFilterMode.Answered).OfType<IntegerQuestion>());
         }
 

@@ -10,8 +10,16 @@ namespace QualaDor.Reporter.Lib.Core.Validation
 
         public sealed override IEnumerable<string> BrokenRules(TimeQuestion entity)
         {
-            // There is no Obligatory check, so a null Value always passes, because lifted
-            // comparisons with null give false.
+            // A null Value fails only when Obligatory is set; the lifted comparisons below give
+            // false for it.
+            if (entity.Obligatory)
+            {
+                if (entity.Value == null)
+                {
+                    yield return ("Het veld is verplicht");
+                }
+            }
+
             if (entity.BeginTime != null)
             {
                 if (entity.Value < entity.BeginTime)
