@@ -25,7 +25,8 @@ namespace Evrinor.Ui.Droid.Cloud.Fragments
 
             var edittextMain = view.FindViewById<EditText>(Resource.Id.reporter_numeric_input);
             // The filter checks each edit against the question's range, so the field can never
-            // hold an out-of-range or non-numeric value.
+            // hold a non-numeric value or one above the range; a value below it is refused when
+            // the answer is validated.
             edittextMain.SetFilters(new IInputFilter[] { new NumericQuestionInputFilter(ViewModel.CurrentQuestion.MinValue, ViewModel.CurrentQuestion.MaxValue) });
             edittextMain.RequestFocus();
             edittextMain.ShowSoftInputOnFocus = true;
@@ -64,7 +65,8 @@ namespace Evrinor.Ui.Droid.Cloud.Fragments
         }
 
         /// <summary>
-        /// Edits are accepted only when the resulting text parses as an int inside the range.
+        /// Edits are accepted only when the resulting text parses as an int inside the range, or
+        /// between 0 and the lower bound, as a number being typed towards the range is.
         /// </summary>
         public class NumericQuestionInputFilter : Java.Lang.Object, IInputFilter
         {
@@ -85,7 +87,7 @@ namespace Evrinor.Ui.Droid.Cloud.Fragments
                     // Example: dest "12", dstart 1, source "5" gives "152". An empty field, a lone
                     // "-" or an int overflow makes Parse throw and the edit is rejected.
                     int input = int.Parse(dest.ToString().Remove(dstart, dend - dstart).Insert(dstart, source.ToString().Substring(start, end - start)));
-                    if (IsInRange(_min, _max, input))
+                    if (IsInRange(_min, _max, input) || IsInRange(0, System.Math.Min(_min, _max), input))
                         return null;
                 }
                 catch (System.Exception)
