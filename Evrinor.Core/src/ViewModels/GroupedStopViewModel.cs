@@ -219,8 +219,9 @@ namespace Evrinor.Core.ViewModels
             }
             catch (Exception e)
             {
-                // A failed fetch leaves the previous stop and parcels in place; the cached route
-                // is still published below.
+                // A failed fetch leaves the previous stop and parcels in place, which may be no
+                // stop or the one before _stopId, so callers that resolve the stop check that it is
+                // the stop of _stopId; the cached route is still published below.
                 LogService.Error("Error during retrieving the delivery details", e);
                 DialogService.Toast(new ToastConfig(_refreshFailed));
             }
@@ -324,6 +325,11 @@ namespace Evrinor.Core.ViewModels
             //Compare Items
 
             await LoadData();
+            if (CurrentNextStop?.GroupIdentifier != _stopId)
+            {
+                CommandRun = false;
+                return;
+            }
             if (NumberOfCompletedItems != TotalNumberOfItems)
             {
                 DialogService.Toast(_notAllItemsHavebeenCompleted);
@@ -391,6 +397,10 @@ namespace Evrinor.Core.ViewModels
         private async Task HandleResolveAsHandled()
         {
             await LoadData();
+            if (CurrentNextStop?.GroupIdentifier != _stopId)
+            {
+                return;
+            }
             // An off-route stop forces recalculation and does not load the next address. The
             // screen closes instead, once the stop is marked done.
             var shouldRecalculate = !_isCurrentAddressReallyTheCurrent;
