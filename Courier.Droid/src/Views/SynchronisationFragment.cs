@@ -1,5 +1,6 @@
 using System;
 using System.Reactive;
+using System.Reactive.Disposables;
 using System.Reactive.Linq;
 using Android.Content;
 using Android.Graphics;
@@ -59,6 +60,8 @@ namespace Courier.Droid.Views
 
         public ILoggingService LoggingService { get; set; }
 
+        private CompositeDisposable _viewCreationDisposables;
+
         public override void OnCreate(Bundle? savedInstanceState)
         {
             base.OnCreate(savedInstanceState);
@@ -101,7 +104,9 @@ namespace Courier.Droid.Views
             
             // The page initializer runs first; every subscription below is attached only after it
             // completes, so state changes before that are seen through WhenAnyValue's current
-            // value, not missed.
+            // value, not missed. They belong to this view instance and are disposed in
+            // OnDestroyView.
+            var disposables = _viewCreationDisposables = new CompositeDisposable();
             Locator.Current.GetService<IPageViewInitializer>().InitAsync(this, RxApp.TaskpoolScheduler)
                 .ObserveOn(RxApp.TaskpoolScheduler)
                 .Do(_ => this.WhenAnyValue(x => x.ViewModel.SynchronisationService.State).Where(state => state == SynchronisationState.Syncing).ObserveOn(RxApp.MainThreadScheduler)
@@ -111,13 +116,13 @@ namespace Courier.Droid.Views
                         // out so the screen does not shift.
                         SyncProgressContainer.Visibility = ViewStates.Visible;
                         SyncWarningContainer.Visibility = ViewStates.Invisible;
-                    }))
+                    }).DisposeWith(disposables))
                 .Do(_ => this.WhenAnyValue(x => x.ViewModel.SynchronisationService.State).Where(state => state == SynchronisationState.SyncFailed).ObserveOn(RxApp.MainThreadScheduler)
                     .Subscribe(_ =>
                     {
                         SyncProgressContainer.Visibility = ViewStates.Invisible;
                         SyncWarningContainer.Visibility = ViewStates.Visible;
-                    }))
+                    }).DisposeWith(disposables))
                 .Do(_ => this.WhenAnyObservable(x => x.ViewModel.SynchronisationService.SkipSyncCommand.CanExecute).WithLatestFrom(this.WhenAnyValue(x => x.ViewModel.SynchronisationService.State).Select(state => state == SynchronisationState.SyncSucceeded), 
                             (canSkip, isSucceeded) => !isSucceeded && canSkip).Where(showSkipButton => showSkipButton).Take(1).ObserveOn(RxApp.MainThreadScheduler)
                     .Subscribe(b =>
@@ -128,7 +133,7 @@ namespace Courier.Droid.Views
                         if (ViewModel?.SynchronisationService.State == SynchronisationState.SyncSucceeded)
                             return;
                         SkipSyncButton.Visibility = ViewStates.Visible;
-                    }))
+                    }).DisposeWith(disposables))
                 .Do(_ => this.WhenAnyValue(x => x.ViewModel.SynchronisationService.State).Where(state => state == SynchronisationState.SyncSucceeded).ObserveOn(RxApp.MainThreadScheduler)
                     .Subscribe(_ =>
                     {
@@ -137,7 +142,7 @@ namespace Courier.Droid.Views
                         SyncProgressContainer.Visibility = ViewStates.Invisible;
                         SyncButton.Visibility = ViewStates.Gone;
                         SkipSyncButton.Visibility = ViewStates.Gone;
-                    }))
+                    }).DisposeWith(disposables))
                 .Do(_ => this.WhenAnyObservable(x => x.ViewModel.Navigate).ObserveOn(RxApp.MainThreadScheduler)
                     .Subscribe(args =>
                     {
@@ -154,13 +159,14 @@ namespace Courier.Droid.Views
                             }
                         }
                         catch (Java.Lang.IllegalStateException) { }
-                    }))
+                    }).DisposeWith(disposables))
                 .ObserveOn(RxApp.MainThreadScheduler)
                 .Do(_ =>
-                    this.BindCommand(ViewModel, x => x.SynchronisationService.SynchronizationCommand, x => x.SyncButton))
+                    this.BindCommand(ViewModel, x => x.SynchronisationService.SynchronizationCommand, x => x.SyncButton).DisposeWith(disposables))
                 .Do(_ =>
-                    this.BindCommand(ViewModel, x => x.SynchronisationService.SkipSyncCommand, x => x.SkipSyncButton))
-                .Subscribe();
+                    this.BindCommand(ViewModel, x => x.SynchronisationService.SkipSyncCommand, x => x.SkipSyncButton).DisposeWith(disposables))
+                .Subscribe()
+                .DisposeWith(disposables);
             
             return view;
         }
@@ -217,6 +223,12 @@ namespace Courier.Droid.Views
             // The type is stored as its int value; reordering or renumbering SynchronisationType
             // changes how saved bundles are read back.
             outState.PutInt(SynchronisationTypeKey, (int) synchronisationType);
+        }
+
+        public override void OnDestroyView()
+        {
+            _viewCreationDisposables?.Dispose();
+            base.OnDestroyView();
         }
 
         public override void OnStart()
