@@ -419,8 +419,8 @@ namespace Evrinor.Ui.Droid.Cloud
             {
                 var options = new MarkerOptions();
                 options.SetPosition(new LatLng(loc.Latitude, loc.Longitude));
-                // Every added marker widens _bounds, which is only reset by ClearMarkers, so
-                // repeated position updates keep growing the camera area.
+                // Every added marker widens _bounds, which is only reset by ClearMarkers, as a
+                // position update does before it adds its marker.
                 _bounds.Include(new LatLng(loc.Latitude, loc.Longitude));
                 _boundsHasPoints = true;
 
@@ -687,8 +687,9 @@ namespace Evrinor.Ui.Droid.Cloud
             set
             {
                 _currentPosition = value;
-                // Each new position re-adds the device marker without clearing the old one, and
+                // Each new position replaces the device marker, and the bounds, with its own, and
                 // moves the camera only when the user has not moved the map.
+                ClearMarkers();
                 this.SetMarkers(!this.MapMovedByUser);
             }
         }
